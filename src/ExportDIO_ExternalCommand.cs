@@ -1,0 +1,680 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.UI.Selection;
+using Microsoft.Win32;
+using ComApi = MxProtCSrv110Lib;
+using System.Runtime.InteropServices;
+using System.IO.Compression;
+using System.Windows.Forms;
+using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
+using CompressionLevel = System.IO.Compression.CompressionLevel;
+
+namespace PlateDraw_Pxml
+{
+    public class ExportDIO_ExternalCommand
+    {
+        [Transaction(TransactionMode.Manual)]
+        [Regeneration(RegenerationOption.Manual)]
+        public class License: SingleStageCommand<License>
+        {
+            public License()
+            {
+                settings.checkActiveView = false;
+                settings.checkActiveSketchPlane = false;
+                settings.inProjectStructureRequired = false;
+            }
+
+            public override Result onExecute(ExternalCommandData commandData, out string message, ElementSet _elements, ref TransactionGroup transactionGroup)
+            {
+                message = "";
+                Secure.showLicenseDialog();
+                return Result.Succeeded;
+            }
+        }
+
+        [Transaction(TransactionMode.Manual)]
+        [Regeneration(RegenerationOption.Manual)]
+        public class About : SingleStageCommand<License>
+        {
+            public About()
+            {
+                settings.checkActiveView = false;
+                settings.checkActiveSketchPlane = false;
+                settings.inProjectStructureRequired = false;
+            }
+
+            public override Result onExecute(ExternalCommandData commandData, out string message, ElementSet _elements, ref TransactionGroup transactionGroup)
+            {
+                message = "";
+                AboutForm form = new AboutForm();
+                form.ShowDialog();
+                return Result.Succeeded;
+            }
+        }
+
+        [Transaction(TransactionMode.Manual)]
+        [Regeneration(RegenerationOption.Manual)]
+        public class ExportPXML_Vloer : SingleStageCommand<ExportPXML_Vloer>
+        {
+            public static bool secure = false;
+            public override Result onExecute(ExternalCommandData commandData, out string message, ElementSet _elements, ref TransactionGroup transactionGroup)
+            {
+                if (!secure)
+                {
+                    message = "No license";
+                    return Result.Failed;
+                }
+
+                message = "N/A";
+                return Result.Failed;
+            }
+        }
+
+        [Transaction(TransactionMode.Manual)]
+        [Regeneration(RegenerationOption.Manual)]
+        public class ExportPXML_Wand:SingleStageCommand<ExportPXML_Wand>
+        {
+            public static bool secure = false;
+            public ExportPXML_Wand()
+            {
+                settings.createTransactionGroup = false;
+            }
+
+            public override Result onExecute(ExternalCommandData commandData, out string message, ElementSet _elements, ref TransactionGroup transactionGroup)
+            {
+                Document document = commandData.Application.ActiveUIDocument.Document;
+                message = "";
+                if (!secure)
+                {
+                    message = "No license";
+                    return Result.Failed;
+                }
+
+                DoExport(commandData.Application.ActiveUIDocument, document);
+                return Result.Succeeded;
+            }
+
+            private Result DoExport(UIDocument uiDocument, Document document)
+            {
+                SaveAsOptions options = new SaveAsOptions();
+                int maxB = options.MaximumBackups;
+                options.MaximumBackups = 1;
+                options.OverwriteExistingFile = true;
+                // The model is saved in place first, so the copy packed into the archive further
+                // down holds the current state.
+                document.SaveAs(document.PathName, options);
+                string naLx = document.PathName;
+                string naL = Path.GetFileNameWithoutExtension(naLx);
+                List<AssemblyInstance> las = Filter.classType<AssemblyInstance>(document).getList();
+                ShowLogo dlg = new ShowLogo();
+                dlg.setDesc("Filter elementen");
+                dlg.start(las.Count + 1);
+                dlg.step(1);
+                System.Threading.Thread.Sleep(2000);
+                Filter.Result<Rebar> ors = Filter.classType<Rebar>(document);
+                Filter.Result<FamilyInstance> orf = Filter.classType<FamilyInstance>(document);
+                bool hasMulti;
+                // More than one family instance named "titleblock" aborts the export before
+                // anything is written.
+                orf.getFirst(i => (i.Name.equalI("titleblock")), out hasMulti);
+                if (hasMulti)
+                {
+                    Log.writeErrorLn("Meerdere stempels! Filter afgebroken!");
+                    dlg.close();
+                    return Result.Failed;
+                }
+                string po = "X";
+                string prj = "12345";
+                int nvloer = 0;
+
+
+                ZP_Project prj1 = new ZP_Project();
+                ZP_Drawing drawing = Common.get_ZP_Drawing(document);
+                string prjDev = drawing.data.Drawing;
+                int nDev = Math.Min(prjDev.Length, 8);
+                prjDev.Substring(prjDev.Length - nDev, nDev);
+
+                drawing.data.Drawing = "12345";
+                drawing.drawing = "12345";
+
+                prj1.po = po;
+                prj1.prj = prj;
+                string path = "$PRJDIR\\X12345\\DIO";
+                string tmp = Path.GetTempPath() + "ITC_TMP";
+                path = path.Replace("$PRJDIR", tmp);
+                Dio.setBasePath(path);
+                prj1.po = po;
+                prj1.prj = prj;
+                drawing.project = prj1;
+                drawing.po = prj1.po;
+                drawing.prj = prj1.prj;
+                drawing.drawing = drawing.data.Drawing;
+                prj1.drawings.Add(drawing);
+                Directory.CreateDirectory(Dio.getPath(drawing.po, drawing.prj));
+                Directory.CreateDirectory(Dio.getPath(drawing.po, drawing.prj, drawing.drawing));
+                int posSetRight = Util.GetProfileInteger("PLATEDRAW_PXML", "WALLS", "ID_8RIGHT", 0);
+                int ncount = 0;
+                int ncountSkipped = 0;
+                ZP_Section section = new ZP_Section();
+                section.data.Section = "<3D>";
+                drawing.sections.Add(section);
+                section.project = prj1;
+                section.drawing = drawing;
+
+                section.data.SetName = "";
+                section.data.DrawingName = drawing.data.Drawing;
+                section.data.AbsPos = new double[2];
+                section.data.Scale = 1.0;
+                section.data.Platform = (char)2;
+                section.data.AppVersion = new char[] { (char)(MainApplication.versionNumber / 100), (char)(MainApplication.versionNumber % 100) };
+
+                // Limits start inverted (min at MaxValue, max at MinValue) so the first element's
+                // extent always replaces them through Math.Min and Math.Max.
+                section.data.Limits[0] = section.data.Limits[1] = double.MaxValue;
+                section.data.Limits[2] = section.data.Limits[3] = double.MinValue;
+
+                string naam = "";
+                string wallName = "";
+                int doSave = 1;
+                string[] setNames = new string[las.Count];
+                int setCount = 0;
+
+
+                foreach (AssemblyInstance ent in las)
+                {
+                    if (dlg.isCanceled())
+                        break;
+                    System.Threading.Thread.Sleep(500);
+                    naam = "?";
+                    dlg.step(1);
+                    dlg.setDesc("Filter elementen " + (++nvloer) + " van " + (las.Count));
+                    naam = ent.Name;
+                    Wall entWall = null;
+
+                    // The first wall among the assembly members is used; any other walls in the
+                    // same assembly are ignored.
+                    foreach (ElementId id in ent.GetMemberIds())
+                    {
+                        entWall = document.GetElement(id) as Wall;
+                        if (entWall != null)
+                            break;
+                    }
+
+                    if (entWall == null) continue;
+                    wallName = entWall.Name;
+                    wallName = wallName.Replace(" ", "_");
+                    // Only walls whose type name, with spaces replaced by underscores, has a
+                    // non-zero WALLS entry in the profile are exported. Assemblies without a wall
+                    // member are passed over before this check.
+                    if (Util.GetProfileInteger("PLATEDRAW_PXML", "WALLS", wallName,0) == 0) continue;
+
+                    XYZ o = entWall.Orientation;
+                    LocationCurve locCurve = entWall.Location as LocationCurve;
+                    XYZ start = locCurve.Curve.GetEndPoint(0);
+                    XYZ end = locCurve.Curve.GetEndPoint(1);
+                    // ncountSkipped counts every wall whose type is enabled in the profile, and
+                    // ncount counts the ones actually exported. The difference reported later is
+                    // the number skipped after that point.
+                    ++ncountSkipped;
+                    string strModuleVersion = "V171";
+                    {
+                        string profName = wallName;
+                        string contour2 = naam;
+                        // Element names are cut to at most 8 characters. Dashes are removed first,
+                        // then the right or left 8 characters are kept depending on the ID_8RIGHT
+                        // profile setting. Example: "WAND-0012-A" becomes "WAND0012A", then
+                        // "AND0012A" when keeping the right side.
+                        if (contour2.Length > 8)
+                        {
+                            contour2 = contour2.Replace("-", "");
+                            if (contour2.Length > 8)
+                            {
+                                if (posSetRight == 1)
+                                    contour2 = contour2.Substring(contour2.Length - 8, 8);
+                                else
+                                    contour2 = contour2.Substring(0, 8);
+                            }
+                        }
+                        // The truncation warning is shown until the user cancels once. After that
+                        // doSave stays 0 and later truncations pass silently.
+                        if (contour2.Length != naam.Length && doSave == 1)
+                        {
+                            if (Util.showMessage("Element naam langer dan 8 tekens : " + naam + " wordt : " + contour2, "Error", Util.ButtonType.OKCancel, Util.IconType.Error) == Util.SelectedButton.Cancel)
+                                doSave = 0;
+                        }
+
+                        naam = contour2;
+                        // setNames only ever holds distinct names. A duplicate keeps being
+                        // exported after OK, but Cancel ends the whole export with Succeeded and
+                        // writes nothing.
+                        if (setNames.Contains(naam))
+                        {
+                            if (Util.showMessage("Element naam " + naam + " komt vaker als 1x voor in het model!", "Error", Util.ButtonType.OKCancel, Util.IconType.Error) == Util.SelectedButton.Cancel)
+                            {
+                                dlg.close();
+                                return Result.Succeeded;
+                            }
+                        }
+                        else
+                        {
+                            setNames[setCount++] = naam;
+                        }
+                        // Names containing '?' are not exported, but they were already recorded in
+                        // setNames above.
+                        if (contour2.IndexOf('?') != -1)
+                            continue;
+                        ++ncount;
+                        ZP_El Sec = new ZP_El();
+                        Sec.data.ElmDef = contour2;
+                        Sec.data.Pg = strModuleVersion;
+                        Sec.data.Layer = 'A';
+                        Sec.drawing = drawing;
+                        Sec.data.DwgName = drawing.drawing;
+                        Sec.data.SetName = profName;
+                        ZP_ElUnique Sec2 = new ZP_ElUnique();
+                        Sec2.data.ElUnique = contour2;
+                        Sec2.data.ElmDef = Sec.data.ElmDef;
+                        Sec2.data.Pg = Sec.data.Pg;
+                        Sec2.el[0] = Sec;
+                        Sec2.drawing = drawing;
+                        Sec.data.Platform = Sec2.data.Platform = section.data.Platform;
+                        Sec.data.AppVersion = Sec2.data.AppVersion = section.data.AppVersion;
+                        Sec.data.ModuleVersion = Sec2.data.ModuleVersion = section.data.ModuleVersion;
+
+                        double l, w, h;
+                        Transform tr = Util.getElementTransformAndSize(entWall, out l, out w, out h);
+                        List<List<XYZ>> cutouts = new List<List<XYZ>>();
+
+                        List<XYZ> pnts = Util.getElementContourWorldFeet(entWall, 0.0, cutouts, true);
+                        if (pnts.Count > 0)
+                        {
+                            Sec.contour = new ZP_ElC();
+                            Sec.contour.data.Point = new List<Point2d>(pnts.Count);
+
+                            List<XYZ> plocal_mm = new List<XYZ>(pnts.Count);
+                            double xmin = double.MaxValue;
+                            double ymin = double.MaxValue;
+                            foreach (XYZ p in pnts)
+                            {
+                                XYZ p2 = tr.pointWorldToLocal(new XYZ(p.X, p.Y, p.Z));
+                                // Revit internal units are feet; 304.8 converts to millimetres, so
+                                // a local point at 2.5 ft becomes 762 mm in the exported contour.
+                                plocal_mm.Add(new XYZ(p2.X * 304.8, p2.Y * 304.8, 0));
+                                Sec.contour.data.Point.Add(new Point2d(p2.X * 304.8, p2.Y * 304.8));
+                                xmin = Math.Min(xmin, p2.X);
+                                ymin = Math.Min(ymin, p2.Y);
+                            }
+                            // The contour is shifted so its lowest local corner becomes the
+                            // origin, and the transform origin is moved to the same world point,
+                            // keeping outline and placement consistent. Example: xmin = 0.5 ft
+                            // moves every x by 152.4 mm.
+                            XYZ o2 = new XYZ(xmin, ymin, 0);
+                            tr.Origin = tr.pointLocalToWorld(o2);
+                            // The shift must happen after the loop because xmin and ymin are only
+                            // known once every point has been seen.
+                            for (int i = 0; i < Sec.contour.data.Point.Count; ++i)
+                            {
+                                Sec.contour.data.Point[i].x -= xmin * 304.8;
+                                Sec.contour.data.Point[i].y -= ymin * 304.8;
+                            }
+                            // The area is computed from the unshifted millimetre points and
+                            // divided by 1,000,000 to give square metres; the shift does not
+                            // change the area.
+                            Sec.data.LayArea = Sec.data.ElArea = Polygon2D.getArea(plocal_mm) / (1000.0 * 1000.0);
+                            Sec.data.nPoint = Sec.contour.data.Point.Count;
+                        }
+                        else
+                        {
+                            Log.writeErrorLn("Element {0} geen contour!", contour2);
+                            continue;
+                        }
+                        ZP_Vars _vars = new ZP_Vars();
+                        if (_vars == null)
+                        {
+                            Log.writeErrorLn("Element {0} geen variabele '{1}'", contour2, profName);
+                        }
+                        else
+                        {
+                            _vars.data.Pg = Sec.data.Pg;
+                            _vars.data.SetName = profName;
+                            int change = 0;
+                            change = VarUtils.ReadVarFromIni(_vars, Sec.data.Pg, profName, change);
+                            // This thickness is overwritten on the following lines, and again from
+                            // the first compound layer when the wall type has one.
+                            _vars.data.Thickness[0] = Convert.ToInt32(h);
+                            Sec.vars = _vars;
+                            Sec.data.LayLength = Sec.data.ELLength = Convert.ToInt32(l);
+                            Sec.data.LayWidth = Sec.data.ELWidth = Convert.ToInt32(w);
+                            Sec.vars.data.Thickness[0] = Convert.ToInt32(Sec.data.LayThickness);
+                            Sec.vars.data.Distance[0] = 0;
+                            //Dikte
+                            CompoundStructure compStructure = ((HostObjAttributes)entWall.WallType).GetCompoundStructure();
+                            if (compStructure != null)
+                            {
+                                IList<CompoundStructureLayer> layers = compStructure.GetLayers();
+                                if (layers.Count > 0)
+                                {
+                                    Sec.vars.data.Thickness[0] = Convert.ToInt32((layers[0].Width) * 304.8);
+                                }
+                                // Every layer after the first adds its width in millimetres to the
+                                // distance. Example: layers of 100 and 60 mm give thickness 100
+                                // and distance 60.
+                                for (int j = 1; j < layers.Count; j++)
+                                {
+                                    Sec.vars.data.Distance[0] += Convert.ToInt32(layers[j].Width * 304.8);
+
+                                }
+                            }
+                            Sec.data.LayThickness = Sec.vars.data.Thickness[0];
+                            BoundingBoxXYZ oBoundingBox = ((Element)entWall).get_Geometry(new Options()).GetBoundingBox();
+
+                            double oBottomLevel = oBoundingBox.Min.Z;
+                            // For programme codes starting with "M" the distance stays as computed
+                            // from the layers. Otherwise a distance below 1 mm is replaced by the
+                            // level elevation minus the bounding box top, in millimetres.
+                            if (Sec.vars.data.Pg.Substring(0, 1) != "M") // bij M's geen distance
+                            {
+                                if (Sec.vars.data.Distance[0] < 1)
+                                {
+                                    Sec.vars.data.Distance[0] = Convert.ToInt32((compatibility.GetLevel(entWall).Elevation - oBoundingBox.Max.Z) * 304.8);
+                                }
+                            }
+
+                            double za, x, y;
+                            Util.getAngleFromTransformation(tr, out za, out x, out y);
+                            Sec2.data.Rot[2] = za;
+                            Sec2.data.Rot[1] = x;
+                            Sec2.data.Rot[0] = y;
+                            Sec2.data.Pos[0] = tr.Origin.X * 304.8;
+                            Sec2.data.Pos[1] = tr.Origin.Y * 304.8;
+                            Sec2.data.Pos[2] = tr.Origin.Z * 304.8;
+                            XYZ c = XYZ.Zero;
+                            XYZ d = new XYZ(l, w, Sec.data.ElThickness) / 304.8;
+
+                            Transform nt = new Transform(tr);
+                            nt.Origin = XYZ.Zero;
+                            XYZ ee = c.Multiply(304.8);
+                            XYZ ff = d.Multiply(304.8);
+
+                            c = tr.pointWorldToLocal(c).Multiply(304.8);
+                            d = tr.pointWorldToLocal(d).Multiply(304.8);
+                            Sec2.section = section;
+                            Sec2.data.PickCube[0] = Math.Min(ee.X, ff.X);
+                            Sec2.data.PickCube[1] = Math.Min(ee.Y, ff.Y);
+                            Sec2.data.PickCube[2] = 0;
+                            Sec2.data.PickCube[3] = Math.Max(ee.X, ff.X);
+                            Sec2.data.PickCube[4] = Math.Max(ee.Y, ff.Y);
+                            // The pick cube height is thickness plus distance, matching the layer
+                            // sum above.
+                            Sec2.data.PickCube[5] = Sec.vars.data.Thickness[0] + Sec.vars.data.Distance[0];
+
+                            // Section limits grow to include this element's corners in local
+                            // millimetres, accumulating over all exported walls.
+                            Sec2.section.data.Limits[0] = Math.Min(Sec2.section.data.Limits[0], c.X);
+                            Sec2.section.data.Limits[0] = Math.Min(Sec2.section.data.Limits[0], d.X);
+                            Sec2.section.data.Limits[1] = Math.Min(Sec2.section.data.Limits[1], c.Y);
+                            Sec2.section.data.Limits[1] = Math.Min(Sec2.section.data.Limits[1], d.Y);
+
+                            Sec2.section.data.Limits[2] = Math.Max(Sec2.section.data.Limits[2], c.X);
+                            Sec2.section.data.Limits[2] = Math.Max(Sec2.section.data.Limits[2], d.X);
+                            Sec2.section.data.Limits[3] = Math.Max(Sec2.section.data.Limits[3], c.Y);
+                            Sec2.section.data.Limits[3] = Math.Max(Sec2.section.data.Limits[3], d.Y);
+                            drawing.elmdefs.Add(Sec);
+                            drawing.uniques.Add(Sec2);
+
+                            //cutouts
+                            for (int i = 0; i < cutouts.Count; ++i)
+                            {
+                                // Cutouts with two or fewer points are dropped because they cannot
+                                // form an area.
+                                if (cutouts[i].Count > 2)
+                                {
+                                    ZP_ElCutout cutout = new ZP_ElCutout();
+                                    Sec.Cutouts.Add(cutout);
+                                    List<XYZ> lp = new List<XYZ>(cutouts[i].Count);
+                                    for (int j = 0; j < cutouts[i].Count; ++j)
+                                    {
+                                        XYZ p2 = tr.pointWorldToLocal(new XYZ(cutouts[i][j].X, cutouts[i][j].Y, cutouts[i][j].Z));
+                                        lp.Add(new XYZ(p2.X * 304.8, p2.Y * 304.8, 0));
+                                        cutout.data.Points.Add(new Point3d(p2.X * 304.8, p2.Y * 304.8, p2.Z * 304.8));
+
+                                    }
+                                    cutout.data.nPoints = cutouts[i].Count;
+                                }
+                            }
+
+                            //Locaties
+                            foreach (FamilyInstance famInst in orf.getList(ins => ins.Host != null && ins.Host.Id == entWall.Id))
+                            {
+                                Util.ParameterHandler famInstance = new Util.ParameterHandler(famInst);
+                                Util.ParameterHandler famElem = new Util.ParameterHandler(famInst.Symbol);
+                                string materiaal = "";
+                                string matCode = "";
+                                materiaal = famInst.Symbol.FamilyName;
+                                materiaal = materiaal.Replace(" ", "_");
+                                matCode = Util.GetProfileString("PLATEDRAW_PXML", "MATERIALS", materiaal, "");
+                                // Families without a material code of at least two characters in
+                                // the MATERIALS profile section are not exported.
+                                if (matCode.Length < 2 || matCode.Length <= 1) continue;
+                                ZP_ElMat zpMat1 = new ZP_ElMat();
+                                Sec.Materialen.Add(zpMat1);
+                                Transform tr2 = famInst.GetTransform();
+                                LocationPoint loc = famInst.Location as LocationPoint;
+                                XYZ orgPoint = tr2.Origin;
+                                // A point location overrides the transform origin when the family
+                                // has one.
+                                if (loc != null)
+                                    orgPoint = loc.Point;
+                                zpMat1.data.Xlength = 1;
+                                zpMat1.data.Ylength = 1;
+                                zpMat1.data.Zlength = 1;
+                                // The instance X axis is mapped into wall-local space as a point
+                                // one unit from the origin. The angle between it and the local
+                                // origin gives the in-plane rotation in degrees.
+                                XYZ direction = tr.pointWorldToLocal(tr2.BasisX + orgPoint);
+                                XYZ orgLocal = tr.pointWorldToLocal(orgPoint);
+
+                                zpMat1.data.Pos[0] = orgLocal.X* 304.8;
+                                zpMat1.data.Pos[1] = orgLocal.Y* 304.8;
+                                
+                                
+                                //Hoogte
+                                XYZ origin = new XYZ(zpMat1.data.Pos[0], zpMat1.data.Pos[1],
+                                    0);
+                                double hoogte = 0;
+                                zpMat1.data.Pos[2] = (hoogte + orgLocal.Z) * 304.8;
+                                double za2 = Math.Atan2(direction.Y - orgLocal.Y, direction.X - orgLocal.X) / Math.PI * 180.0;
+                                Transform t = Util.getTransformFromAngles(origin, za2, 0, 0);
+                                origin = t.pointWorldToLocal(origin);
+                                origin = t.pointLocalToWorld(origin);
+                                zpMat1.data.Pos[0] = origin.X;
+                                zpMat1.data.Pos[1] = origin.Y;
+
+
+                                zpMat1.data.Angle = za2;
+                                zpMat1.data.MatDef = matCode;
+                            }
+
+                            //Wapening
+                            foreach (Rebar elem in ors.getList(i => i.GetHostId() == entWall.Id))
+                            {
+                                IList<Curve> curvs = elem.GetCenterlineCurves(true, false, true, MultiplanarOption.IncludeAllMultiplanarCurves, 0);
+                                Element shape = document.GetElement(elem.GetShapeId());
+                                if (!(shape is RebarShape)) continue;
+                                RebarBarType barType = document.GetElement(elem.GetTypeId()) as RebarBarType;
+                                string barTypeName = barType.Name;
+                                // Only bar types named "ITC_ELWP_" plus at least 4 further
+                                // characters are used. The character after the prefix is the bar
+                                // type code, and the number after the next underscore is the
+                                // level, accepted only from 0 to 6.
+                                if (!(barTypeName.StartsWith("ITC_ELWP_"))) continue;
+                                if (barTypeName.Length < 13) continue;
+                                char type1 = barTypeName[9]; // 10th character
+                                int positionOfSeparator = barTypeName.IndexOf('_', 9);
+                                if (positionOfSeparator == -1) continue;
+                                int level = barTypeName.ToInt32(positionOfSeparator + 1);
+                                if (level < 0) continue;
+                                if (level > 6) continue;
+                                ZP_ElRod zpMat1 = new ZP_ElRod();
+                                Sec.ProdWap.Add(zpMat1);
+                                RebarBendData bendData = elem.GetBendData();
+                                zpMat1.data.ProgUser = type1;
+                                zpMat1.data.Level = level;
+                                // The bar diameter is converted from feet to whole millimetres.
+                                zpMat1.data.Dia = Convert.ToInt32(bendData.BarDiameter * 304.8);
+                                bool ffirst = true;
+                                foreach (Curve curve in curvs)
+                                {
+                                    // The first curve contributes its start point as well; every
+                                    // curve then adds its end point, so a chain of n connected
+                                    // curves yields n+1 points.
+                                    if (ffirst)
+                                    {
+                                        XYZ v = curve.get_EndPoint(0);
+                                        v = tr.pointWorldToLocal(v).Multiply(304.8);
+                                        zpMat1.data.Point.Add(new Point3d(v.X, v.Y,v.Z));
+                                        zpMat1.data.nPoint += 1;
+                                    }
+
+                                    XYZ v2 = curve.get_EndPoint(1);
+                                    v2 = tr.pointWorldToLocal(v2).Multiply(304.8);
+                                    zpMat1.data.Point.Add(new Point3d(v2.X, v2.Y,v2.Z));
+                                    zpMat1.data.nPoint += 1;
+
+                                }
+                            }
+                            Sec2.section = section;
+                            Sec2.data.Section = section.data.Section;
+                            foreach (ZP_El Sec3 in Sec2.el)
+                            {
+                                if (Sec3 != null)
+                                {
+                                    Sec3.section = section;
+                                    Sec3.data.Section = section.data.Section;
+                                }
+
+                            }
+                        }
+                    }
+                }
+
+                dlg.setDesc("Updating common");
+                // The progress count covers the three header writes plus one step per unique and
+                // per element definition.
+                dlg.start(drawing.uniques.Count+drawing.elmdefs.Count + 3);
+                dlg.step(1);
+                Dio.writeProject(prj1);
+                dlg.step(1);
+                Dio.writeDrawing(prj1, drawing);
+                dlg.step(1);
+                Dio.writeSections(drawing, drawing.sections);
+                string pdFile = Dio.getPath(prj1.po, prj1.prj) + naL + ".csv";
+                string exportFile = Dio.getPath(prj1.po, prj1.prj) + naL + ".PXML";
+                StreamWriter sw = new StreamWriter(pdFile);
+                foreach (ZP_ElUnique u in drawing.uniques)
+                {
+                    // The summary list has one line per exported element: name, wall type, length,
+                    // width, thickness, separated by semicolons.
+                    sw.WriteLine(string.Format("{0};{1};{2};{3};{4}", u.data.ElUnique, u.el[0].data.SetName, u.el[0].data.LayLength, u.el[0].data.LayWidth, u.el[0].data.LayThickness));
+                }
+                sw.Close();
+
+                // This parameter file drives the external converter: open the DIO data at path,
+                // then export the exchange file, then quit. The converter reads it after it has
+                // been encrypted below.
+                string dioparm = Dio.getPath(prj1.po, prj1.prj) + "parm.dba";
+                StreamWriter sw2 = new StreamWriter(dioparm);
+                sw2.WriteLine("[OPEN_DIO]");
+                sw2.WriteLine("PATH=" + path);
+                foreach (ZP_ElUnique u in drawing.uniques)
+                {
+                    sw2.WriteLine(string.Format("{0};{1};{2};{3}", prj1.po, prj1.prj, u.drawing.data.Drawing, u.data.ElmDef));
+                    dlg.step(1);
+
+                    Dio.writeElUnique(drawing, u);
+                }
+                sw2.WriteLine("[EXPORT_PXML]");
+                sw2.WriteLine("PATH="+exportFile);
+                sw2.WriteLine("[QUIT]");
+                sw2.Close();
+                Util.EncryptFile(dioparm, dioparm, 1480040931u);
+                foreach (ZP_El u in drawing.elmdefs)
+                {
+                    dlg.step(1);
+                    Dio.writeEl(drawing, u);
+                }
+                dlg.close();
+                string cnt = string.Format("DIO export complete {0} element(s) exported, {1} element(s) skipped", ncount, ncountSkipped - ncount);
+                // A negative skip count is logged as a warning rather than info.
+                if (ncountSkipped - ncount < 0)
+                    Log.writeWarningLn(cnt);
+                else
+                    Log.writeInfoLn(cnt);
+
+                // The converter runs synchronously. The exchange file is checked only after it has
+                // exited.
+                Process.Start(Util.GetProgDir("", 1) + "ICELMS\\icelms.exe", "/X \"" + dioparm + "\"").WaitForExit();
+                // If the converter produced no exchange file, the user is told and the command
+                // still returns Succeeded, leaving the temp folder in place.
+                if (File.Exists(exportFile)==false)
+                {
+                    Util.showMessage(@"Pxml bestand kon niet gemaakt worden!", @"Error", Util.ButtonType.OK,
+                        Util.IconType.Error);
+                    return Result.Succeeded;
+                }
+                string zipFile = Dio.getPath(prj1.po, prj1.prj) + naL + ".zip";
+                // An existing archive is removed first, because ZipArchiveMode.Create expects a
+                // new file.
+                if (File.Exists(zipFile)) File.Delete(zipFile);
+                // The exchange file is encrypted only for the archive copy and decrypted again
+                // once the archive is closed.
+                Util.EncryptFile(exportFile, exportFile, 4151517576u);
+
+                ZipArchive archive = ZipFile.Open(zipFile, ZipArchiveMode.Create);
+                archive.CreateEntryFromFile(pdFile, Path.GetFileName(pdFile), CompressionLevel.Optimal);
+                archive.CreateEntryFromFile(exportFile, Path.GetFileName(exportFile), CompressionLevel.Optimal);
+                // The model is opened with ReadWrite and Delete sharing because Revit still holds
+                // the saved file open.
+                FileStream fs = new FileStream(naLx,
+                    FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete);
+                Stream stream =  archive.CreateEntry( Path.GetFileName(naLx),  CompressionLevel.Optimal).Open();
+
+                fs.CopyTo( stream);
+                // Disposing the archive writes the central directory; without it the zip is
+                // unreadable. It must come before the file is copied to the user's choice.
+                archive.Dispose(); // don't forget this
+
+                Util.DecryptFile(exportFile, exportFile);
+
+                SaveFileDialog dlgOpen = new SaveFileDialog();
+                dlgOpen.AddExtension = true;
+                dlgOpen.CheckPathExists = true;
+                dlgOpen.DefaultExt = "zip";
+                dlgOpen.Filter = "Zip file(*.zip)|*.zip";
+                dlgOpen.FilterIndex = 0;
+                dlgOpen.InitialDirectory = Path.GetDirectoryName(naLx);
+                dlgOpen.FileName = Path.GetFileNameWithoutExtension(naLx);
+
+                if (dlgOpen.ShowDialog() == DialogResult.OK)
+                {
+                    string fn2 = dlgOpen.FileName;
+                    if (File.Exists(fn2))
+                        File.Delete(fn2);
+                    File.Copy(zipFile, fn2);
+                }
+                // The whole temporary working folder is removed whether or not the user saved the
+                // archive.
+                Directory.Delete(tmp, true);
+
+                return Result.Succeeded;
+            }
+        }
+    }
+}

@@ -1,0 +1,88 @@
+using System;
+
+using Autodesk.Revit.UI;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Microsoft.Win32;
+
+namespace PlateDraw_Pxml
+{
+    static class Extended
+    {
+        public static void set(this XYZ xyz, double[] point)
+        {
+            Util.showMessage("Testen");
+            if (point.Length == 2)
+            {
+                xyz = new XYZ(point[0],point[1], 0);
+            }
+            if (point.Length == 3)
+            {
+                xyz = new XYZ(point[0], point[1], point[2]);
+            }
+        }
+        public static double lengthSquare(this XYZ xyz)
+        {
+            return xyz.X * xyz.X + xyz.Y * xyz.Y + xyz.Z * xyz.Z;
+        }
+
+        public static bool sameDirection(this XYZ xyz, XYZ secondVector, double eps = 0.00001)
+        {
+            // Compares the dot product with the squared length of secondVector, so the tolerance
+            // is eps squared.
+            return Math.Abs(xyz.X * secondVector.X + xyz.Y * secondVector.Y + xyz.Z * secondVector.Z - (secondVector.X * secondVector.X + secondVector.Y * secondVector.Y + secondVector.Z * secondVector.Z)) < eps * eps;
+        }
+
+        public static void polar2d(this XYZ xyz, XYZ origin, double angleRad, double len)
+        {
+            xyz = new XYZ(origin.X + Math.Cos(angleRad) * len, origin.Y + Math.Sin(angleRad) * len, 0);
+        }
+
+        /// <summary>
+        /// Treats the matrix as rows of a 3x4 affine transform, with rotation in columns 0 to 2 and
+        /// translation in column 3; row 3 is never read.
+        /// </summary>
+        public static XYZ transformLW(this XYZ xyz, Matrix matrix)
+        {
+            var a = xyz.X;
+            var b = xyz.Y;
+            var c = xyz.Z;
+            return new XYZ(matrix.m[0, 0] * a + matrix.m[0, 1] * b + matrix.m[0, 2] * c + matrix.m[0, 3],
+                matrix.m[1, 0] * a + matrix.m[1, 1] * b + matrix.m[1, 2] * c + matrix.m[1, 3],
+                matrix.m[2, 0] * a + matrix.m[2, 1] * b + matrix.m[2, 2] * c + matrix.m[2, 3]);
+        }
+
+        // Transponierte Matrix im Zusammenspiel mit einem Punktabstand macht es einfacher zu einem Ausgabeformat zu konvertieren. 
+        public static XYZ transformWL(this XYZ xyz, Matrix matrix)
+        {
+            var a = xyz.X;
+            var b = xyz.Y;
+            var c = xyz.Z;
+            // The translation must be removed before rotating, because the inverse of
+            // rotate-then-translate runs in reverse order.
+            a -= matrix.m[0, 3];
+            b -= matrix.m[1, 3];
+            c -= matrix.m[2, 3];
+            // Multiplying by the transposed rotation inverts it only when the 3x3 part is
+            // orthonormal.
+            return new XYZ(matrix.m[0, 0] * a + matrix.m[1, 0] * b + matrix.m[2, 0] * c, matrix.m[0, 1] * a + matrix.m[1, 1] * b + matrix.m[2, 1] * c, matrix.m[0, 2] * a + matrix.m[1, 2] * b + matrix.m[2, 2] * c);
+        }
+
+        /// <summary>
+        /// Returns a signed distance whose sign follows Px × Py. Px and Py are direction vectors,
+        /// not points. Example: origin (0,0,5), Px (1,0,0), Py (0,1,0) and point (0,0,8) give 3.
+        /// </summary>
+        public static double distToPlane(this XYZ point,XYZ planeOrg,XYZ planePx,XYZ planePy)
+        {
+            XVector3D xAxis = new XVector3D(XYZ.Zero, planePx);
+            XVector3D yAxis = new XVector3D(XYZ.Zero, planePy);
+            XVector3D axis;
+            xAxis.cross(yAxis, out axis);
+            axis.setLength(1);
+            XVector3D vec = new XVector3D(XYZ.Zero, point - planeOrg);
+            return vec.dot(axis);
+        }
+
+    }
+}

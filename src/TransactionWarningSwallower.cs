@@ -1,0 +1,61 @@
+using Autodesk.Revit.DB;
+using System.Collections.Generic;
+
+namespace PlateDraw_Pxml
+{
+    /// <summary>
+    /// Failures preprocessor that removes warnings, and on rollback can clear errors, so that no
+    /// failure dialog reaches the user.
+    /// </summary>
+    public class TransactionWarningSwallower : IFailuresPreprocessor
+    {
+        private bool eatRollbackWarnings = true;
+
+        private bool eatRollbackErrorsWarnings = true;
+
+        private bool eatCommitWarnings = true;
+
+        public TransactionWarningSwallower(bool eatRollbackWarnings, bool eatRollbackErrors, bool eatCommitWarnings)
+        {
+            this.eatRollbackWarnings = eatRollbackWarnings;
+            eatRollbackErrorsWarnings = eatRollbackErrors;
+            this.eatCommitWarnings = eatCommitWarnings;
+        }
+
+        public FailureProcessingResult PreprocessFailures(FailuresAccessor failuresAccessor)
+        {
+            // During a rollback, warnings are deleted when either the commit flag or the
+            // rollback-errors flag is set. The eatRollbackWarnings flag is not read here.
+            if (Transaction.IsProcessingRollback())
+            {
+                int count = failuresAccessor.GetFailureMessages().Count;
+                if (eatCommitWarnings || eatRollbackErrorsWarnings)
+                {
+                    failuresAccessor.DeleteAllWarnings();
+                }
+                int count2 = failuresAccessor.GetFailureMessages().Count;
+                // Messages that survive DeleteAllWarnings are errors. They are cleared after the
+                // rollback so they are not shown.
+                if (count2 > 0 && eatRollbackErrorsWarnings)
+                {
+                    FailureHandlingOptions failureHandlingOptions = failuresAccessor.GetFailureHandlingOptions();
+                    failureHandlingOptions.SetClearAfterRollback(clearAfterRollback: true);
+                    failuresAccessor.SetFailureHandlingOptions(failureHandlingOptions);
+                    return FailureProcessingResult.ProceedWithRollBack;
+                }
+                return FailureProcessingResult.Continue;
+            }
+            // Commit warnings are dropped only while Transaction.Commit is running. Any other
+            // caller gets the failures through unchanged.
+            if (Transaction.IsProcessingCommit())
+            {
+                List<FailureMessageAccessor> failureMessages = failuresAccessor.GetFailureMessages();
+                if (eatCommitWarnings)
+                {
+                    failuresAccessor.DeleteAllWarnings();
+                }
+            }
+            return FailureProcessingResult.Continue;
+        }
+    }
+}
