@@ -7,10 +7,8 @@ using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
-using ExportDIO_ExternalCommand;
-using Util;
-using Util.UI;
-using Util.Base;
+using static PlateDraw_Pxml.ExportDIO_ExternalCommand;
+using static PlateDraw_Pxml.Util;
 using System.Reflection;
 using System.Drawing;
 using System.Runtime.InteropServices;
@@ -171,7 +169,7 @@ namespace PlateDraw_Pxml {
         private List<XYZ> generateShape(Matrix m, List<XYZ> shape) {
             var outline = new List<XYZ>(shape.Count);
             foreach (XYZ xyz in shape) {
-                outline.Add(m.transformLW(xyz));
+                outline.Add(xyz.transformLW(m));
             }
             return outline;
         }

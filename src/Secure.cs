@@ -22,7 +22,7 @@ namespace PlateDraw_Pxml
             string szBasedUponDongle = "MxTorriNor";
             // The two check flags are combined into one value and passed to InitProtection as an
             // int.
-            ECheckFlag iSecurityLevel = ECheckFlag.Program + ECheckFlag.External_Storage;
+            ECheckFlag iSecurityLevel = ECheckFlag.Program | ECheckFlag.External_Storage;
             int iSoftlockKeyId = 44;
             int iModuleId = 3;
             int iFeature = 0;
