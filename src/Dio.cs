@@ -27,7 +27,7 @@ namespace PlateDraw_Pxml
         /// $PROJECT is replaced after $PRJ. Once $PRJ has matched inside "$PROJECT", the remainder
         /// "OJECT" stays.
         /// </summary>
-        public static string getPath(string po, string prj, string drawing)
+        public static string getPath(string po, string prj, string drawing = null)
         {
             string path = Dio.basePath;
             path = path.Replace("$PO", po);

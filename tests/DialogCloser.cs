@@ -2,6 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using Xunit;
+
+// Windows Forms and the add-in's static state want one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace PlateDraw_Pxml.Tests
 {
