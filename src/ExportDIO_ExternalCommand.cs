@@ -97,8 +97,7 @@ namespace PlateDraw_Pxml
                     return Result.Failed;
                 }
 
-                DoExport(commandData.Application.ActiveUIDocument, document);
-                return Result.Succeeded;
+                return DoExport(commandData.Application.ActiveUIDocument, document);
             }
 
             private Result DoExport(UIDocument uiDocument, Document document)
