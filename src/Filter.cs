@@ -310,6 +310,8 @@ namespace PlateDraw_Pxml
                 return collector.FirstElement() == null;
             }
 
+            public T getFirst(Func<T, bool> predicate) { return getFirst(predicate, out bool multipleFound); }
+
             /// <summary>
             /// This stops at the second match. A null result means nothing matched, and
             /// multipleFound true means the first match is returned but is ambiguous.

@@ -403,6 +403,7 @@ namespace PlateDraw_Pxml
 
             public static System.Drawing.Point calculatedMouseTrackingOrtho_Point;
             public static int calculatedMouseOrthoPosMode;
+            public enum OrthoPosMode { Unlocked = 0, Along = 1, Perpendicular = 2 }
 
             static MouseData()
             {

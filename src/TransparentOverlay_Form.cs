@@ -91,7 +91,7 @@ namespace PlateDraw_Pxml
             // coordinates.
             e.Graphics.SetClip(this.RectangleToClient(clip));
 
-            Matrix prevTransform = e.Graphics.Transform;
+            System.Drawing.Drawing2D.Matrix prevTransform = e.Graphics.Transform;
 
             // Screen (0,0) in client coordinates. If the form sits at screen X 100, this gives X
             // -100, so a screen point at X 150 draws at client X 50. Overlay data can then stay in
@@ -110,7 +110,7 @@ namespace PlateDraw_Pxml
 
                     // When ortho is locked, the tracking line ends at the locked point. A separate
                     // line then joins the real cursor to that point.
-                    if (TransparentOverlay.MouseData.calculatedMouseOrthoPosMode != TransparentOverlay.MouseData.OrthoPosMode.Unlocked)
+                    if (TransparentOverlay.MouseData.calculatedMouseOrthoPosMode != (int)TransparentOverlay.MouseData.OrthoPosMode.Unlocked)
                     {
                         p2 = TransparentOverlay.MouseData.calculatedMouseTrackingOrtho_Point;
                         e.Graphics.DrawLine(TransparentOverlay.Pens.extension, TransparentOverlay.MouseData.currentPointMouse_Point, p2);

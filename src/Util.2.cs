@@ -7,11 +7,8 @@ using Application = Autodesk.Revit.ApplicationServices.Application;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
-using compatibility;
-using RevitAdapter.MEP;
 using System.Linq;
 using System.Drawing;
-using static PlateDraw_Pxml.ParameterSetter;
 
 namespace PlateDraw_Pxml
 {

@@ -16,7 +16,6 @@ using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Events;
 using Autodesk.Revit.UI.Selection;
-using ICProtLib;
 using Color = System.Drawing.Color;
 using Element = Autodesk.Revit.DB.Element;
 using MessageBox = System.Windows.Forms.MessageBox;

@@ -13,7 +13,6 @@ using Autodesk.Revit.DB.Mechanical;
 
 using Autodesk.Revit;
 
-using ProtCSrv;
 
 using Form = System.Windows.Forms.Form;
 

@@ -570,7 +570,7 @@ namespace PlateDraw_Pxml
             return merkbollen.Find((i) => (i.Name.startsWithI("merkbol") && (i.Host.Id == hostObject.Id)));
         }
 
-        public Util(UIApplication application, View view)
+        public Util(UIApplication application, Autodesk.Revit.DB.View view)
         {
             this.application = application;
             this.view = view;

@@ -7,8 +7,6 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using Autodesk.Revit.Attributes;
 using System.IO;
-using extensionCommon;
-using BehavioursForRevit;
 
 
 namespace PlateDraw_Pxml
@@ -945,7 +943,7 @@ namespace PlateDraw_Pxml
         // The first 24 bytes of every 909-byte record are skipped before readData, so readData
         // must consume exactly the remaining 885 bytes or every later record is misaligned.
         br.BaseStream.Seek(24, SeekOrigin.Current);
-        v.readData(br);
+        v.readData(br, 0);
         // Dictionary.Add throws on a repeated Pg.SetName pair, so two sets with the same key in
         // the buffer abort the whole read.
         dict.Add(v.data.Pg + "." + v.data.SetName, v);

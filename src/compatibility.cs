@@ -14,7 +14,7 @@ namespace PlateDraw_Pxml
         /// NewSketchPlane needs this to be set before it is called. The receiver's own document is
         /// ignored.
         /// </summary>
-        static public Document activeDocument;
+        static public Autodesk.Revit.DB.Document activeDocument;
 
         /// <summary>
         /// The bound flag chooses the meaning of the second point. It is the end point when bound
