@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.DB;
+using PlateDraw_Pxml;
+using Xunit;
+
+namespace PlateDraw_Pxml.Tests
+{
+    /// <summary>The wall export's geometry helpers on a model read by the Revit stand-in.</summary>
+    public class RevitModelTests : IDisposable
+    {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "revitmodeltests_" + Guid.NewGuid().ToString("N"));
+
+        // A wall of 10 x 8 ft, 200 mm thick, with a window (Raam, 1000 x 1200 mm, sill 900 mm)
+        // and a door (Deur, 900 x 2100 mm, sill 300 mm), all three in one assembly.
+        const string model =
+            "level 1 name=L0 elevation=0\n" +
+            "walltype 2 name=\"Wand 200\" layers=0.328084,0.32808\n" +
+            "wall 10 type=2 level=1 from=0,0,0 to=10,0,0 height=8\n" +
+            "symbol 20 family=Raam name=R category=Windows\n" +
+            "instance 21 symbol=20 host=10 at=3,0,0 width=3.280840 height=3.937008 sill=2.952756\n" +
+            "symbol 30 family=Deur name=D category=Doors\n" +
+            "instance 31 symbol=30 host=10 at=7.5,0,0 width=2.952756 height=6.889764 sill=0.984252\n" +
+            "assembly 40 name=A1 members=10,21,31\n";
+
+        public RevitModelTests()
+        {
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "PLATEDRAW_PXML.ini"), "[MATERIALS]\r\nRaam=1\r\nDeur=DR\r\n");
+            MainApplication.applicationFolder = dir;
+        }
+
+        public void Dispose()
+        {
+            MainApplication.applicationFolder = null;
+            Directory.Delete(dir, true);
+        }
+
+        Document Open()
+        {
+            string file = Path.Combine(dir, "model.txt");
+            File.WriteAllText(file, model);
+            return new Autodesk.Revit.ApplicationServices.Application("2017").OpenDocumentFile(file);
+        }
+
+        /// <summary>Extent of the points along the wall and upwards, in mm, in the wall's frame.</summary>
+        static double[] LocalExtent(Transform tr, List<XYZ> points)
+        {
+            List<XYZ> local = points.Select(p => tr.pointWorldToLocal(p) * 304.8).ToList();
+            return new[] { local.Min(p => p.X), local.Max(p => p.X), local.Min(p => p.Y), local.Max(p => p.Y) };
+        }
+
+        [Fact]
+        public void WallSizeContourAndCutOutsComeFromTheModel()
+        {
+            Document document = Open();
+            Wall wall = (Wall)document.GetElement(new ElementId(10));
+
+            double l, w, h;
+            Transform tr = Util.getElementTransformAndSize(wall, out l, out w, out h);
+            Assert.Equal(3048.0, l, 1);
+            Assert.Equal(2438.4, w, 1);
+            Assert.Equal(200.0, h, 1);
+
+            List<List<XYZ>> cutouts = new List<List<XYZ>>();
+            List<XYZ> contour = Util.getElementContourWorldFeet(wall, 0.0, cutouts, false);
+            Assert.Equal(4, contour.Count);
+            double[] outline = LocalExtent(tr, contour);
+            Assert.Equal(3048.0, outline[1] - outline[0], 1);
+            Assert.Equal(2438.4, outline[3] - outline[2], 1);
+
+            Assert.Equal(2, cutouts.Count);
+            double[][] sizes = cutouts.Select(c => LocalExtent(tr, c)).OrderBy(e => e[2]).ToArray();
+            Assert.All(cutouts, c => Assert.Equal(4, c.Count));
+            // the door from 300 mm up, the window from 900 mm up
+            Assert.Equal(new[] { 900.0, 2100.0, 300.0 }, new[] { sizes[0][1] - sizes[0][0], sizes[0][3] - sizes[0][2], sizes[0][2] - outline[2] }.Select(v => Math.Round(v, 1)));
+            Assert.Equal(new[] { 1000.0, 1200.0, 900.0 }, new[] { sizes[1][1] - sizes[1][0], sizes[1][3] - sizes[1][2], sizes[1][2] - outline[2] }.Select(v => Math.Round(v, 1)));
+        }
+
+        [Fact]
+        public void RemovedInsertsLeaveNoCutOutAndAreBackAfterTheRollback()
+        {
+            Document document = Open();
+            Wall wall = (Wall)document.GetElement(new ElementId(10));
+            Transform tr = Util.getElementTransformAndSize(wall, out _, out _, out _);
+
+            // Raam has a number in MATERIALS and stays; Deur ("DR") has none and is taken out.
+            List<List<XYZ>> cutouts = new List<List<XYZ>>();
+            List<XYZ> contour = Util.getElementContourWorldFeet(wall, 0.0, cutouts, true);
+            Assert.Equal(4, contour.Count);
+            double[] cutout = LocalExtent(tr, Assert.Single(cutouts));
+            Assert.Equal(1000.0, cutout[1] - cutout[0], 1);
+            Assert.Equal(1200.0, cutout[3] - cutout[2], 1);
+
+            Assert.NotNull(document.GetElement(new ElementId(31)));
+            Assert.False(PlateDraw_Pxml.Transaction.IsPending());
+            Util.getElementContourWorldFeet(wall, 0.0, cutouts, false);
+            Assert.Equal(2, cutouts.Count);
+        }
+    }
+}
