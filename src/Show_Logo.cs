@@ -62,12 +62,13 @@ namespace PlateDraw_Pxml
         }
 
         /// <summary>
-        /// Hides the form and ends the message loop of its thread.
+        /// Hides the form, as Progress_Form does; its background thread stays idle. (Ending the
+        /// thread's loop with Application.ExitThread would, under Mono, end the next modal dialog
+        /// of the calling thread at once.)
         /// </summary>
         public void close()
         {
             this.Hide();
-            Application.ExitThread();
         }
 
         /// <summary>

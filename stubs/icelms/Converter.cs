@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
 using PlateDraw_Pxml;
 
@@ -17,6 +18,20 @@ namespace icelms
     public static class Converter
     {
         public static int Main(string[] args)
+        {
+            // Started through a path with backslashes, Mono takes the folder above as the
+            // program's folder: the add-in beside this program is looked up here.
+            AppDomain.CurrentDomain.AssemblyResolve += ResolveBesideProgram;
+            return Convert(args);
+        }
+
+        static Assembly ResolveBesideProgram(object sender, ResolveEventArgs e)
+        {
+            string file = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location.Replace('\\', '/')), new AssemblyName(e.Name).Name + ".dll");
+            return File.Exists(file) ? Assembly.LoadFrom(file) : null;
+        }
+
+        static int Convert(string[] args)
         {
             if (args.Length != 2 || args[0] != "/X")
             {
