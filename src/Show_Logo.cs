@@ -26,15 +26,13 @@ namespace PlateDraw_Pxml
         }
 
         /// <summary>
-        /// Creates and shows the form, then runs a message loop with no main form on the calling
-        /// thread until close ends it.
+        /// Creates the form and runs its message loop on the calling thread until close ends it.
         /// </summary>
         public static void ApplicationRunProc(object sync)
         {
             Show_Logo form = new Show_Logo();
             form.Tag = sync as ShowLogo;
-            form.Show();
-            Application.Run();
+            Application.Run(form);
         }
 
         /// <summary>
@@ -62,13 +60,12 @@ namespace PlateDraw_Pxml
         }
 
         /// <summary>
-        /// Hides the form, as Progress_Form does; its background thread stays idle. (Ending the
-        /// thread's loop with Application.ExitThread would, under Mono, end the next modal dialog
-        /// of the calling thread at once.)
+        /// Closes the form, which ends the message loop of its thread.
         /// </summary>
         public void close()
         {
-            this.Hide();
+            this.FormClosing -= this.logo_FormClosing;
+            this.Close();
         }
 
         /// <summary>
