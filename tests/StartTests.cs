@@ -44,6 +44,20 @@ namespace PlateDraw_Pxml.Tests
         }
 
         [Fact]
+        public void ExecuteFailsNamingTheCheckTheDocumentDoesNotMeet()
+        {
+            Host host = new Host();
+            host.Start(manifest);
+            string model = Path.Combine(Path.GetTempPath(), "starttests_" + System.Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(model, File.ReadAllText(Path.Combine(folder, "example-model.txt")).Replace(" sketchplane=80", ""));
+            host.Open(model);
+            File.Delete(model);
+            string message;
+            Assert.Equal(Result.Failed, host.Run("Log", out message));
+            Assert.StartsWith("checkActiveSketchPlane:", message);
+        }
+
+        [Fact]
         public void OnStartupFailsOnAnotherRevitVersion()
         {
             using (DialogCloser closer = new DialogCloser(DialogResult.OK))

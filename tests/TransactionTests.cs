@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using Autodesk.Revit.DB;
+using Xunit;
+
+namespace PlateDraw_Pxml.Tests
+{
+    /// <summary>Transaction.cs nests Revit transactions: levels end last in, first out.</summary>
+    public class TransactionTests
+    {
+        [Fact]
+        public void NestedLevelsEndInOrderAndTheOuterOneCannotSkipTheInner()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "transactiontests_" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(file, "level 1 name=L0 elevation=0\nlevel 2 name=L1 elevation=10\n");
+            Document document = new Autodesk.Revit.ApplicationServices.Application("2017").OpenDocumentFile(file);
+            File.Delete(file);
+
+            Transaction outer = new Transaction(document, "outer");
+            Assert.Equal(TransactionStatus.Started, outer.Start());
+            Transaction inner = new Transaction(document, "inner");
+            Assert.Equal(TransactionStatus.Started, inner.Start());
+            Assert.NotNull(inner.getSubTransaction());
+            document.Delete(new ElementId(2));
+
+            InvalidOperationException skipped = Assert.Throws<InvalidOperationException>(() => outer.Commit());
+            Assert.Equal("Commit() skipping nested Transaction", skipped.Message);
+
+            Assert.Equal(TransactionStatus.Committed, inner.Commit());
+            Assert.Null(outer.getSubTransaction());
+            Autodesk.Revit.DB.Transaction baseTransaction = outer.getTransaction();
+            Assert.Equal(TransactionStatus.Committed, outer.Commit());
+            Assert.Equal(TransactionStatus.Committed, baseTransaction.GetStatus());
+            Assert.Null(document.GetElement(new ElementId(2)));
+            Assert.NotNull(document.GetElement(new ElementId(1)));
+        }
+    }
+}
