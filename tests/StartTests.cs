@@ -14,11 +14,11 @@ namespace PlateDraw_Pxml.Tests
         static string folder = Path.GetDirectoryName(typeof(StartTests).Assembly.Location);
         static string manifest = Path.Combine(folder, "PlateDraw_Pxml.addin");
 
-        static Host StartHost()
+        static Host StartHost(string model = null)
         {
             Host host = new Host();
             Assert.Equal(Result.Succeeded, host.Start(manifest));
-            host.Open(Path.Combine(folder, "example-model.txt"));
+            host.Open(model ?? Path.Combine(folder, "example-model.txt"));
             return host;
         }
 
@@ -46,11 +46,9 @@ namespace PlateDraw_Pxml.Tests
         [Fact]
         public void ExecuteFailsNamingTheCheckTheDocumentDoesNotMeet()
         {
-            Host host = new Host();
-            host.Start(manifest);
             string model = Path.Combine(Path.GetTempPath(), "starttests_" + System.Guid.NewGuid().ToString("N") + ".txt");
             File.WriteAllText(model, File.ReadAllText(Path.Combine(folder, "example-model.txt")).Replace(" sketchplane=80", ""));
-            host.Open(model);
+            Host host = StartHost(model);
             File.Delete(model);
             string message;
             Assert.Equal(Result.Failed, host.Run("Log", out message));
