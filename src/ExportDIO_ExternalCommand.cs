@@ -540,6 +540,7 @@ namespace PlateDraw_Pxml
                                         v = tr.pointWorldToLocal(v).Multiply(304.8);
                                         zpMat1.data.Point.Add(new Point3d(v.X, v.Y,v.Z));
                                         zpMat1.data.nPoint += 1;
+                                        ffirst = false;
                                     }
 
                                     XYZ v2 = curve.get_EndPoint(1);

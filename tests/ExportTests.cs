@@ -83,7 +83,9 @@ namespace PlateDraw_Pxml.Tests
                 Assert.Empty(elements[0].Elements("Material"));
                 XElement rod = elements[0].Element("Rod");
                 Assert.Equal(new[] { "T", "3", "8" }, new[] { (string)rod.Attribute("Type"), (string)rod.Attribute("Level"), (string)rod.Attribute("Diameter") });
-                Assert.Equal(2, rod.Elements("Point").Count());
+                // A bent bar: the joint of its two curves is written once.
+                Assert.Equal(new[] { 3900, 100, 0, 100, 100, 0, 100, 2600, 0 },
+                    rod.Elements("Point").SelectMany(p => new[] { "X", "Y", "Z" }.Select(a => (int)Math.Round((double)p.Attribute(a)))));
                 Assert.Equal("DR", (string)elements[1].Element("Material").Attribute("Code"));
             }
             Assert.False(Directory.Exists(tmp));
