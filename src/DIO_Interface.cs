@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 
 namespace PlateDraw_Pxml
 {
@@ -33,6 +34,49 @@ namespace PlateDraw_Pxml
 		public abstract int getSize();
 
 		public virtual int getNumberOfPoints() { return 0; }
+
+		/// <summary>
+		/// Writes the points of a two-dimensional contour slot: points iPoint onward, at most 4, and
+		/// zero pairs for the rest, so that the slot keeps its size.
+		/// </summary>
+		protected static void writePoints2d(BinaryWriter writer, List<Point2d> points, int iPoint, int mPoints)
+		{
+			var pointsToWrite = Math.Min(mPoints - iPoint, 4);
+			var emptyPoints = 4 - pointsToWrite;
+			for (var i = 0; i < pointsToWrite; ++i)
+			{
+				writer.Write(points[iPoint][0]);
+				writer.Write(points[iPoint][1]);
+				iPoint++;
+			}
+			for (var i = 0; i < emptyPoints; ++i)
+			{
+				writer.Write(0.0);
+				writer.Write(0.0);
+			}
+		}
+
+		/// <summary>
+		/// Reads the points of a two-dimensional contour slot. filledPoints is the total the caller
+		/// expects; the points already held decide how many this slot still supplies. True once the
+		/// expected total is reached; the padding pairs are still consumed afterwards.
+		/// </summary>
+		protected static bool readPoints2d(BinaryReader reader, List<Point2d> points, int filledPoints)
+		{
+			var index = points.Count;
+			var readPoints = Math.Min(filledPoints - index, 4);
+			for (var i = 0; i < readPoints; ++i)
+			{
+				points.Add(new Point2d(reader.ReadDouble(), reader.ReadDouble()));
+			}
+			index += readPoints;
+			for (var i = 0; i < 4 - readPoints; ++i)
+			{
+				reader.ReadDouble();
+				reader.ReadDouble();
+			}
+			return index == filledPoints;
+		}
 	}
 
 	/// <summary>

@@ -96,20 +96,7 @@ namespace PlateDraw_Pxml
 			writer.Write(index++);
 			// Takes points iPoint onward, at most 4, and pads the rest with zero pairs to keep 69
 			// bytes.
-			var pointsToWrite = Math.Min(mPoints - iPoint, 4);
-			var emptyPoints = 4 - pointsToWrite;
-			for (var i = 0; i < pointsToWrite; ++i)
-			{
-				writer.Write(data.Point[iPoint][0]);
-				writer.Write(data.Point[iPoint][1]);
-				iPoint++;
-			}
-			for (var i = 0; i < emptyPoints; ++i)
-			{
-				writer.Write(0.0);
-				writer.Write(0.0);
-				iPoint++;
-			}
+			writePoints2d(writer, data.Point, iPoint, mPoints);
 			writer.Write((byte)data.ProgUser);
 			return index;
 		}
@@ -119,26 +106,8 @@ namespace PlateDraw_Pxml
 		/// </summary>
 		public override bool readData(BinaryReader reader, int filledPoints)
 		{
-			var index = -1;
-			var rc = true;
 			data.Index = reader.ReadInt32();
-			index = data.Point.Count;
-			// filledPoints is the total the caller expects; the points already held decide how
-			// many this record still supplies.
-			var readPoints = Math.Min( filledPoints - index, 4 );
-			for( var i = 0; i < readPoints; ++i )
-			{
-				data.Point.Add( new Point2d( reader.ReadDouble(), reader.ReadDouble() ) );
-			}
-			index += readPoints;
-			// True once the expected total is reached; the padding pairs are still consumed
-			// afterwards.
-			rc = index == filledPoints;
-			for (var i = 0; i < 4 - readPoints; ++i)
-			{
-				reader.ReadDouble();
-				reader.ReadDouble();
-			}
+			var rc = readPoints2d(reader, data.Point, filledPoints);
 			data.ProgUser = (char)reader.ReadByte();
 			return rc;
 		}

@@ -18,20 +18,7 @@ namespace PlateDraw_Pxml
 		public override int writeData(BinaryWriter writer, int index, int subIndex, int iPoint, int mPoints)
 		{
 			writer.Write(index++);
-			var pointsToWrite = Math.Min(mPoints - iPoint, 4);
-			var emptyPoints = 4 - pointsToWrite;
-			for (var i = 0; i < pointsToWrite; ++i)
-			{
-				writer.Write(data.Point[iPoint][0]);
-				writer.Write(data.Point[iPoint][1]);
-				iPoint++;
-			}
-			for (var i = 0; i < emptyPoints; ++i)
-			{
-				writer.Write(0.0);
-				writer.Write(0.0);
-				iPoint++;
-			}
+			writePoints2d(writer, data.Point, iPoint, mPoints);
 			return index;
 		}
 
@@ -40,23 +27,8 @@ namespace PlateDraw_Pxml
 		/// </summary>
 		public override bool readData(BinaryReader reader, int filledPoints)
 		{
-			var index = -1;
-			var rc = true;
 			data.Index = reader.ReadInt32();
-			index = data.Point.Count;
-			var readPoints = Math.Min(filledPoints - index, 4);
-			for (var i = 0; i < readPoints; ++i)
-			{
-				data.Point.Add(new Point2d(reader.ReadDouble(), reader.ReadDouble()));
-			}
-			index += readPoints;
-			rc = index == filledPoints;
-			for (var i = 0; i < 4 - readPoints; ++i)
-			{
-				reader.ReadDouble();
-				reader.ReadDouble();
-			}
-			return rc;
+			return readPoints2d(reader, data.Point, filledPoints);
 		}
 
 		public override int getSize()
