@@ -104,7 +104,7 @@ namespace PlateDraw_Pxml
         public int StartStress;                                 //  42        //316
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
         public byte[] PreStress;                                //  43        //320
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
         public byte[] ReinfCode;                                //  44        //328
         public int StekLeft;                                    //  45        //332
         public int StekRight;                                   //  46        //336

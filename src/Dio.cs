@@ -269,19 +269,21 @@ namespace PlateDraw_Pxml
 
         public static ZP_ElUnique readElUnique(ZP_Drawing drawing, string unique, bool addToList)
         {
-            System.IO.BinaryReader reader = new System.IO.BinaryReader(new System.IO.FileStream(Dio.getPath(drawing.po, drawing.prj, drawing.drawing) + Dio.getRealNameUnique(unique), System.IO.FileMode.Open));
-            int type;
-            ZP_ElUnique eu;
-            eu = Dio.IO<ZP_ElUnique>.getSingleDataRecord(reader, 19, out type, 0);
-            eu.drawing = drawing;
-            if (addToList) drawing.uniques.Add(eu);
-            // Only the first unique record is kept. Any later records are skipped up to type 0.
-            while (type != 0)
+            using (System.IO.BinaryReader reader = new System.IO.BinaryReader(new System.IO.FileStream(Dio.getPath(drawing.po, drawing.prj, drawing.drawing) + Dio.getRealNameUnique(unique), System.IO.FileMode.Open)))
             {
-                Dio.IO.skipDataRecords(reader, type, out type);
+                int type;
+                ZP_ElUnique eu;
+                eu = Dio.IO<ZP_ElUnique>.getSingleDataRecord(reader, 19, out type, 0);
+                eu.drawing = drawing;
+                if (addToList) drawing.uniques.Add(eu);
+                // Only the first unique record is kept. Any later records are skipped up to type 0.
+                while (type != 0)
+                {
+                    Dio.IO.skipDataRecords(reader, type, out type);
+                }
+                reader.Close();
+                return eu;
             }
-            reader.Close();
-            return eu;
         }
 
         public static void writeElUnique(ZP_Drawing drawing, ZP_ElUnique unique)
@@ -309,14 +311,18 @@ namespace PlateDraw_Pxml
                 do
                 {
                     // section.dat in the drawing folder is read sequentially: a type 14 section,
-                    // optionally followed by its type 15 contour, until type 0.
+                    // optionally followed by its type 15 contour, until the end of the file. The
+                    // record reader reports 0 at the end of each record's chain, so the type of
+                    // what follows is peeked from the file, -1 at its end.
                     ZP_Section sect = Dio.IO<ZP_Section>.getSingleDataRecord(reader, 14, out type, 0);
                     sections.Add(sect);
+                    type = reader.PeekChar();
                     if (type == 15)
                     {
                         sect.contour = Dio.IO<ZP_SectC>.getSingleDataRecord(reader, 15, out type, 99999);
+                        type = reader.PeekChar();
                     }
-                } while (type != 0);
+                } while (type > 0);
                 fs.Close();
                 reader.Close();
                 // An empty drawing-level file falls through to the project-level file below.
@@ -433,40 +439,42 @@ namespace PlateDraw_Pxml
             System.Collections.Generic.Dictionary<string, ZP_Vars> vars = new System.Collections.Generic.Dictionary<string, ZP_Vars>();
             // Vars are read from the project folder only, not the drawing folder.
             string path = Dio.getPath(drawing.po, drawing.prj, null);
-            System.IO.BinaryReader reader2 = new System.IO.BinaryReader(new System.IO.FileStream(path + "vars.idx", System.IO.FileMode.Open));
-            System.IO.BinaryReader reader = new System.IO.BinaryReader(new System.IO.FileStream(path + "vars.dat", System.IO.FileMode.Open));
-            int type = 0;
-            while (reader2.BaseStream.Position < reader2.BaseStream.Length)
+            using (System.IO.BinaryReader reader2 = new System.IO.BinaryReader(new System.IO.FileStream(path + "vars.idx", System.IO.FileMode.Open)))
+            using (System.IO.BinaryReader reader = new System.IO.BinaryReader(new System.IO.FileStream(path + "vars.dat", System.IO.FileMode.Open)))
             {
-                // Vars index entry layout: a 10-byte name, 2 padding bytes, then a 32-bit offset
-                // into vars.dat.
-                Encoding.Default.GetString(reader2.ReadBytes(10));
-                reader2.BaseStream.Position += 2;
-                uint start = reader2.ReadUInt32();
-
-                reader.BaseStream.Position = start;
-                type = 13;
-                ZP_Vars vs = null;
-                while (type != 0)
+                int type = 0;
+                while (reader2.BaseStream.Position < reader2.BaseStream.Length)
                 {
-                    if (type == 13)
+                    // Vars index entry layout: a 10-byte name, 2 padding bytes, then a 32-bit offset
+                    // into vars.dat.
+                    Encoding.Default.GetString(reader2.ReadBytes(10));
+                    reader2.BaseStream.Position += 2;
+                    uint start = reader2.ReadUInt32();
+
+                    reader.BaseStream.Position = start;
+                    type = 13;
+                    ZP_Vars vs = null;
+                    while (type != 0)
                     {
-                        vs = Dio.IO<ZP_Vars>.getSingleDataRecord(reader, 13, out type, 0);
-                        // Dictionary.Add throws on a duplicate SetName, so set names must be
-                        // unique within vars.dat.
-                        vars.Add(vs.data.SetName, vs);
-                    }
-                    else
-                    {
-                        Dio.IO.skipElRecords(reader, type, out type);
+                        if (type == 13)
+                        {
+                            vs = Dio.IO<ZP_Vars>.getSingleDataRecord(reader, 13, out type, 0);
+                            // Dictionary.Add throws on a duplicate SetName, so set names must be
+                            // unique within vars.dat.
+                            vars.Add(vs.data.SetName, vs);
+                        }
+                        else
+                        {
+                            Dio.IO.skipElRecords(reader, type, out type);
+                        }
                     }
                 }
-            }
 
-            reader2.Close();
-            reader.Close();
-            reader2.Dispose();
-            reader.Dispose();
+                reader2.Close();
+                reader.Close();
+                reader2.Dispose();
+                reader.Dispose();
+            }
 
             return vars;
         }
@@ -612,7 +620,9 @@ namespace PlateDraw_Pxml
                     for (; nMax > 0; nMax--)
                     {
                         int size1 = data.getSize();
-                        reader.BaseStream.Read((byte[])data1, 0, dataLength - dataOffset);
+                        // Only the object's own bytes are read; a larger slot's filler is skipped
+                        // below.
+                        reader.BaseStream.Read((byte[])data1, 0, Math.Min(size1, dataLength - dataOffset));
 
                         System.IO.MemoryStream stream = new System.IO.MemoryStream((byte[])data1, false);
                         System.IO.BinaryReader dumpReader = new System.IO.BinaryReader(stream);
@@ -731,13 +741,6 @@ namespace PlateDraw_Pxml
             {
                 try
                 {
-                    writer.Write(type);
-                    byte zero = 0;
-                    writer.Write(zero);
-                    UInt16 nBytes = (UInt16)data.getSize();
-                    writer.Write(nBytes);
-                    UInt32 nextBlock = 0xFFFFFFFF;
-                    writer.Write(nextBlock);
                     // One writeData call per structure of pointsPerStructure points, rounding up.
                     // For example, 10 points with 4 per structure gives 3 structures.
                     int n = nPoint / pointsPerStructure;
@@ -746,6 +749,16 @@ namespace PlateDraw_Pxml
                     int iPoint = 0;
                     for (; n > 0; n--)
                     {
+                        // Each structure is a block of its own whose header covers it alone; its
+                        // next-block field chains it to the block that follows, the last one ends
+                        // the chain.
+                        writer.Write(type);
+                        byte zero = 0;
+                        writer.Write(zero);
+                        UInt16 nBytes = (UInt16)data.getSize();
+                        writer.Write(nBytes);
+                        UInt32 nextBlock = n > 1 ? (UInt32)(writer.BaseStream.Position + 4 + nBytes) : 0xFFFFFFFF;
+                        writer.Write(nextBlock);
                         // index is never advanced here, unlike writeSingleElRecordIndex. Each
                         // structure gets the same index and only iPoint moves.
                         data.writeData(writer, index, 0, iPoint, nPoint);
@@ -1349,7 +1362,7 @@ namespace PlateDraw_Pxml
                         writer.Write(temp.ToCharArray());
                         temp = "\t\t\t\twriter.Write(data." + a.Name + "[t].Layer);\r\n";
                         writer.Write(temp.ToCharArray());
-                        temp = "\t\t\t\twriter.Write(data." + a.Name + "[t].ConSection);\r\n";
+                        temp = "\t\t\t\twriter.Write(data." + a.Name + "[t].ConSection.toFixedCharArray(10));\r\n";
                         writer.Write(temp.ToCharArray());
                         temp = "\t\t\t\twriter.Write(data." + a.Name + "[t].ConLayer);\r\n";
                         writer.Write(temp.ToCharArray());
@@ -1562,9 +1575,7 @@ namespace PlateDraw_Pxml
                         else
                         if (a.FieldType == typeof(UInt16[]))
                         {
-                            // UInt16 and UInt32 arrays are read with signed readers of the same
-                            // width. The sizes match, so alignment holds.
-                            processReadArray(a, writer, "Int16");
+                            processReadArray(a, writer, "UInt16");
                         }
                         else
                         if (a.FieldType == typeof(UInt16[,]))
@@ -1581,7 +1592,7 @@ namespace PlateDraw_Pxml
                         else
                         if (a.FieldType == typeof(UInt32[]))
                         {
-                            processReadArray(a, writer, "Int32");
+                            processReadArray(a, writer, "UInt32");
                         }
                         else
                         if (a.FieldType == typeof(Int32[,]))

@@ -114,6 +114,28 @@ namespace PlateDraw_Pxml.Tests
         }
 
         [Fact]
+        public void Sections_ReadBackWithTheirLongContours()
+        {
+            var first = new ZP_Section();
+            first.data.Section = "<3D>";
+            first.data.DrawingName = drawing.data.Drawing;
+            first.contour = new ZP_SectC();
+            for (int i = 0; i < 6; i++)
+                first.contour.data.Point.Add(new Point2d(i * 100, i % 2 * 50));
+            var second = new ZP_Section();
+            second.data.Section = "AANZICHT";
+            second.data.DrawingName = drawing.data.Drawing;
+            Dio.writeSections(drawing, new List<ZP_Section> { first, second });
+
+            List<ZP_Section> sections = Dio.readSections(drawing);
+            Assert.Equal(new[] { "<3D>", "AANZICHT" }, sections.ConvertAll(s => s.data.Section));
+            List<Point2d> points = sections[0].contour.data.Point;
+            for (int i = 0; i < 6; i++)
+                Assert.Equal(new[] { i * 100.0, i % 2 * 50.0 }, new[] { points[i].x, points[i].y });
+            Assert.Null(sections[1].contour);
+        }
+
+        [Fact]
         public void ElementFile_HoldsItsBlocksInOrderWithTheirHeaders()
         {
             var el = new ZP_El();
@@ -312,6 +334,21 @@ namespace PlateDraw_Pxml.Tests
         {
             // Common's static fields build a ZP_Girder; its data measures itself with Marshal.SizeOf
             Assert.Equal(System.Runtime.InteropServices.Marshal.SizeOf(typeof(ZP_Girder.Data)), new ZP_Girder().data.RECID);
+        }
+
+        [Fact]
+        public void VarsIO_MarshalsAtItsDocumentedOffsets()
+        {
+            // the record that Common.addVars hands to the native side, StekLeft at its documented 332
+            var vars = new ZP_Vars();
+            vars.data.ReinfCode = "D";
+            vars.data.StekLeft = 7;
+            BT_Vars_IO io = VarUtils.BT_Vars_IO_From_Var(vars);
+            int size = System.Runtime.InteropServices.Marshal.SizeOf(typeof(BT_Vars_IO));
+            IntPtr p = System.Runtime.InteropServices.Marshal.AllocHGlobal(size);
+            System.Runtime.InteropServices.Marshal.StructureToPtr(io, p, false);
+            Assert.Equal(7, System.Runtime.InteropServices.Marshal.ReadInt32(p, 332));
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(p);
         }
     }
 }
