@@ -28,9 +28,9 @@ namespace PlateDraw_Pxml
             {
                 Array.Copy(value.ToCharArray(0, charcnt), 0, rtnVal, 0, charcnt);
             }
-            int spaceCnt = len - charcnt;
-            if (spaceCnt != 0)
-                Array.Copy(spaces, 0, rtnVal, charcnt, spaceCnt);
+            // The space buffer holds 128, so longer padding is copied from it in parts.
+            for (int spaceCnt = len - charcnt; spaceCnt > 0; spaceCnt -= spaces.Length)
+                Array.Copy(spaces, 0, rtnVal, len - spaceCnt, Math.Min(spaceCnt, spaces.Length));
             return rtnVal;
         }
     }

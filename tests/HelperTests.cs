@@ -69,6 +69,13 @@ namespace PlateDraw_Pxml.Tests
             Assert.Equal(original, File.ReadAllBytes(file));
         }
 
+        [Fact]
+        public void FixedArrays_PadPastTheirSpaceBufferWithSpaces()
+        {
+            Assert.Equal("AB" + new string(' ', 198), System.Text.Encoding.ASCII.GetString(ToFixedByteArray.toFixedByteArray("AB", 200)));
+            Assert.Equal(new string(' ', 200), new string(ToFixedCharArray.toFixedCharArray(null, 200)));
+        }
+
         [Theory]
         [InlineData("ITC_ELWP_T_3", 3)]
         [InlineData("ITC_ELWP_B_12", 12)]
