@@ -894,9 +894,9 @@ namespace PlateDraw_Pxml
         /// <summary>
         /// Collects every set in the model. Storage-based sets are keyed by their storage name
         /// minus the "ITC_VAR." prefix, which is 8 characters. For example "ITC_VAR.PG.SET1" gives
-        /// the key "PG.SET1". Sets held on merkbol instances are keyed by their bare SetName.
-        /// Dictionary.Add throws on a duplicate key, so two merkbols with the same SetName, or a
-        /// SetName that equals a storage key, stop the whole read.
+        /// the key "PG.SET1". Sets held on merkbol instances are keyed by their bare SetName, which
+        /// setVarMerkbol makes "*" for each of them, so they share one entry and the last one read
+        /// is kept there.
         /// </summary>
         public static Dictionary<string, ZP_Vars> readAllVarsFromModel(Document document)
         {
@@ -933,7 +933,7 @@ namespace PlateDraw_Pxml
                 {
                     ZP_Vars var = readVarFromEntity(entity);
                     if (var != null)
-                        result.Add(var.data.SetName, var);
+                        result[var.data.SetName] = var;
                 }
             }
 
@@ -1140,9 +1140,9 @@ namespace PlateDraw_Pxml
             mat.data.Z_Dist = Util.GetProfileInteger(sec, matDef, "Z_DIST", 50);
             mat.data.ReinfWeight = Util.GetProfileDouble(sec, matDef, "REINFW", 11.0);
             s1 = Util.GetProfileString(sec, matDef, "ONTSPIEGEL", "1");
-            // Only the first character of ONTSPIEGEL is kept. The default "1" gives the character
-            // '1'.
-            mat.data.ontspiegelMode = s1.ToCharArray()[0];
+            // Only the first character of ONTSPIEGEL is kept. The default "1", and an empty value,
+            // give the character '1'.
+            mat.data.ontspiegelMode = s1.Length > 0 ? s1.ToCharArray()[0] : '1';
             mat.data.DartNr = Util.GetProfileString(sec, matDef, "DARTNR", "").ToCharArray();
             mat.data.BlockName = Util.GetProfileString(sec, matDef, "BLOCKNAME", matDef).ToCharArray();
 

@@ -475,9 +475,7 @@ namespace PlateDraw_Pxml
     {
       netdef = netdef.ToUpper();
 
-      // Unlike the other caches this key leaves out pg, so the first pg that reads a net
-      // definition decides the cached result for every pg.
-      string key = netdef;
+      string key = pg + "." + netdef;
       ZP_NetDef def;
       if (meshDefList.TryGetValue(key, out def))
       {
@@ -538,8 +536,8 @@ namespace PlateDraw_Pxml
 
       string key = pg + "." + girder;
       ZP_Girder gir;
-      // Unlike mesh and material, a successful read is returned even when the girder name comes
-      // back empty, but a cached hit with an empty name returns null.
+      // As with mesh and material, an empty girder name reads as null, on the first read and on
+      // a cached hit alike.
       if(girderList.TryGetValue(key, out gir)) 
       {
         if(gir.data.Girder.Length == 0)
@@ -563,6 +561,10 @@ namespace PlateDraw_Pxml
       if(success)
       {
         girderList[key] = gir;
+        if(gir.data.Girder.Length == 0)
+        {
+          return null;
+        }
         return gir;
       }
       girderList[key] = stubGirderProp;

@@ -38,10 +38,10 @@ namespace PlateDraw_Pxml.Tests
             Directory.Delete(dir, true);
         }
 
-        Document Open()
+        Document Open(string extra = "")
         {
             string file = Path.Combine(dir, "model.txt");
-            File.WriteAllText(file, model);
+            File.WriteAllText(file, model + extra);
             return new Autodesk.Revit.ApplicationServices.Application("2017").OpenDocumentFile(file);
         }
 
@@ -98,6 +98,20 @@ namespace PlateDraw_Pxml.Tests
             Assert.False(PlateDraw_Pxml.Transaction.IsPending());
             Util.getElementContourWorldFeet(wall, 0.0, cutouts, false);
             Assert.Equal(2, cutouts.Count);
+        }
+
+        [Fact]
+        public void SetsOnSeveralMerkbolsAreReadTogether()
+        {
+            Document document = Open("symbol 50 family=merkbol name=merkbol category=GenericModel\n" +
+                "instance 51 symbol=50 host=10 at=1,0,1\ninstance 52 symbol=50 host=10 at=5,0,1\n");
+            foreach (int id in new[] { 51, 52 })
+            {
+                var vars = new ZP_Vars();
+                VarUtils.ReadVarFromIni(vars, "V171", "Wand_200", 0);
+                VarUtils.setVarMerkbol((FamilyInstance)document.GetElement(new ElementId(id)), vars);
+            }
+            Assert.Equal("*", Assert.Single(VarUtils.readAllVarsFromModel(document)).Key);
         }
     }
 }
