@@ -332,6 +332,7 @@ namespace PlateDraw_Pxml
                         else
                         {
                             Log.writeErrorLn("Element {0} geen contour!", contour2);
+                            --ncount;
                             continue;
                         }
                         ZP_Vars _vars = new ZP_Vars();
@@ -647,6 +648,7 @@ namespace PlateDraw_Pxml
                 Stream stream =  archive.CreateEntry( Path.GetFileName(naLx),  CompressionLevel.Optimal).Open();
 
                 fs.CopyTo( stream);
+                fs.Close();
                 // Disposing the archive writes the central directory; without it the zip is
                 // unreadable. It must come before the file is copied to the user's choice.
                 archive.Dispose(); // don't forget this
