@@ -103,6 +103,7 @@ namespace PlateDraw_Pxml
                 inCommit = true;
                 result = data.baseTransaction.Commit();
                 inCommit = false;
+                data.baseTransaction.Dispose();
                 data.baseTransaction = null;
             }
             else
@@ -110,6 +111,7 @@ namespace PlateDraw_Pxml
                 inCommit = true;
                 result = data.subTransactions[data.subTransactions.Count - 1].Commit();
                 inCommit = false;
+                data.subTransactions[data.subTransactions.Count - 1].Dispose();
                 data.subTransactions.RemoveAt(data.subTransactions.Count - 1);
             }
             stackIndex = -1;
@@ -137,6 +139,7 @@ namespace PlateDraw_Pxml
                 inRollback = true;
                 result = data.baseTransaction.RollBack();
                 inRollback = false;
+                data.baseTransaction.Dispose();
                 data.baseTransaction = null;
             }
             else
@@ -144,6 +147,7 @@ namespace PlateDraw_Pxml
                 inRollback = true;
                 result = data.subTransactions[data.subTransactions.Count - 1].RollBack();
                 inRollback = false;
+                data.subTransactions[data.subTransactions.Count - 1].Dispose();
                 data.subTransactions.RemoveAt(data.subTransactions.Count - 1);
             }
             stackIndex = -1;
@@ -152,7 +156,7 @@ namespace PlateDraw_Pxml
 
         /// <summary>
         /// Disposing a started instance rolls back its level. Cleanup then sees stackIndex -1 after
-        /// RollBack and only clears the document.
+        /// RollBack and only clears the document, once no base transaction is open.
         /// </summary>
         public void Dispose()
         {
@@ -169,7 +173,10 @@ namespace PlateDraw_Pxml
             {
                 return;
             }
-            data.document = null;
+            if (data.baseTransaction == null)
+            {
+                data.document = null;
+            }
             if (stackIndex == -1)
             {
                 return;

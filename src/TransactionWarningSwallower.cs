@@ -24,12 +24,11 @@ namespace PlateDraw_Pxml
 
         public FailureProcessingResult PreprocessFailures(FailuresAccessor failuresAccessor)
         {
-            // During a rollback, warnings are deleted when either the commit flag or the
-            // rollback-errors flag is set. The eatRollbackWarnings flag is not read here.
+            // During a rollback, warnings are deleted when the rollback-warnings flag is set.
             if (Transaction.IsProcessingRollback())
             {
                 int count = failuresAccessor.GetFailureMessages().Count;
-                if (eatCommitWarnings || eatRollbackErrorsWarnings)
+                if (eatRollbackWarnings)
                 {
                     failuresAccessor.DeleteAllWarnings();
                 }

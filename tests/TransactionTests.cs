@@ -34,5 +34,23 @@ namespace PlateDraw_Pxml.Tests
             Assert.Null(document.GetElement(new ElementId(2)));
             Assert.NotNull(document.GetElement(new ElementId(1)));
         }
+
+        [Fact]
+        public void DisposingAStartedNestedLevelLeavesTheNextNestedStartWorking()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "transactiontests_" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(file, "level 1 name=L0 elevation=0\n");
+            Document document = new Autodesk.Revit.ApplicationServices.Application("2017").OpenDocumentFile(file);
+            File.Delete(file);
+
+            Transaction outer = new Transaction(document, "outer");
+            outer.Start();
+            using (Transaction inner = new Transaction(document, "inner"))
+                inner.Start();
+            Transaction next = new Transaction(document, "next");
+            Assert.Equal(TransactionStatus.Started, next.Start());
+            Assert.Equal(TransactionStatus.Committed, next.Commit());
+            Assert.Equal(TransactionStatus.Committed, outer.Commit());
+        }
     }
 }
