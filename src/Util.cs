@@ -19,12 +19,10 @@ namespace PlateDraw_Pxml
             int i;
             for (i = 0; i < contouren.Count; i++)
             {
-                // Only the first contour whose host appears in update is recomputed, because the
-                // loop stops there; later matches are neither recomputed nor cleared.
+                // Every contour whose host appears in update is recomputed.
                 if (update.Contains(contouren[i].host.Id))
                 {
                     contouren[i].contourFeet = getElementContourWorldFeet(contouren[i].host, 20, null, false);
-                    break;
                 }
                 else if (remove.Contains(contouren[i].host.Id))
                 {
@@ -54,45 +52,44 @@ namespace PlateDraw_Pxml
                             {
                                 if (familyName.startsWithI("merkbol") && f.Host.Id == ho.Id) merkbol = f;
                                 if (familyName.startsWithI("sectdir") && f.Host.Id == ho.Id) sectdir = f;
-
-                                // This check sits inside the inner loop, so once a marker has been
-                                // found, every later instance in add creates another contour for
-                                // the same host.
-                                if (merkbol != null || sectdir != null)
-                                {
-                                    FILTER_CONTOUR f1 = new FILTER_CONTOUR();
-
-                                    f1.merkBol = merkbol;
-                                    f1.sectDir = sectdir;
-                                    if (merkbol != null)
-                                    {
-                                        // When both families are present, merkbol sets the
-                                        // transform and normal; sectdir is used only as a
-                                        // fallback.
-                                        f1.bottomFaceTransformLW = f1.merkBol.GetTransform();
-                                        f1.bottomFaceTransformWL = f1.bottomFaceTransformLW.Inverse;
-                                        f1.normal = f1.bottomFaceTransformLW.BasisZ;
-                                    }
-                                    else if (f1.sectDir != null)
-                                    {
-                                        f1.bottomFaceTransformLW = f1.sectDir.GetTransform();
-                                        f1.bottomFaceTransformWL = f1.bottomFaceTransformLW.Inverse;
-                                        f1.normal = f1.bottomFaceTransformLW.BasisZ;
-                                    }
-
-                                    f1.host = ho;
-                                    f1.local = false;
-
-                                    f1.materials = new List<FamilyInstance>();
-                                    f1.girders = new List<FamilyInstance>();
-                                    f1.macbase = new List<FamilyInstance>();
-
-                                    f1.contourFeet = getElementContourWorldFeet(f1.host, 20, null, false);
-
-                                    contouren.Add(f1);
-                                }
                             }
                         }
+                    }
+
+                    // The contour is made once all added instances have been looked at, so each new
+                    // host gets one contour, with both its merkbol and its sectdir.
+                    if (merkbol != null || sectdir != null)
+                    {
+                        FILTER_CONTOUR f1 = new FILTER_CONTOUR();
+
+                        f1.merkBol = merkbol;
+                        f1.sectDir = sectdir;
+                        if (merkbol != null)
+                        {
+                            // When both families are present, merkbol sets the
+                            // transform and normal; sectdir is used only as a
+                            // fallback.
+                            f1.bottomFaceTransformLW = f1.merkBol.GetTransform();
+                            f1.bottomFaceTransformWL = f1.bottomFaceTransformLW.Inverse;
+                            f1.normal = f1.bottomFaceTransformLW.BasisZ;
+                        }
+                        else if (f1.sectDir != null)
+                        {
+                            f1.bottomFaceTransformLW = f1.sectDir.GetTransform();
+                            f1.bottomFaceTransformWL = f1.bottomFaceTransformLW.Inverse;
+                            f1.normal = f1.bottomFaceTransformLW.BasisZ;
+                        }
+
+                        f1.host = ho;
+                        f1.local = false;
+
+                        f1.materials = new List<FamilyInstance>();
+                        f1.girders = new List<FamilyInstance>();
+                        f1.macbase = new List<FamilyInstance>();
+
+                        f1.contourFeet = getElementContourWorldFeet(f1.host, 20, null, false);
+
+                        contouren.Add(f1);
                     }
                 }
             }
@@ -146,9 +143,8 @@ namespace PlateDraw_Pxml
                                 }
                             }
 
-                            // The membership logic runs only when the active contour did not claim
-                            // the instance, so an instance that falls in the active contour is
-                            // never added there.
+                            // Other contours are searched only when the active contour did not claim
+                            // the instance; either way it then joins the contour that claimed it.
                             if (intc == null)
                             {
                                 foreach (FILTER_CONTOUR fc in contouren)
@@ -165,97 +161,106 @@ namespace PlateDraw_Pxml
                                         }
                                     }
                                 }
+                            }
 
-                                bool addIt = false;
+                            bool addIt = false;
 
-                                if (i == 0)
-                                {
-                                    bool alreadyIn = false;
-                                    if (intc != null)
-                                    {
-                                        switch (mt)
-                                        {
-                                            case MatType.Material_Fixed:
-                                            case MatType.Material_Rescale:
-                                                if (intc.materials.Contains(f)) alreadyIn = true;
-                                                break;
-                                            case MatType.Girder:
-                                                if (intc.girders.Contains(f)) alreadyIn = true;
-                                                break;
-                                            case MatType.Macbase:
-                                                if (intc.macbase.Contains(f)) alreadyIn = true;
-                                                break;
-                                        }
-                                    }
-                                    if (!alreadyIn)
-                                    {
-
-                                        // Removing the instance from every other contour moves it,
-                                        // so each instance stays in at most one contour's list.
-                                        foreach (FILTER_CONTOUR fc in contouren)
-                                        {
-                                            if (fc != intc)
-                                            {
-                                                switch (mt)
-                                                {
-                                                    case MatType.Material_Fixed:
-                                                    case MatType.Material_Rescale:
-                                                        if (fc.materials.Contains(f))
-                                                        {
-                                                            fc.materials.Remove(f);
-                                                        }
-                                                        break;
-                                                    case MatType.Girder:
-                                                        if (fc.girders.Contains(f))
-                                                        {
-                                                            fc.girders.Remove(f);
-                                                        }
-                                                        break;
-                                                    case MatType.Macbase:
-                                                        if (fc.macbase.Contains(f))
-                                                        {
-                                                            fc.macbase.Remove(f);
-                                                        }
-                                                        break;
-                                                }
-                                            }
-                                        }
-                                        addIt = true;
-                                    }
-                                }
-
-                                if (i == 1)
-                                {
-                                    // Added instances are appended without a duplicate check,
-                                    // because they are new to every list.
-                                    addIt = true;
-                                }
-                                if (addIt && intc != null)
+                            if (i == 0)
+                            {
+                                bool alreadyIn = false;
+                                if (intc != null)
                                 {
                                     switch (mt)
                                     {
                                         case MatType.Material_Fixed:
                                         case MatType.Material_Rescale:
-                                            intc.materials.Add(f);
+                                            if (intc.materials.Contains(f)) alreadyIn = true;
                                             break;
                                         case MatType.Girder:
-                                            intc.girders.Add(f);
+                                            if (intc.girders.Contains(f)) alreadyIn = true;
                                             break;
                                         case MatType.Macbase:
-                                            intc.macbase.Add(f);
+                                            if (intc.macbase.Contains(f)) alreadyIn = true;
                                             break;
                                     }
+                                }
+                                if (!alreadyIn)
+                                {
+
+                                    // Removing the instance from every other contour moves it,
+                                    // so each instance stays in at most one contour's list.
+                                    foreach (FILTER_CONTOUR fc in contouren)
+                                    {
+                                        if (fc != intc)
+                                        {
+                                            switch (mt)
+                                            {
+                                                case MatType.Material_Fixed:
+                                                case MatType.Material_Rescale:
+                                                    if (fc.materials.Contains(f))
+                                                    {
+                                                        fc.materials.Remove(f);
+                                                    }
+                                                    break;
+                                                case MatType.Girder:
+                                                    if (fc.girders.Contains(f))
+                                                    {
+                                                        fc.girders.Remove(f);
+                                                    }
+                                                    break;
+                                                case MatType.Macbase:
+                                                    if (fc.macbase.Contains(f))
+                                                    {
+                                                        fc.macbase.Remove(f);
+                                                    }
+                                                    break;
+                                            }
+                                        }
+                                    }
+                                    addIt = true;
+                                }
+                            }
+
+                            if (i == 1)
+                            {
+                                // Added instances are appended without a duplicate check,
+                                // because they are new to every list.
+                                addIt = true;
+                            }
+                            if (addIt && intc != null)
+                            {
+                                switch (mt)
+                                {
+                                    case MatType.Material_Fixed:
+                                    case MatType.Material_Rescale:
+                                        intc.materials.Add(f);
+                                        break;
+                                    case MatType.Girder:
+                                        intc.girders.Add(f);
+                                        break;
+                                    case MatType.Macbase:
+                                        intc.macbase.Add(f);
+                                        break;
                                 }
                             }
                         }
                     }
                 }
             }
-            // Instances that are already deleted may no longer resolve to a FamilyInstance here;
-            // any that don't are skipped.
+            // Instances that are already deleted no longer resolve to a FamilyInstance here, so
+            // for those every instance that is no longer valid is dropped from the lists.
             foreach (ElementId id in remove)
             {
                 FamilyInstance f = document.GetElement(id) as FamilyInstance;
+                if (f == null)
+                {
+                    foreach (FILTER_CONTOUR fc in contouren)
+                    {
+                        fc.materials.RemoveAll(x => !x.IsValidObject);
+                        fc.girders.RemoveAll(x => !x.IsValidObject);
+                        fc.macbase.RemoveAll(x => !x.IsValidObject);
+                    }
+                }
                 if (f != null)
                 {
 
@@ -336,8 +341,7 @@ namespace PlateDraw_Pxml
 
                 foreach (FamilyInstance f in fiList)
                 {
-                    // Unlike the sectdir test, this one has no null check on Host before using it.
-                    if (f.Name.startsWithI("merkbol") && (f.Host.Id == o.Id)) fMerkBol = fc.merkBol = f;
+                    if (f.Name.startsWithI("merkbol") && f.Host != null && (f.Host.Id == o.Id)) fMerkBol = fc.merkBol = f;
                     if (f.Name.startsWithI("sectdir") && f.Host != null && (f.Host.Id == o.Id)) fSectDir = fc.sectDir = f;
                 }
 
@@ -483,7 +487,8 @@ namespace PlateDraw_Pxml
             ReferenceIntersector referenceIntersector = new ReferenceIntersector(hostObject.Id, target, view3D);
             ReferenceWithContext refContext = referenceIntersector.FindNearest(pos, searchDirection);
 
-            // FindNearest can find nothing, and refContext is dereferenced here without a check.
+            // FindNearest can find nothing, and then there is no reference.
+            if (refContext == null) return null;
             Reference reference = refContext.GetReference();
             return reference;
         }
@@ -491,6 +496,7 @@ namespace PlateDraw_Pxml
         public static Face findClosestHostObjectFace(HostObject hostObject, XYZ pos, XYZ searchDirection)
         {
             Reference reference = Util.findClosestReferenceOnHost(hostObject, pos, searchDirection, FindReferenceTarget.Face);
+            if (reference == null) return null;
 
             return hostObject.GetGeometryObjectFromReference(reference) as Face;
         }
@@ -562,12 +568,14 @@ namespace PlateDraw_Pxml
                 FindReferenceTarget.Face, v3d);
             ReferenceWithContext directShapeReferenceContext = directShapeRefintersector.FindNearest(p1,
                 doc.ActiveView.ViewDirection);
+            if (directShapeReferenceContext == null) return null;
 
             Reference directShapeReference = directShapeReferenceContext.GetReference();
 
             HostObject hostObject = doc.GetElement(directShapeReference) as HostObject;
-            // Returns the merkbol hosted by the first host face hit, or null if the host has none.
-            return merkbollen.Find((i) => (i.Name.startsWithI("merkbol") && (i.Host.Id == hostObject.Id)));
+            // Returns the merkbol hosted by the first host face hit, or null if nothing is hit or
+            // the host has none.
+            return merkbollen.Find((i) => (i.Name.startsWithI("merkbol") && i.Host != null && (i.Host.Id == hostObject.Id)));
         }
 
         public Util(UIApplication application, Autodesk.Revit.DB.View view)
@@ -714,10 +722,6 @@ namespace PlateDraw_Pxml
                 }
             }
 
-            // This assignment overrides every flag set by the three loops above, so the result
-            // depends only on whether any element was modified at all, not on the category checks.
-            gridUpdate = (e.GetModifiedElementIds() != null && e.GetModifiedElementIds().Count != 0);
-
         }
 
         public static bool showWorkplaneInActiveView(Document document)
@@ -727,10 +731,16 @@ namespace PlateDraw_Pxml
             Transaction ta = new Transaction(document);
             // The handler is attached only around this transaction, so gridUpdate reflects just
             // the changes made by toggling the work plane.
-            ta.Start(true, true, true);
-            document.ActiveView.ShowActiveWorkPlane();
-            ta.Commit();
-            document.Application.DocumentChanged -= new EventHandler<Autodesk.Revit.DB.Events.DocumentChangedEventArgs>(Application_DocumentChanged_grid);
+            try
+            {
+                ta.Start(true, true, true);
+                document.ActiveView.ShowActiveWorkPlane();
+                ta.Commit();
+            }
+            finally
+            {
+                document.Application.DocumentChanged -= new EventHandler<Autodesk.Revit.DB.Events.DocumentChangedEventArgs>(Application_DocumentChanged_grid);
+            }
 
             // The result is the inverse of the change flag, while hideWorkplaneInActiveView
             // returns the flag itself.
@@ -741,10 +751,16 @@ namespace PlateDraw_Pxml
             gridUpdate = false;
             document.Application.DocumentChanged += new EventHandler<Autodesk.Revit.DB.Events.DocumentChangedEventArgs>(Application_DocumentChanged_grid);
             Transaction ta = new Transaction(document);
-            ta.Start(true, true, true);
-            document.ActiveView.HideActiveWorkPlane();
-            ta.Commit();
-            document.Application.DocumentChanged -= new EventHandler<Autodesk.Revit.DB.Events.DocumentChangedEventArgs>(Application_DocumentChanged_grid);
+            try
+            {
+                ta.Start(true, true, true);
+                document.ActiveView.HideActiveWorkPlane();
+                ta.Commit();
+            }
+            finally
+            {
+                document.Application.DocumentChanged -= new EventHandler<Autodesk.Revit.DB.Events.DocumentChangedEventArgs>(Application_DocumentChanged_grid);
+            }
 
             return gridUpdate;
         }

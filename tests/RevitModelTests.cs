@@ -38,10 +38,24 @@ namespace PlateDraw_Pxml.Tests
             Directory.Delete(dir, true);
         }
 
-        Document Open()
+        // Three walls, a merkbol on the first and one without a host, a macbase on the first.
+        const string contourModel =
+            "level 1 name=L0 elevation=0\n" +
+            "walltype 2 name=\"Wand 200\" layers=0.328084,0.32808\n" +
+            "wall 10 type=2 level=1 from=0,0,0 to=10,0,0 height=8\n" +
+            "wall 11 type=2 level=1 from=0,5,0 to=10,5,0 height=8\n" +
+            "wall 12 type=2 level=1 from=0,10,0 to=10,10,0 height=8\n" +
+            "symbol 20 family=merkbol name=merkbol\n" +
+            "instance 21 symbol=20 host=10 at=1,0,1\n" +
+            "instance 22 symbol=20 at=1,20,1\n" +
+            "symbol 30 family=macbase name=macbase\n" +
+            "instance 31 symbol=30 host=10 at=2,0,4\n" +
+            "view 50 name=V level=1 active=true\n";
+
+        Document Open(string text = model)
         {
             string file = Path.Combine(dir, "model.txt");
-            File.WriteAllText(file, model);
+            File.WriteAllText(file, text);
             return new Autodesk.Revit.ApplicationServices.Application("2017").OpenDocumentFile(file);
         }
 
@@ -98,6 +112,60 @@ namespace PlateDraw_Pxml.Tests
             Assert.False(PlateDraw_Pxml.Transaction.IsPending());
             Util.getElementContourWorldFeet(wall, 0.0, cutouts, false);
             Assert.Equal(2, cutouts.Count);
+        }
+
+        static List<ElementId> Ids(params int[] ids)
+        {
+            return ids.Select(i => new ElementId(i)).ToList();
+        }
+
+        static Util.FILTER_CONTOUR Contour(Document document, int host)
+        {
+            return new Util.FILTER_CONTOUR { host = (HostObject)document.GetElement(new ElementId(host)), contourFeet = new List<XYZ>(),
+                macbase = new List<FamilyInstance>(), materials = new List<FamilyInstance>(), girders = new List<FamilyInstance>() };
+        }
+
+        [Fact]
+        public void ANewHostGetsOneContourAndAnUnhostedMerkbolIsPassedOver()
+        {
+            Document document = Open(contourModel);
+            Element merkbol = document.GetElement(new ElementId(21));
+            List<Util.FILTER_CONTOUR> contouren = new List<Util.FILTER_CONTOUR>();
+            Util.modifyContouren(document, new Util.FILTER_CONTOUR(), contouren, Ids(10, 21, 31), Ids(), Ids());
+            Assert.Same(merkbol, Assert.Single(contouren).merkBol);
+
+            List<HostObject> walls = new List<HostObject> { contouren[0].host, (HostObject)document.GetElement(new ElementId(11)) };
+            List<Util.FILTER_CONTOUR> built = Util.filterContouren(document, walls, false, true, true, true);
+            Assert.Equal(new[] { merkbol, null }, built.Select(c => c.merkBol));
+        }
+
+        [Fact]
+        public void ContoursFollowUpdatedHostsInsertsInTheActiveContourAndDeletedInserts()
+        {
+            Document document = Open(contourModel);
+            Util.FILTER_CONTOUR active = Contour(document, 10), second = Contour(document, 11), third = Contour(document, 12);
+            active.merkBol = (FamilyInstance)document.GetElement(new ElementId(21));
+            active.contourFeet = new List<XYZ> { new XYZ(0, 0, 0), new XYZ(10, 0, 0), new XYZ(10, 0, 8), new XYZ(0, 0, 8) };
+            active.normal = XYZ.BasisY;
+            List<Util.FILTER_CONTOUR> contouren = new List<Util.FILTER_CONTOUR> { second, third, active };
+
+            Util.modifyContouren(document, active, contouren, Ids(), Ids(), Ids(11, 12, 31));
+            Assert.NotEmpty(third.contourFeet);
+            Assert.Same(document.GetElement(new ElementId(31)), Assert.Single(active.macbase));
+
+            document.Delete(new ElementId(31));
+            Util.modifyContouren(document, active, contouren, Ids(), Ids(31), Ids());
+            Assert.Empty(active.macbase);
+        }
+
+        [Fact]
+        public void ARayThatHitsNoFaceGivesNoReferenceAndNoMerkbol()
+        {
+            Document document = Open(contourModel);
+            View3D.CreatePerspective(document, ElementId.InvalidElementId);
+            HostObject wall = (HostObject)document.GetElement(new ElementId(10));
+            Assert.Null(Util.findClosestReferenceOnHost(wall, new XYZ(5, -3, 4), XYZ.BasisY, FindReferenceTarget.Face));
+            Assert.Null(Util.merkbolFromPointInActiveView(document, new XYZ(5, -3, 4)));
         }
     }
 }

@@ -36,6 +36,8 @@ namespace Autodesk.Revit.DB
 
         public ElementId Id { get; internal set; }
         public Document Document { get; internal set; }
+        /// <summary>False once the element is deleted (true again when the deletion is rolled back).</summary>
+        public bool IsValidObject { get { return Document.GetElement(Id) == this; } }
         public virtual string Name { get { return name; } set { name = value; } }
         public virtual Category Category { get { return null; } }
         public ElementId LevelId { get; internal set; } = ElementId.InvalidElementId;
