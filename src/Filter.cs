@@ -178,9 +178,9 @@ namespace PlateDraw_Pxml
                         {
                             return result;
                         }
-                        // Any non-Number parameter type is treated as a length in millimetres. For
-                        // example, 304.8 becomes 1.0 ft.
-                        if (parameter.Definition.ParameterType != ParameterType.Number)
+                        // A length is given in millimetres, for example 304.8 becomes 1.0 ft; every
+                        // other type is compared in Revit's internal units.
+                        if (parameter.Definition.ParameterType == ParameterType.Length)
                         {
                             value /= 304.8;
                         }
@@ -294,6 +294,9 @@ namespace PlateDraw_Pxml
                     }
                     list.Add(elementIdIterator.Current);
                 }
+                // Revit rejects a collector built from an empty id list, so no matches give a
+                // collector of T that passes nothing.
+                if (list.Count == 0) return new Result<T>(new FilteredElementCollector(document).OfClass(typeof(T)).WherePasses(new ElementClassFilter(typeof(T), true)));
                 // OfClass is applied again because a collector built from an id list is not
                 // limited to T.
                 return new Result<T>(new FilteredElementCollector(document, list).OfClass(typeof(T)));

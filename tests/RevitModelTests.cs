@@ -167,5 +167,12 @@ namespace PlateDraw_Pxml.Tests
             Assert.Null(Util.findClosestReferenceOnHost(wall, new XYZ(5, -3, 4), XYZ.BasisY, FindReferenceTarget.Face));
             Assert.Null(Util.merkbolFromPointInActiveView(document, new XYZ(5, -3, 4)));
         }
+
+        [Fact]
+        public void CloneOfAResultWithoutMatchesIsEmpty()
+        {
+            Document document = Open();
+            Assert.True(Filter.classType<View3D>(document).clone(document).isEmpty());
+        }
     }
 }
