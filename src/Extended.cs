@@ -10,9 +10,11 @@ namespace PlateDraw_Pxml
 {
     static class Extended
     {
-        public static void set(this XYZ xyz, double[] point)
+        /// <summary>
+        /// An XYZ cannot be changed, so the point made from the two or three values is returned.
+        /// </summary>
+        public static XYZ set(this XYZ xyz, double[] point)
         {
-            Util.showMessage("Testen");
             if (point.Length == 2)
             {
                 xyz = new XYZ(point[0],point[1], 0);
@@ -21,6 +23,7 @@ namespace PlateDraw_Pxml
             {
                 xyz = new XYZ(point[0], point[1], point[2]);
             }
+            return xyz;
         }
         public static double lengthSquare(this XYZ xyz)
         {
@@ -29,14 +32,14 @@ namespace PlateDraw_Pxml
 
         public static bool sameDirection(this XYZ xyz, XYZ secondVector, double eps = 0.00001)
         {
-            // Compares the dot product with the squared length of secondVector, so the tolerance
-            // is eps squared.
-            return Math.Abs(xyz.X * secondVector.X + xyz.Y * secondVector.Y + xyz.Z * secondVector.Z - (secondVector.X * secondVector.X + secondVector.Y * secondVector.Y + secondVector.Z * secondVector.Z)) < eps * eps;
+            // Compares the cosine of the angle between the two vectors with 1, so their lengths do
+            // not count.
+            return Math.Abs(xyz.Normalize().DotProduct(secondVector.Normalize()) - 1) < eps;
         }
 
-        public static void polar2d(this XYZ xyz, XYZ origin, double angleRad, double len)
+        public static XYZ polar2d(this XYZ xyz, XYZ origin, double angleRad, double len)
         {
-            xyz = new XYZ(origin.X + Math.Cos(angleRad) * len, origin.Y + Math.Sin(angleRad) * len, 0);
+            return new XYZ(origin.X + Math.Cos(angleRad) * len, origin.Y + Math.Sin(angleRad) * len, 0);
         }
 
         /// <summary>

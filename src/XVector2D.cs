@@ -233,6 +233,7 @@ namespace PlateDraw_Pxml
         }
         /// <summary>
         /// Acos of the unit dot product gives 0 to pi with no sign; a zero-length input gives NaN.
+        /// The dot product is kept within -1 to 1, which rounding can pass for parallel segments.
         /// </summary>
         public double getAngleRad(XVector2D vec)
         {
@@ -240,7 +241,7 @@ namespace PlateDraw_Pxml
             XVector2D v = vec;
             u.normalize();
             v.normalize();
-            return Math.Acos(u.dot(v));
+            return Math.Acos(Math.Max(-1, Math.Min(1, u.dot(v))));
         }
         /// <summary>
         /// Angle is absolute, not added to the current direction; only p2 moves and length is kept.
@@ -296,8 +297,7 @@ namespace PlateDraw_Pxml
         }
         /// <summary>
         /// The half the hit falls in decides which end moves: before the middle p1 is cut,
-        /// otherwise p2. A hit outside 0..1 on this segment leaves p2 moved when below 0 is false,
-        /// so offsets above 1 are left untouched.
+        /// otherwise p2. A hit outside 0..1 on this segment leaves it untouched.
         /// </summary>
         public bool trim(XVector2D Vector, bool SegmentOnly = true)
         {
@@ -309,7 +309,7 @@ namespace PlateDraw_Pxml
                     if (VectorOffset < 0 || VectorOffset > 1) return false;
                 }
                 if ((TrimOffset >= 0) && (TrimOffset < 0.5)) p1 = getPoint(TrimOffset);
-                else if (TrimOffset <= 1) p2 = getPoint(TrimOffset);
+                else if ((TrimOffset >= 0) && (TrimOffset <= 1)) p2 = getPoint(TrimOffset);
             }
             return true;
         }

@@ -354,9 +354,9 @@ namespace PlateDraw_Pxml
             double d;
             d = This.dot(vector);
             if (Math.Abs(d) < 0.0000000000000001) return;
-            // When vector runs along this segment nothing perpendicular is left, so a horizontal
-            // normal of the same length is built in the XY plane at p1's height.
-            if (Math.Abs(d - getLength()) < 0.00000001)
+            // When vector runs along this segment, either way, nothing perpendicular is left, so a
+            // horizontal normal of the same length is built in the XY plane at p1's height.
+            if (Math.Abs(Math.Abs(d) - vector.getLength()) < 0.00000001)
             {
                 // Wektory paralelne
                 XVector2D temp = new XVector2D(p1.X, p1.Y, p2.X, p2.Y);
@@ -484,7 +484,8 @@ namespace PlateDraw_Pxml
             XVector3D v = vec;
             u.normalize();
             v.normalize();
-            return Math.Acos(u.dot(v));
+            // Rounding can take the dot product of parallel segments just past -1 or 1.
+            return Math.Acos(Math.Max(-1, Math.Min(1, u.dot(v))));
         }
 
         /// <summary>
@@ -577,7 +578,7 @@ namespace PlateDraw_Pxml
             double n2x = (vec.p2.X - vec.p1.X) / len2;
             double n2y = (vec.p2.Y - vec.p1.Y) / len2;
             t = n1x * n2x + n1y * n2y;
-            t = Math.Acos(t);
+            t = Math.Acos(Math.Max(-1, Math.Min(1, t)));
             t = Math.PI - t;
             return t;
         }

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using Autodesk.Revit.DB;
 using PlateDraw_Pxml;
 using Xunit;
 
@@ -78,6 +80,46 @@ namespace PlateDraw_Pxml.Tests
         {
             int positionOfSeparator = barTypeName.IndexOf('_', 9);
             Assert.Equal(level, barTypeName.ToInt32(positionOfSeparator + 1));
+        }
+
+        [Fact]
+        public void Extended_SetAndPolar2dGiveTheirPointAndSameDirectionLooksAtDirectionsOnly()
+        {
+            XYZ point = XYZ.Zero.set(new double[] { 1, 2 });
+            Assert.Equal(new[] { 1.0, 2.0, 0.0 }, new[] { point.X, point.Y, point.Z });
+            point = point.polar2d(point, Math.PI / 2, 3);
+            Assert.Equal(new[] { 1.0, 5.0 }, new[] { point.X, point.Y }.Select(v => Math.Round(v, 9)));
+
+            Assert.True(new XYZ(2, 0, 0).sameDirection(XYZ.BasisX));
+            Assert.False(new XYZ(1, 1, 0).sameDirection(XYZ.BasisX));
+        }
+
+        [Fact]
+        public void XVector2D_AngleOfASegmentWithItselfIsZeroAndTrimLeavesAHitBeforeP1Alone()
+        {
+            XVector2D steep = new XVector2D(0, 0, 1, 21);
+            Assert.Equal(0.0, steep.getAngleRad(steep));
+
+            XVector2D segment = new XVector2D(0, 0, 10, 0);
+            Assert.True(segment.trim(new XVector2D(-2, -1, -2, 1)));
+            Assert.Equal(new[] { 0.0, 10.0 }, new[] { segment.p1.X, segment.p2.X });
+        }
+
+        [Fact]
+        public void XVector3D_AngleOfASegmentWithItselfIsZeroAndTheOrthogonalPartOfAParallelVectorKeepsItsLength()
+        {
+            XVector3D diagonal = new XVector3D(0, 0, 0, 1, 1, 1);
+            Assert.Equal(0.0, diagonal.GetPlaneAngleRad(diagonal));
+            Assert.Equal(Math.PI, diagonal.getInnerAngle(diagonal));
+            Assert.Equal(Math.PI, new XVector3D(0, 0, 0, 1, 5, 0).getInnerAngle(new XVector2D(0, 0, 1, 5)));
+
+            XVector3D axis = new XVector3D(0, 0, 0, 1, 0, 0);
+            XVector3D along = new XVector3D(0, 0, 0, 2, 0, 0);
+            axis.makeVectorOrthoToCurrent(ref along);
+            Assert.Equal(2.0, along.getLength(), 9);
+            Assert.Equal(0.0, axis.dot(along), 9);
+            axis.makeVectorOrthoToCurrent(ref diagonal);
+            Assert.Equal(new[] { 0.0, 1.0, 1.0 }, new[] { diagonal.p2.X, diagonal.p2.Y, diagonal.p2.Z }.Select(v => Math.Round(v, 9)));
         }
     }
 }
