@@ -62,13 +62,13 @@ namespace PlateDraw_Pxml {
             public static void  setData(Element element, string data) {
                 Schema schema = getSchema();
                 Entity entity = element.GetEntity(schema);
-                // A new entity is attached before the value is set. The value itself is written on
-                // a local copy of the entity and is not reattached after Set.
+                // GetEntity hands out a copy, so the value reaches the element only through the
+                // SetEntity after Set; a new entity is made when the element has none yet.
                 if (entity == null || !entity.IsValid()) {
                     entity = new Entity(schema);
-                    element.SetEntity(entity);
                 }
                 entity.Set<string>("DATA", data);
+                element.SetEntity(entity);
             }
 
             public static string getData(Element element) {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace PlateDraw_Pxml.Tests
 {
-    /// <summary>The wall export's geometry helpers on a model read by the Revit stand-in.</summary>
+    /// <summary>The model helpers (geometry, entity data, families) on a model read by the Revit stand-in.</summary>
     public class RevitModelTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "revitmodeltests_" + Guid.NewGuid().ToString("N"));
@@ -38,10 +38,10 @@ namespace PlateDraw_Pxml.Tests
             Directory.Delete(dir, true);
         }
 
-        Document Open()
+        Document Open(string text = model)
         {
             string file = Path.Combine(dir, "model.txt");
-            File.WriteAllText(file, model);
+            File.WriteAllText(file, text);
             return new Autodesk.Revit.ApplicationServices.Application("2017").OpenDocumentFile(file);
         }
 
@@ -98,6 +98,14 @@ namespace PlateDraw_Pxml.Tests
             Assert.False(PlateDraw_Pxml.Transaction.IsPending());
             Util.getElementContourWorldFeet(wall, 0.0, cutouts, false);
             Assert.Equal(2, cutouts.Count);
+        }
+
+        [Fact]
+        public void EntityDataKeepsTheStringSetOnAnElement()
+        {
+            Element wall = Open().GetElement(new ElementId(10));
+            Util.EntityData.setData(wall, "A1");
+            Assert.Equal("A1", Util.EntityData.getData(wall));
         }
     }
 }

@@ -73,7 +73,8 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         }
     }
 
-    /// <summary>The values one element keeps for one schema; an entity made with no schema is not valid.</summary>
+    /// <summary>The values one element keeps for one schema; an entity made with no schema is not valid.
+    /// As in Revit, an element hands out and keeps copies, so a value set reaches it only through SetEntity.</summary>
     public class Entity
     {
         private Dictionary<string, object> values = new Dictionary<string, object>();
@@ -83,6 +84,7 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
 
         public Schema Schema { get; }
         public bool IsValid() { return Schema != null; }
+        internal Entity Copy() { Entity c = new Entity(Schema); c.values = new Dictionary<string, object>(values); return c; }
 
         private string Check(string fieldName)
         {

@@ -82,9 +82,9 @@ namespace Autodesk.Revit.DB
         public Entity GetEntity(Schema schema)
         {
             Entity e;
-            return entities.TryGetValue(schema.GUID, out e) ? e : new Entity();
+            return entities.TryGetValue(schema.GUID, out e) ? e.Copy() : new Entity();
         }
-        public void SetEntity(Entity entity) { entities[entity.Schema.GUID] = entity; }
+        public void SetEntity(Entity entity) { entities[entity.Schema.GUID] = entity.Copy(); }
         public bool DeleteEntity(Schema schema) { return entities.Remove(schema.GUID); }
     }
 
