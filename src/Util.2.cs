@@ -559,9 +559,6 @@ namespace PlateDraw_Pxml
                         }
                     }
                 }
-                // Geometry is regenerated so the section sees the host as it was before deletions
-                // of this run take effect.
-                hostObject.Document.Regenerate();  // to update geometry
             }
 
 
@@ -569,6 +566,9 @@ namespace PlateDraw_Pxml
             {
                 hostObject.Document.Delete(i.Id);
             }
+            // Geometry is regenerated so the section sees the host without the deleted inserts.
+            if (removeInsertsFromContour)
+                hostObject.Document.Regenerate();  // to update geometry
             List<BoundaryLine> contourLines = null;
 
             Wall wall = hostObject as Wall;

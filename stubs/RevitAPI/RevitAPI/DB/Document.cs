@@ -21,6 +21,8 @@ namespace Autodesk.Revit.DB
         internal int nextId = 1;
         internal ElementId activeViewId = ElementId.InvalidElementId;
         internal Transaction openTransaction;
+        /// <summary>Deleted since the last regeneration: as in Revit, walls keep their openings until then.</summary>
+        internal List<Element> unregenerated = new List<Element>();
 
         internal Document(Application application, bool isFamilyDocument)
         {
@@ -79,8 +81,11 @@ namespace Autodesk.Revit.DB
 
         private void DeleteWithDependents(ElementId id, List<ElementId> deleted)
         {
-            if (!elements.Remove(id.IntegerValue))
+            Element gone;
+            if (!elements.TryGetValue(id.IntegerValue, out gone))
                 return;
+            elements.Remove(id.IntegerValue);
+            unregenerated.Add(gone);
             deleted.Add(id);
             foreach (Element e in elements.Values.ToList())
             {
@@ -91,7 +96,7 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        public void Regenerate() { }
+        public void Regenerate() { unregenerated.Clear(); }
 
         public void SaveAs(string filepath, SaveAsOptions options)
         {
@@ -174,6 +179,7 @@ namespace Autodesk.Revit.DB
         internal void Restore(Dictionary<int, Element> snapshot)
         {
             elements = new SortedDictionary<int, Element>(snapshot);
+            Regenerate();
         }
     }
 }

@@ -118,6 +118,7 @@ namespace Autodesk.Revit.DB
                 return status;
             }
             status = TransactionStatus.Committed;
+            document.Regenerate();
             RaiseDocumentChanged();
             return status;
         }

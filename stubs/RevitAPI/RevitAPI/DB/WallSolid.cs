@@ -7,9 +7,9 @@ namespace Autodesk.Revit.DB
 {
     /// <summary>
     /// The wall's profile lies in the plane of its location line: u along the line (0..length), z up
-    /// from the line (0..height). Each insert hosted in the wall and still in the document takes its
-    /// opening out of the profile (centred on the insert's point projected on the line, from its sill
-    /// up). The profile is cut into grid cells at every opening edge; the cells left make the two
+    /// from the line (0..height). Each insert hosted in the wall and still in the document, or deleted
+    /// since the last regeneration, takes its opening out of the profile (centred on the insert's
+    /// point projected on the line, from its sill up). The profile is cut into grid cells at every opening edge; the cells left make the two
     /// sides of the wall (at +/- half the type's width along the Orientation), and every boundary
     /// segment of the cells makes one face across the wall.
     /// </summary>
@@ -33,7 +33,7 @@ namespace Autodesk.Revit.DB
             double half = wall.Width / 2, height = wall.Height;
 
             List<double[]> openings = new List<double[]>();
-            foreach (FamilyInstance fi in wall.Document.elements.Values.OfType<FamilyInstance>())
+            foreach (FamilyInstance fi in wall.Document.elements.Values.Concat(wall.Document.unregenerated).OfType<FamilyInstance>())
             {
                 if (fi.hostId != wall.Id || fi.openingWidth <= 0 || fi.openingHeight <= 0)
                     continue;
