@@ -244,12 +244,11 @@ namespace PlateDraw_Pxml {
                             doc.LoadFamily(rfaFolder + familyName + ".rfa", out family);
                         }
                         if (family == null) {
-                            // If the first load produced no family, the file is copied to a fixed
-                            // temp name and loaded again. This fallback copies rfaFolder itself,
-                            // so it only works when rfaFolder is a file path.
+                            // If the first load produced no family, the same file is copied to a
+                            // fixed temp name and loaded again.
                             string tmpStubFile = System.IO.Path.GetTempPath() + "_insert_stub.rfa";
                             try {
-                                System.IO.File.Copy(rfaFolder, tmpStubFile, true);
+                                System.IO.File.Copy(rfaFolder.endsWithI(".rfa") ? rfaFolder : rfaFolder + familyName + ".rfa", tmpStubFile, true);
                                 doc.LoadFamily(tmpStubFile, out family);
                             } catch (Exception e) {
                                 throw new Exception("Could not create stub for conflicting family name!");

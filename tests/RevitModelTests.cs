@@ -107,5 +107,16 @@ namespace PlateDraw_Pxml.Tests
             Util.EntityData.setData(wall, "A1");
             Assert.Equal("A1", Util.EntityData.getData(wall));
         }
+
+        [Fact]
+        public void FamilyOfATakenNameLoadsFromTheFolderUnderAStubName()
+        {
+            // A window family KOZIJN is in the model already, so KOZIJN.rfa loads only as a stub.
+            Document document = Open(model + "symbol 50 family=KOZIJN name=K category=Windows\n");
+            File.WriteAllText(Path.Combine(dir, "KOZIJN.rfa"), "");
+            FamilySymbol symbol = new Util.FamilyInstanceModelManager(document).loadFamilySymbol(dir + Path.DirectorySeparatorChar, "Kozijn");
+            File.Delete(Path.Combine(Path.GetTempPath(), "_insert_stub.rfa"));
+            Assert.Equal("kozijn", symbol?.Family.Name);
+        }
     }
 }
