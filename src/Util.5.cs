@@ -219,8 +219,9 @@ namespace PlateDraw_Pxml
                     }
 
                     // A second pass adds any non-built-in parameter whose name matches a
-                    // definition in the file, provided a parameter of that name is already queued.
-                    // The definition lookup is case-insensitive.
+                    // definition in the file, unless a parameter of that name is already queued, so
+                    // the definition reuses it instead of adding it again. The definition lookup is
+                    // case-insensitive.
                     foreach (FamilyParameter familyParameter in familyDoc.FamilyManager.Parameters)
                     {
                         if (familyParameter.Definition is InternalDefinition && (familyParameter.Definition as InternalDefinition).BuiltInParameter != BuiltInParameter.INVALID)
@@ -231,7 +232,7 @@ namespace PlateDraw_Pxml
                         ParameterDefinition curDefinition = parameters.Find(i => extensionCommon.equalI(i.name, familyParameter.Definition.Name));
                         if (curDefinition != null)
                         {
-                            if (deleteParameters.Find(i => extensionCommon.equalI(i.Definition.Name, curDefinition.name)) != null)
+                            if (deleteParameters.Find(i => extensionCommon.equalI(i.Definition.Name, curDefinition.name)) == null)
                             {
                                 if (deleteParameters.Find(i => i.Id == familyParameter.Id) == null)
                                 {
@@ -246,9 +247,8 @@ namespace PlateDraw_Pxml
                         foreach (ParameterDefinition parameter in parameters)
                         {
                             // An existing parameter is reused only if it is among the delete
-                            // candidates. Parameters that do not start with ITC_ and are not named
-                            // by a "#" value are never found here, so AddParameter is called for
-                            // them again.
+                            // candidates, which hold every non-built-in parameter named in the
+                            // file.
                             FamilyParameter curParameter = deleteParameters.Find(i => extensionCommon.equalI(i.Definition.Name, parameter.name));
                             if (curParameter != null)
                             {

@@ -118,5 +118,20 @@ namespace PlateDraw_Pxml.Tests
             File.Delete(Path.Combine(Path.GetTempPath(), "_insert_stub.rfa"));
             Assert.Equal("kozijn", symbol?.Family.Name);
         }
+
+        [Fact]
+        public void FamilyParametersOfASecondRunAreUpdated()
+        {
+            Document document = Open();
+            Document family = document.EditFamily(((FamilySymbol)document.GetElement(new ElementId(20))).Family);
+            Util.FamilyEditor editor = new Util.FamilyEditor(family);
+            using (DialogCloser closer = new DialogCloser(System.Windows.Forms.DialogResult.OK))
+            {
+                editor.addFamilyParametersModelRFA(new List<ParameterDefinition> { new ParameterDefinition("Merk", BuiltInParameterGroup.PG_DATA, ParameterType.Text, false, "", "A") });
+                editor.addFamilyParametersModelRFA(new List<ParameterDefinition> { new ParameterDefinition("Merk", BuiltInParameterGroup.PG_DATA, ParameterType.Text, false, "", "B") });
+                Assert.Empty(closer.captions);
+            }
+            Assert.Equal("B", family.FamilyManager.CurrentType.AsString(family.FamilyManager.get_Parameter("Merk")));
+        }
     }
 }
