@@ -449,14 +449,14 @@ namespace PlateDraw_Pxml
                 if (lines.Count > 0)
                 {
                     // The largest loop is moved to index 0 so callers find the outer contour
-                    // first; the loop swapped out is reset to a plain cutout flag below.
+                    // first; the loop swapped out stays a cutout.
                     if (iContourCand != 0)
                     {
                         BoundaryLine temp = lines[0];
                         lines[0] = lines[iContourCand];
                         lines[iContourCand] = temp;
 
-                        lines[iContourCand].isCutout = false;
+                        lines[iContourCand].isCutout = true;
                         lines[iContourCand].isContour = false;
                     }
                     lines[0].isCutout = false;

@@ -382,7 +382,7 @@ namespace PlateDraw_Pxml
                 {
                     onPlaneStartSegment = true;
                 }
-                else if (lastType == onPlaneMarker)
+                else if (lastType2 != onPlaneMarker && lastType == onPlaneMarker)
                 {
                     onPlaneEndSegment = true;
                 }
@@ -485,11 +485,14 @@ namespace PlateDraw_Pxml
                 int opIndex = -1;
                 for (int i = 0; i < intersections.Count; i++)
                 {
-                    if (Math.Abs(intersections[i].p.DistanceTo(intersections[startAboveBeforeBelow].p)) > maxDistance)
+                    if (Math.Abs(intersections[i].p.DistanceTo(intersections[0].p)) > maxDistance)
+                    {
+                        maxDistance = Math.Abs(intersections[i].p.DistanceTo(intersections[0].p));
                         opIndex = i;
+                    }
                 }
 
-                XVector3D dir = new XVector3D(intersections[startAboveBeforeBelow].p, intersections[opIndex].p);
+                XVector3D dir = new XVector3D(intersections[0].p, intersections[opIndex].p);
                 dir.normalize();
                 for (int i = 0; i < intersections.Count; i++)
                 {
@@ -557,9 +560,9 @@ namespace PlateDraw_Pxml
                             // lie parallel to the cut plane. Sloped and vertical faces are kept.
                             if (Math.Abs(f.ComputeNormal(new UV(0, 0)).DotProduct(plane.Normal)) < 1)
                             {
-                                List<XYZ> points = new List<XYZ>(32);
                                 foreach (EdgeArray a in f.EdgeLoops)
                                 {
+                                    List<XYZ> points = new List<XYZ>(32);
                                     foreach (Edge ed in a)
                                     {
                                         // Only the start point of each edge is collected. The end
@@ -570,9 +573,8 @@ namespace PlateDraw_Pxml
                                             points.Add(xx);
                                     }
 
-                                    // The points list is not cleared between loops of a face.
-                                    // Later loops are intersected together with the points of the
-                                    // earlier loops.
+                                    // Each loop of the face, such as a hole, is intersected on
+                                    // its own.
                                     List<XYZ> intersection = intersectPolyPlane(points, plane);
 
                                     foreach (XYZ ins in intersection)
@@ -735,7 +737,7 @@ namespace PlateDraw_Pxml
                         BoundaryLine temp = boundaryLines[0];
                         boundaryLines[0] = boundaryLines[maxIndex];
                         boundaryLines[maxIndex] = temp;
-                        boundaryLines[maxIndex].isCutout = false;
+                        boundaryLines[maxIndex].isCutout = true;
                         boundaryLines[maxIndex].isContour = false;
                     }
                     boundaryLines[0].isCutout = false;

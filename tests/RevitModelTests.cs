@@ -101,6 +101,24 @@ namespace PlateDraw_Pxml.Tests
         }
 
         [Fact]
+        public void CutAtTheLevelGivesTheWallsPiecesBesideADoorFromTheFloor()
+        {
+            // The door now stands on the floor, so the cut at the level meets the wall on both of
+            // its sides; the window lies wholly above the cut.
+            Document document = Open(model.Replace("sill=0.984252", "sill=0"));
+            List<Util.BoundaryLine> lines;
+            using (DialogCloser closer = new DialogCloser(System.Windows.Forms.DialogResult.OK))
+            {
+                lines = Util.createBoundaryLines((Wall)document.GetElement(new ElementId(10)), 0);
+                Assert.Empty(closer.captions);
+            }
+            Assert.Equal(new[] { true, false }, lines.Select(l => l.isContour));
+            Assert.Equal(new[] { false, true }, lines.Select(l => l.isCutout));
+            Assert.Equal(new[] { 0.0, 6.02 }, new[] { lines[0].vertices.Min(p => p.X), lines[0].vertices.Max(p => p.X) }.Select(v => Math.Round(v, 2)));
+            Assert.Equal(new[] { 8.98, 10.0 }, new[] { lines[1].vertices.Min(p => p.X), lines[1].vertices.Max(p => p.X) }.Select(v => Math.Round(v, 2)));
+        }
+
+        [Fact]
         public void EntityDataKeepsTheStringSetOnAnElement()
         {
             Element wall = Open().GetElement(new ElementId(10));
