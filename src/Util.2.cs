@@ -699,12 +699,12 @@ namespace PlateDraw_Pxml
         {
             Autodesk.Revit.DB.View activeView = document.ActiveView;  //Revit plane
             Transform t = new Transform(Transform.Identity);
-            // Builds a frame in the active view's plane so the cross is drawn facing the viewer.
-            Plane pl = Plane.CreateByThreePoints(activeView.RightDirection, activeView.UpDirection, activeView.Origin);
+            // Builds a frame at p in the active view's plane so the cross is drawn facing the viewer.
+            Plane pl = Plane.CreateByThreePoints(activeView.Origin, activeView.Origin + activeView.RightDirection, activeView.Origin + activeView.UpDirection);
             t.BasisX = pl.XVec;
             t.BasisY = pl.YVec;
             t.BasisZ = pl.Normal;
-            t.Origin = activeView.Origin;
+            t.Origin = p;
 
             // Corners of a square of half-size length; the two diagonals make the cross.
             XYZ p1 = new XYZ(-length, -length, 0);
@@ -712,10 +712,10 @@ namespace PlateDraw_Pxml
             XYZ p3 = new XYZ(length, length, 0);
             XYZ p4 = new XYZ(-length, length, 0);
 
-            p1 = t.OfPoint(p1) + p;
-            p2 = t.OfPoint(p2) + p;
-            p3 = t.OfPoint(p3) + p;
-            p4 = t.OfPoint(p4) + p;
+            p1 = t.OfPoint(p1);
+            p2 = t.OfPoint(p2);
+            p3 = t.OfPoint(p3);
+            p4 = t.OfPoint(p4);
 
             modelLine(document, p1, p3, color, lineThickness);
             modelLine(document, p2, p4, color, lineThickness);

@@ -142,11 +142,12 @@ namespace PlateDraw_Pxml
                 {
                     GraphicsStyle lineType = null;
                     string colorName = color.Name.ToUpper();
-                    // The colour name becomes part of the line style name. Upper-casing it and
-                    // replacing spaces with underscores gives one stable name per colour, so that
-                    // style is reused instead of duplicated.
+                    // The colour name, and a thickness when one is given, become part of the line
+                    // style name. Upper-casing it and replacing spaces with underscores gives one
+                    // stable name per colour and thickness, so that style is reused instead of
+                    // duplicated.
                     colorName = colorName.Replace(" ", "_"); // not good chars for console param
-                    if (lineThickness != -1)
+                    if (lineThickness == -1)
                         lineType = getOrCreateLineType(document, "ITC_DEBUG_CURVE_" + colorName,
                             new Autodesk.Revit.DB.Color(color.R, color.G, color.B), lineThickness);
                     else
@@ -239,6 +240,7 @@ namespace PlateDraw_Pxml
             Exception_Form excForm = new Exception_Form(e.Message, stack, ok);
 
             excForm.ShowDialog();
+            excForm.Dispose();
 
         }
 
@@ -1080,8 +1082,8 @@ namespace PlateDraw_Pxml
             text = text.Replace("<I>", @"\i "); text = text.Replace("</I>", @"\i0");
             text = text.Replace("<i>", @"\i "); text = text.Replace("</i>", @"\i0");
             // Underscore
-            text = text.Replace("<U>", @"\u "); text = text.Replace("</U>", @"\u0");
-            text = text.Replace("<u>", @"\u "); text = text.Replace("</u>", @"\u0");
+            text = text.Replace("<U>", @"\ul "); text = text.Replace("</U>", @"\ul0");
+            text = text.Replace("<u>", @"\ul "); text = text.Replace("</u>", @"\ul0");
             // Paragraph
             text = text.Replace("<P>", @"\par\par "); text = text.Replace("<p>", @"\par\par ");
             // Line break

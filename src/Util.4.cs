@@ -183,10 +183,11 @@ namespace PlateDraw_Pxml {
 
 
                 try {
-                    // A load failure is swallowed here and then reported below as "not found",
-                    // because family stays null.
+                    // A file that is missing or already loaded leaves family null and is reported
+                    // below as "not found"; a load that throws is reported with its own error.
                     doc.LoadFamily(rfaPath, out family);
                 } catch (Exception e) {
+                    throw new Exception("Template '" + rfaName + "' could not be loaded: " + e.Message, e);
                 }
 
                 if (family == null) {

@@ -542,6 +542,9 @@ namespace PlateDraw_Pxml
             [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]
             static extern IntPtr LoadImage(IntPtr hinst, IntPtr resId, int uType, int cxDesired, int cyDesired, int fuLoad);
 
+            [DllImport("user32.dll", SetLastError = true)]
+            static extern bool DestroyIcon(IntPtr hIcon);
+
 
             /// <summary>
             /// LR_LOADFROMFILE makes LoadImage read the icon file at path at the requested size. If
@@ -556,7 +559,10 @@ namespace PlateDraw_Pxml
                 if (hIcon == IntPtr.Zero)
                     icon = System.Drawing.SystemIcons.Error;
                 else
-                    icon = Icon.FromHandle(hIcon);
+                {
+                    icon = (Icon)Icon.FromHandle(hIcon).Clone();
+                    DestroyIcon(hIcon);
+                }
 
                 return icon;
             }
@@ -574,7 +580,10 @@ namespace PlateDraw_Pxml
                 if (hIcon == IntPtr.Zero)
                     icon = System.Drawing.SystemIcons.Error;
                 else
-                    icon = Icon.FromHandle(hIcon);
+                {
+                    icon = (Icon)Icon.FromHandle(hIcon).Clone();
+                    DestroyIcon(hIcon);
+                }
 
                 return icon;
             }
