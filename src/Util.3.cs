@@ -142,11 +142,12 @@ namespace PlateDraw_Pxml
                 {
                     GraphicsStyle lineType = null;
                     string colorName = color.Name.ToUpper();
-                    // The colour name becomes part of the line style name. Upper-casing it and
-                    // replacing spaces with underscores gives one stable name per colour, so that
-                    // style is reused instead of duplicated.
+                    // The colour name, and a thickness when one is given, become part of the line
+                    // style name. Upper-casing it and replacing spaces with underscores gives one
+                    // stable name per colour and thickness, so that style is reused instead of
+                    // duplicated.
                     colorName = colorName.Replace(" ", "_"); // not good chars for console param
-                    if (lineThickness != -1)
+                    if (lineThickness == -1)
                         lineType = getOrCreateLineType(document, "ITC_DEBUG_CURVE_" + colorName,
                             new Autodesk.Revit.DB.Color(color.R, color.G, color.B), lineThickness);
                     else
@@ -239,6 +240,7 @@ namespace PlateDraw_Pxml
             Exception_Form excForm = new Exception_Form(e.Message, stack, ok);
 
             excForm.ShowDialog();
+            excForm.Dispose();
 
         }
 
@@ -382,7 +384,7 @@ namespace PlateDraw_Pxml
                 {
                     onPlaneStartSegment = true;
                 }
-                else if (lastType == onPlaneMarker)
+                else if (lastType2 != onPlaneMarker && lastType == onPlaneMarker)
                 {
                     onPlaneEndSegment = true;
                 }
@@ -485,11 +487,14 @@ namespace PlateDraw_Pxml
                 int opIndex = -1;
                 for (int i = 0; i < intersections.Count; i++)
                 {
-                    if (Math.Abs(intersections[i].p.DistanceTo(intersections[startAboveBeforeBelow].p)) > maxDistance)
+                    if (Math.Abs(intersections[i].p.DistanceTo(intersections[0].p)) > maxDistance)
+                    {
+                        maxDistance = Math.Abs(intersections[i].p.DistanceTo(intersections[0].p));
                         opIndex = i;
+                    }
                 }
 
-                XVector3D dir = new XVector3D(intersections[startAboveBeforeBelow].p, intersections[opIndex].p);
+                XVector3D dir = new XVector3D(intersections[0].p, intersections[opIndex].p);
                 dir.normalize();
                 for (int i = 0; i < intersections.Count; i++)
                 {
@@ -557,9 +562,9 @@ namespace PlateDraw_Pxml
                             // lie parallel to the cut plane. Sloped and vertical faces are kept.
                             if (Math.Abs(f.ComputeNormal(new UV(0, 0)).DotProduct(plane.Normal)) < 1)
                             {
-                                List<XYZ> points = new List<XYZ>(32);
                                 foreach (EdgeArray a in f.EdgeLoops)
                                 {
+                                    List<XYZ> points = new List<XYZ>(32);
                                     foreach (Edge ed in a)
                                     {
                                         // Only the start point of each edge is collected. The end
@@ -570,9 +575,8 @@ namespace PlateDraw_Pxml
                                             points.Add(xx);
                                     }
 
-                                    // The points list is not cleared between loops of a face.
-                                    // Later loops are intersected together with the points of the
-                                    // earlier loops.
+                                    // Each loop of the face, such as a hole, is intersected on
+                                    // its own.
                                     List<XYZ> intersection = intersectPolyPlane(points, plane);
 
                                     foreach (XYZ ins in intersection)
@@ -735,7 +739,7 @@ namespace PlateDraw_Pxml
                         BoundaryLine temp = boundaryLines[0];
                         boundaryLines[0] = boundaryLines[maxIndex];
                         boundaryLines[maxIndex] = temp;
-                        boundaryLines[maxIndex].isCutout = false;
+                        boundaryLines[maxIndex].isCutout = true;
                         boundaryLines[maxIndex].isContour = false;
                     }
                     boundaryLines[0].isCutout = false;
@@ -1078,8 +1082,8 @@ namespace PlateDraw_Pxml
             text = text.Replace("<I>", @"\i "); text = text.Replace("</I>", @"\i0");
             text = text.Replace("<i>", @"\i "); text = text.Replace("</i>", @"\i0");
             // Underscore
-            text = text.Replace("<U>", @"\u "); text = text.Replace("</U>", @"\u0");
-            text = text.Replace("<u>", @"\u "); text = text.Replace("</u>", @"\u0");
+            text = text.Replace("<U>", @"\ul "); text = text.Replace("</U>", @"\ul0");
+            text = text.Replace("<u>", @"\ul "); text = text.Replace("</u>", @"\ul0");
             // Paragraph
             text = text.Replace("<P>", @"\par\par "); text = text.Replace("<p>", @"\par\par ");
             // Line break

@@ -62,13 +62,13 @@ namespace PlateDraw_Pxml {
             public static void  setData(Element element, string data) {
                 Schema schema = getSchema();
                 Entity entity = element.GetEntity(schema);
-                // A new entity is attached before the value is set. The value itself is written on
-                // a local copy of the entity and is not reattached after Set.
+                // GetEntity hands out a copy, so the value reaches the element only through the
+                // SetEntity after Set; a new entity is made when the element has none yet.
                 if (entity == null || !entity.IsValid()) {
                     entity = new Entity(schema);
-                    element.SetEntity(entity);
                 }
                 entity.Set<string>("DATA", data);
+                element.SetEntity(entity);
             }
 
             public static string getData(Element element) {
@@ -183,10 +183,11 @@ namespace PlateDraw_Pxml {
 
 
                 try {
-                    // A load failure is swallowed here and then reported below as "not found",
-                    // because family stays null.
+                    // A file that is missing or already loaded leaves family null and is reported
+                    // below as "not found"; a load that throws is reported with its own error.
                     doc.LoadFamily(rfaPath, out family);
                 } catch (Exception e) {
+                    throw new Exception("Template '" + rfaName + "' could not be loaded: " + e.Message, e);
                 }
 
                 if (family == null) {
@@ -244,12 +245,11 @@ namespace PlateDraw_Pxml {
                             doc.LoadFamily(rfaFolder + familyName + ".rfa", out family);
                         }
                         if (family == null) {
-                            // If the first load produced no family, the file is copied to a fixed
-                            // temp name and loaded again. This fallback copies rfaFolder itself,
-                            // so it only works when rfaFolder is a file path.
+                            // If the first load produced no family, the same file is copied to a
+                            // fixed temp name and loaded again.
                             string tmpStubFile = System.IO.Path.GetTempPath() + "_insert_stub.rfa";
                             try {
-                                System.IO.File.Copy(rfaFolder, tmpStubFile, true);
+                                System.IO.File.Copy(rfaFolder.endsWithI(".rfa") ? rfaFolder : rfaFolder + familyName + ".rfa", tmpStubFile, true);
                                 doc.LoadFamily(tmpStubFile, out family);
                             } catch (Exception e) {
                                 throw new Exception("Could not create stub for conflicting family name!");

@@ -219,8 +219,9 @@ namespace PlateDraw_Pxml
                     }
 
                     // A second pass adds any non-built-in parameter whose name matches a
-                    // definition in the file, provided a parameter of that name is already queued.
-                    // The definition lookup is case-insensitive.
+                    // definition in the file, unless a parameter of that name is already queued, so
+                    // the definition reuses it instead of adding it again. The definition lookup is
+                    // case-insensitive.
                     foreach (FamilyParameter familyParameter in familyDoc.FamilyManager.Parameters)
                     {
                         if (familyParameter.Definition is InternalDefinition && (familyParameter.Definition as InternalDefinition).BuiltInParameter != BuiltInParameter.INVALID)
@@ -231,7 +232,7 @@ namespace PlateDraw_Pxml
                         ParameterDefinition curDefinition = parameters.Find(i => extensionCommon.equalI(i.name, familyParameter.Definition.Name));
                         if (curDefinition != null)
                         {
-                            if (deleteParameters.Find(i => extensionCommon.equalI(i.Definition.Name, curDefinition.name)) != null)
+                            if (deleteParameters.Find(i => extensionCommon.equalI(i.Definition.Name, curDefinition.name)) == null)
                             {
                                 if (deleteParameters.Find(i => i.Id == familyParameter.Id) == null)
                                 {
@@ -246,9 +247,8 @@ namespace PlateDraw_Pxml
                         foreach (ParameterDefinition parameter in parameters)
                         {
                             // An existing parameter is reused only if it is among the delete
-                            // candidates. Parameters that do not start with ITC_ and are not named
-                            // by a "#" value are never found here, so AddParameter is called for
-                            // them again.
+                            // candidates, which hold every non-built-in parameter named in the
+                            // file.
                             FamilyParameter curParameter = deleteParameters.Find(i => extensionCommon.equalI(i.Definition.Name, parameter.name));
                             if (curParameter != null)
                             {
@@ -542,6 +542,9 @@ namespace PlateDraw_Pxml
             [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]
             static extern IntPtr LoadImage(IntPtr hinst, IntPtr resId, int uType, int cxDesired, int cyDesired, int fuLoad);
 
+            [DllImport("user32.dll", SetLastError = true)]
+            static extern bool DestroyIcon(IntPtr hIcon);
+
 
             /// <summary>
             /// LR_LOADFROMFILE makes LoadImage read the icon file at path at the requested size. If
@@ -556,7 +559,10 @@ namespace PlateDraw_Pxml
                 if (hIcon == IntPtr.Zero)
                     icon = System.Drawing.SystemIcons.Error;
                 else
-                    icon = Icon.FromHandle(hIcon);
+                {
+                    icon = (Icon)Icon.FromHandle(hIcon).Clone();
+                    DestroyIcon(hIcon);
+                }
 
                 return icon;
             }
@@ -574,7 +580,10 @@ namespace PlateDraw_Pxml
                 if (hIcon == IntPtr.Zero)
                     icon = System.Drawing.SystemIcons.Error;
                 else
-                    icon = Icon.FromHandle(hIcon);
+                {
+                    icon = (Icon)Icon.FromHandle(hIcon).Clone();
+                    DestroyIcon(hIcon);
+                }
 
                 return icon;
             }

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace PlateDraw_Pxml.Tests
 {
-    /// <summary>The wall export's geometry helpers on a model read by the Revit stand-in.</summary>
+    /// <summary>The model helpers (geometry, entity data, families) on a model read by the Revit stand-in.</summary>
     public class RevitModelTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "revitmodeltests_" + Guid.NewGuid().ToString("N"));
@@ -187,6 +187,58 @@ namespace PlateDraw_Pxml.Tests
         {
             Document document = Open();
             Assert.True(Filter.classType<View3D>(document).clone(document).isEmpty());
+        }
+
+        [Fact]
+        public void CutAtTheLevelGivesTheWallsPiecesBesideADoorFromTheFloor()
+        {
+            // The door now stands on the floor, so the cut at the level meets the wall on both of
+            // its sides; the window lies wholly above the cut.
+            Document document = Open(model.Replace("sill=0.984252", "sill=0"));
+            List<Util.BoundaryLine> lines;
+            using (DialogCloser closer = new DialogCloser(System.Windows.Forms.DialogResult.OK))
+            {
+                lines = Util.createBoundaryLines((Wall)document.GetElement(new ElementId(10)), 0);
+                Assert.Empty(closer.captions);
+            }
+            Assert.Equal(new[] { true, false }, lines.Select(l => l.isContour));
+            Assert.Equal(new[] { false, true }, lines.Select(l => l.isCutout));
+            Assert.Equal(new[] { 0.0, 6.02 }, new[] { lines[0].vertices.Min(p => p.X), lines[0].vertices.Max(p => p.X) }.Select(v => Math.Round(v, 2)));
+            Assert.Equal(new[] { 8.98, 10.0 }, new[] { lines[1].vertices.Min(p => p.X), lines[1].vertices.Max(p => p.X) }.Select(v => Math.Round(v, 2)));
+        }
+
+        [Fact]
+        public void EntityDataKeepsTheStringSetOnAnElement()
+        {
+            Element wall = Open().GetElement(new ElementId(10));
+            Util.EntityData.setData(wall, "A1");
+            Assert.Equal("A1", Util.EntityData.getData(wall));
+        }
+
+        [Fact]
+        public void FamilyOfATakenNameLoadsFromTheFolderUnderAStubName()
+        {
+            // A window family KOZIJN is in the model already, so KOZIJN.rfa loads only as a stub.
+            Document document = Open(model + "symbol 50 family=KOZIJN name=K category=Windows\n");
+            File.WriteAllText(Path.Combine(dir, "KOZIJN.rfa"), "");
+            FamilySymbol symbol = new Util.FamilyInstanceModelManager(document).loadFamilySymbol(dir + Path.DirectorySeparatorChar, "Kozijn");
+            File.Delete(Path.Combine(Path.GetTempPath(), "_insert_stub.rfa"));
+            Assert.Equal("kozijn", symbol?.Family.Name);
+        }
+
+        [Fact]
+        public void FamilyParametersOfASecondRunAreUpdated()
+        {
+            Document document = Open();
+            Document family = document.EditFamily(((FamilySymbol)document.GetElement(new ElementId(20))).Family);
+            Util.FamilyEditor editor = new Util.FamilyEditor(family);
+            using (DialogCloser closer = new DialogCloser(System.Windows.Forms.DialogResult.OK))
+            {
+                editor.addFamilyParametersModelRFA(new List<ParameterDefinition> { new ParameterDefinition("Merk", BuiltInParameterGroup.PG_DATA, ParameterType.Text, false, "", "A") });
+                editor.addFamilyParametersModelRFA(new List<ParameterDefinition> { new ParameterDefinition("Merk", BuiltInParameterGroup.PG_DATA, ParameterType.Text, false, "", "B") });
+                Assert.Empty(closer.captions);
+            }
+            Assert.Equal("B", family.FamilyManager.CurrentType.AsString(family.FamilyManager.get_Parameter("Merk")));
         }
     }
 }
