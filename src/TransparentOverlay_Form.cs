@@ -194,7 +194,16 @@ namespace PlateDraw_Pxml
 
         private void timer_Tick(object sender, EventArgs e)
         {
-            TransparentOverlay.updateRevitData();
+            try
+            {
+                // If Revit data cannot be read, nothing is updated this tick.
+                TransparentOverlay.updateRevitData();
+            }
+            catch (Exception)
+            {
+                // Revit's been closed or something..
+                return;
+            }
 
             Rectangle screenRectangle = RectangleToScreen(this.ClientRectangle);
             // The form is moved or resized only when it no longer matches Revit's window, not on
