@@ -258,9 +258,9 @@ namespace PlateDraw_Pxml
         {
             string cellText = "";
             
-            if (FormattedValue is string)
+            if (formattedValue is string)
             {
-                cellText = (string)FormattedValue;
+                cellText = (string)formattedValue;
             }
 
             // An empty text hides the button completely. The background and border are still
@@ -297,10 +297,10 @@ namespace PlateDraw_Pxml
                 buttonArea.Width -= buttonAdjustment.Width;
                 ButtonRenderer.DrawButton(graphics, buttonArea, System.Windows.Forms.VisualStyles.PushButtonState.Disabled);
 
-                if (FormattedValue is string)
+                if (formattedValue is string)
                 {
                     TextRenderer.DrawText(graphics,
-                         (string)FormattedValue,
+                         (string)formattedValue,
                          this.DataGridView.Font,
                          buttonArea,
                          SystemColors.GrayText);
