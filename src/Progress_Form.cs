@@ -7,13 +7,14 @@ using System.Windows.Forms;
 namespace PlateDraw_Pxml
 {
     /// <summary>
-    /// Progress window with a single shared instance and a static cancel flag that the working code
-    /// polls through isCanceled.
+    /// Progress window, one for each Progress, with a static cancel flag that the working code polls
+    /// through isCanceled.
     /// </summary>
     public class Progress_Form : System.Windows.Forms.Form
     {
         /// <summary>
-        /// step, setMaxStep and close act on this instance, not on this.
+        /// The form that ApplicationRunProc creates, until close. step, setMaxStep and close act on
+        /// their own form, so a second Progress at the same time leaves the first one's form alone.
         /// </summary>
         private static PlateDraw_Pxml.Progress_Form active; 
         private static bool aborted = false; 
@@ -65,12 +66,12 @@ namespace PlateDraw_Pxml
         {
             if (maxStepCount != 0)
             {
-                active.progressBar.Maximum = maxStepCount;
+                this.progressBar.Maximum = maxStepCount;
             }
         }
         public void close()
         {
-            active.Hide();
+            this.Hide();
             active = null;
         }
 
@@ -81,7 +82,7 @@ namespace PlateDraw_Pxml
         {
             while (delta-- > 0)
             {
-                active.progressBar.PerformStep();
+                this.progressBar.PerformStep();
             }
         }
 
@@ -112,7 +113,7 @@ namespace PlateDraw_Pxml
         /// </summary>
         private void progress_FormClosing(object sender, FormClosingEventArgs e)
         {
-            extensionCommon.invoke(active,
+            extensionCommon.invoke(this,
                 new MethodInvoker(delegate() 
                 { 
                     if (e.CloseReason == CloseReason.UserClosing)
