@@ -31,8 +31,8 @@ namespace PlateDraw_Pxml
         }
 
         /// <summary>
-        /// Creates and shows the form, then runs a message loop with no main form on the calling
-        /// thread. sync must be a Progress, or active_Load fails on a null p.
+        /// Creates the form and runs its message loop on the calling thread until close ends it.
+        /// sync must be a Progress, or active_Load fails on a null p.
         /// </summary>
         public static void ApplicationRunProc(object sync)
         {
@@ -40,8 +40,7 @@ namespace PlateDraw_Pxml
             active = new Progress_Form();
             active.Tag = p;
             active.Load += new EventHandler(active.active_Load);
-            active.Show();
-            Application.Run();
+            Application.Run(active);
         }
 
         /// <summary>
@@ -69,9 +68,13 @@ namespace PlateDraw_Pxml
                 this.progressBar.Maximum = maxStepCount;
             }
         }
+        /// <summary>
+        /// Closes the form, which ends the message loop of its thread.
+        /// </summary>
         public void close()
         {
-            this.Hide();
+            this.FormClosing -= this.progress_FormClosing;
+            this.Close();
             active = null;
         }
 
