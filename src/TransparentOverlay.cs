@@ -105,6 +105,7 @@ namespace PlateDraw_Pxml
                     if (ExtraGeometry.lines == null)
                     {
                         ExtraGeometry.lines = new List<ExtraLine>(extraLines.Count);
+                        RevitData.manualLineOffset = 0;
                     }
                     ExtraGeometry.lines.AddRange(extraLines);
                 }
@@ -114,6 +115,7 @@ namespace PlateDraw_Pxml
                     if (ExtraGeometry.polygons == null)
                     {
                         ExtraGeometry.polygons = new List<TransparentOverlay.ExtraPolygon>(extraPolygons.Count);
+                        RevitData.manualPolygonOffset = 0;
                     }
                     ExtraGeometry.polygons.AddRange(extraPolygons);
                 }

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.Reflection;
+using Autodesk.Revit.DB;
 using Xunit;
 
 namespace PlateDraw_Pxml.Tests
@@ -18,6 +21,31 @@ namespace PlateDraw_Pxml.Tests
             {
                 typeof(TransparentOverlay_Form).GetMethod("timer_Tick", BindingFlags.NonPublic | BindingFlags.Instance)
                     .Invoke(form, new object[] { form, EventArgs.Empty });
+            }
+        }
+
+        /// <summary>
+        /// A nested overlay opened while the manual overlay has no shapes yet takes its shapes away
+        /// again when it is disposed.
+        /// </summary>
+        [Fact]
+        public void NestedOverlayOnAnEmptyManualOverlayRemovesItsShapes()
+        {
+            XYZ[] points = { XYZ.Zero, XYZ.BasisX };
+            TransparentOverlay.RevitData.manual = true;
+            try
+            {
+                new TransparentOverlay(null, null,
+                    new List<TransparentOverlay.ExtraPolygon> { new TransparentOverlay.ExtraPolygon(points, Pens.Red) },
+                    new List<TransparentOverlay.ExtraLine> { new TransparentOverlay.ExtraLine(points, Pens.Red) }).Dispose();
+                Assert.Empty(TransparentOverlay.ExtraGeometry.polygons);
+                Assert.Empty(TransparentOverlay.ExtraGeometry.lines);
+            }
+            finally
+            {
+                TransparentOverlay.RevitData.manual = false;
+                TransparentOverlay.ExtraGeometry.polygons = null;
+                TransparentOverlay.ExtraGeometry.lines = null;
             }
         }
     }
