@@ -611,7 +611,12 @@ namespace PlateDraw_Pxml
                     System.Drawing.Point orthoP1 = screenFromRevit(orthoLineP1);
                     System.Drawing.Point orthoP2 = screenFromRevit(orthoLineP2);
 
-                    if ((Control.ModifierKeys & System.Windows.Forms.Keys.Control) != System.Windows.Forms.Keys.Control)
+                    // An ortho line along the view direction has no direction on screen to lock to.
+                    if (orthoP1 == orthoP2)
+                    {
+                        MouseData.calculatedMouseOrthoPosMode = 0;
+                    }
+                    else if ((Control.ModifierKeys & System.Windows.Forms.Keys.Control) != System.Windows.Forms.Keys.Control)
                     {
                         double dx = orthoP2.X - orthoP1.X;
                         double dy = orthoP2.Y - orthoP1.Y;
