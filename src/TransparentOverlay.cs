@@ -547,8 +547,8 @@ namespace PlateDraw_Pxml
 
                 // t is the cursor's projection parameter along P1→P2. For t < 0 or t > 1 the foot
                 // lies beyond the segment, and an extension line is drawn to it. If the two points
-                // land on the same pixel, the denominator is zero.
-                double t = (dx * ix + dy * iy) / xdx2dy2;
+                // land on the same pixel, the denominator is zero and the foot is P1.
+                double t = xdx2dy2 == 0 ? 0 : (dx * ix + dy * iy) / xdx2dy2;
 
                 MouseData.extensionLineValid = false;
 
@@ -589,7 +589,7 @@ namespace PlateDraw_Pxml
 
                 // In Extent mode, baseLineP2 is moved to the foot of the perpendicular. The
                 // extension line then runs from the cursor to that foot.
-                double t = (dx * qx + dy * qy) / xdx2dy2;
+                double t = xdx2dy2 == 0 ? 0 : (dx * qx + dy * qy) / xdx2dy2;
 
                 MouseData.extensionLineValid = true;
 
@@ -600,6 +600,7 @@ namespace PlateDraw_Pxml
             }
             else
             {
+                MouseData.basePointMouse_Point = screenFromRevit(MouseData.basePointMouse_XYZ);
                 System.Drawing.Point basePoint = MouseData.basePointMouse_Point;
                 System.Drawing.Point currentPoint = MouseData.currentPointMouse_Point;
 
@@ -649,8 +650,6 @@ namespace PlateDraw_Pxml
                 {
                     MouseData.calculatedMouseOrthoPosMode = 0;
                 }
-
-                MouseData.basePointMouse_Point = screenFromRevit(MouseData.basePointMouse_XYZ);
             }
 
             return true;
