@@ -401,14 +401,15 @@ namespace PlateDraw_Pxml
         }
 
         /// <summary>
-        /// Empties visibleLines and resets the error, warning and info counts. The virtual size is
-        /// zeroed first so the list never asks for an index past the emptied list.
+        /// Empties visibleLines and hiddenLines and resets the error, warning and info counts. The
+        /// virtual size is zeroed first so the list never asks for an index past the emptied list.
         /// </summary>
         public static void clear()
         {
             if(active!=null)
                 active.messageList.VirtualListSize = 0;
             visibleLines.Clear();
+            hiddenLines.Clear();
             countError = countWarning = countInfo = 0;
         }
 

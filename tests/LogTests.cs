@@ -96,5 +96,20 @@ namespace PlateDraw_Pxml.Tests
             Assert.Equal(all, seen["Warning on"]);
             Assert.Equal(all, seen["Info on"]);
         }
+
+        /// <summary>
+        /// Clear empties the store, also of the lines the filter hides at that moment.
+        /// </summary>
+        [Fact]
+        public void ClearAlsoDropsTheLinesTheFilterHides()
+        {
+            Log.filter(Log.Type.All);
+            Log.writeErrorLn("error {0}", 1);
+            Log.writeInfoLn("info {0}", 2);
+            Log.filter(Log.Type.Error);
+            Log.clear();
+            Log.filter(Log.Type.All);
+            Assert.Empty((List<ListViewItem>)typeof(Log).GetField("visibleLines", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+        }
     }
 }
