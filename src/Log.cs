@@ -451,7 +451,7 @@ namespace PlateDraw_Pxml
         public static void writeInfoLn(string format, params object[] parameters)
         {
             string txt = string.Format(format, parameters);
-            write(Type.Info, txt, false);
+            write(Type.Info, txt, true);
         }
 
 
@@ -464,7 +464,7 @@ namespace PlateDraw_Pxml
         public static void writeDebugLn(string format, params object[] parameters)
         {
             string txt = string.Format(format, parameters);
-            write(Type.Debug, txt, false);
+            write(Type.Debug, txt, true);
         }
 
         /// <summary>
@@ -617,12 +617,12 @@ namespace PlateDraw_Pxml
         {
             if (toolStripButtonShowError.Checked)
             {
-                this.BackColor = Color.LightSteelBlue;
+                toolStripButtonShowError.BackColor = Color.LightSteelBlue;
                 curFilterType = curFilterType | Type.Error;
             }
             else
             {
-                this.BackColor = buttonBackgroundColor;
+                toolStripButtonShowError.BackColor = buttonBackgroundColor;
                 curFilterType = curFilterType & ~Type.Error;
             }
             Log.filter( curFilterType );
@@ -731,8 +731,9 @@ namespace PlateDraw_Pxml
                     sw.Close();
                     System.Diagnostics.Process.Start(saveFileDialog.FileName);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    MessageBox.Show(ex.Message);
                 }
             }
         }
