@@ -7,13 +7,14 @@ using System.Windows.Forms;
 namespace PlateDraw_Pxml
 {
     /// <summary>
-    /// Progress window with a single shared instance and a static cancel flag that the working code
-    /// polls through isCanceled.
+    /// Progress window, one for each Progress, with a static cancel flag that the working code polls
+    /// through isCanceled.
     /// </summary>
     public class Progress_Form : System.Windows.Forms.Form
     {
         /// <summary>
-        /// step, setMaxStep and close act on this instance, not on this.
+        /// The form that ApplicationRunProc creates, until close. step, setMaxStep and close act on
+        /// their own form, so a second Progress at the same time leaves the first one's form alone.
         /// </summary>
         private static PlateDraw_Pxml.Progress_Form active; 
         private static bool aborted = false; 
@@ -30,8 +31,8 @@ namespace PlateDraw_Pxml
         }
 
         /// <summary>
-        /// Creates and shows the form, then runs a message loop with no main form on the calling
-        /// thread. sync must be a Progress, or active_Load fails on a null p.
+        /// Creates the form and runs its message loop on the calling thread until close ends it.
+        /// sync must be a Progress, or active_Load fails on a null p.
         /// </summary>
         public static void ApplicationRunProc(object sync)
         {
@@ -39,8 +40,7 @@ namespace PlateDraw_Pxml
             active = new Progress_Form();
             active.Tag = p;
             active.Load += new EventHandler(active.active_Load);
-            active.Show();
-            Application.Run();
+            Application.Run(active);
         }
 
         /// <summary>
@@ -65,12 +65,16 @@ namespace PlateDraw_Pxml
         {
             if (maxStepCount != 0)
             {
-                active.progressBar.Maximum = maxStepCount;
+                this.progressBar.Maximum = maxStepCount;
             }
         }
+        /// <summary>
+        /// Closes the form, which ends the message loop of its thread.
+        /// </summary>
         public void close()
         {
-            active.Hide();
+            this.FormClosing -= this.progress_FormClosing;
+            this.Close();
             active = null;
         }
 
@@ -81,7 +85,7 @@ namespace PlateDraw_Pxml
         {
             while (delta-- > 0)
             {
-                active.progressBar.PerformStep();
+                this.progressBar.PerformStep();
             }
         }
 
@@ -112,7 +116,7 @@ namespace PlateDraw_Pxml
         /// </summary>
         private void progress_FormClosing(object sender, FormClosingEventArgs e)
         {
-            extensionCommon.invoke(active,
+            extensionCommon.invoke(this,
                 new MethodInvoker(delegate() 
                 { 
                     if (e.CloseReason == CloseReason.UserClosing)
