@@ -307,7 +307,6 @@ namespace PlateDraw_Pxml
             XYZ pO = plane.Origin;
             XYZ pN = plane.Normal;
 
-            int startAboveBeforeBelow = -1; // marker for first point off the plane
             // calculate offset from plane for points
 
             for (int i = 0; i < pointCount; i++)
@@ -334,8 +333,6 @@ namespace PlateDraw_Pxml
                 if (pointOffset[opStart].pointType != PlanePointType.OnPlane)
                     break;
             }
-            if (startAboveBeforeBelow == -1)
-                startAboveBeforeBelow = opStart;
 
             List<XYZ> results = new List<XYZ>();
 
@@ -487,9 +484,10 @@ namespace PlateDraw_Pxml
                 int opIndex = -1;
                 for (int i = 0; i < intersections.Count; i++)
                 {
-                    if (Math.Abs(intersections[i].p.DistanceTo(intersections[0].p)) > maxDistance)
+                    double distance = Math.Abs(intersections[i].p.DistanceTo(intersections[0].p));
+                    if (distance > maxDistance)
                     {
-                        maxDistance = Math.Abs(intersections[i].p.DistanceTo(intersections[0].p));
+                        maxDistance = distance;
                         opIndex = i;
                     }
                 }
