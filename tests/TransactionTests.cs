@@ -8,13 +8,19 @@ namespace PlateDraw_Pxml.Tests
     /// <summary>Transaction.cs nests Revit transactions: levels end last in, first out.</summary>
     public class TransactionTests
     {
+        static Document Open(string model)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "transactiontests_" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(file, model);
+            Document document = new Autodesk.Revit.ApplicationServices.Application("2017").OpenDocumentFile(file);
+            File.Delete(file);
+            return document;
+        }
+
         [Fact]
         public void NestedLevelsEndInOrderAndTheOuterOneCannotSkipTheInner()
         {
-            string file = Path.Combine(Path.GetTempPath(), "transactiontests_" + Guid.NewGuid().ToString("N") + ".txt");
-            File.WriteAllText(file, "level 1 name=L0 elevation=0\nlevel 2 name=L1 elevation=10\n");
-            Document document = new Autodesk.Revit.ApplicationServices.Application("2017").OpenDocumentFile(file);
-            File.Delete(file);
+            Document document = Open("level 1 name=L0 elevation=0\nlevel 2 name=L1 elevation=10\n");
 
             Transaction outer = new Transaction(document, "outer");
             Assert.Equal(TransactionStatus.Started, outer.Start());
@@ -38,10 +44,7 @@ namespace PlateDraw_Pxml.Tests
         [Fact]
         public void DisposingAStartedNestedLevelLeavesTheNextNestedStartWorking()
         {
-            string file = Path.Combine(Path.GetTempPath(), "transactiontests_" + Guid.NewGuid().ToString("N") + ".txt");
-            File.WriteAllText(file, "level 1 name=L0 elevation=0\n");
-            Document document = new Autodesk.Revit.ApplicationServices.Application("2017").OpenDocumentFile(file);
-            File.Delete(file);
+            Document document = Open("level 1 name=L0 elevation=0\n");
 
             Transaction outer = new Transaction(document, "outer");
             outer.Start();
