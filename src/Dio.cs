@@ -125,12 +125,12 @@ namespace PlateDraw_Pxml
         {
             string path = Dio.getPath(project.po, project.prj, null) + "project.dat";
             // Type 35 marks the project record, and readProject must use the same code.
-            Dio.IO<ZP_Project>.writeSingleDataRecord(project, path, 35);
+            Dio.IO<ZP_Project>.writeSingleDataRecord(project, path, ZP_Project.ID);
         }
 
         public static ZP_Project readProject(string po, string prj)
         {
-            ZP_Project project = Dio.IO<ZP_Project>.getSingleDataRecord(Dio.getPath(po, prj, null) + "project.dat", 35);
+            ZP_Project project = Dio.IO<ZP_Project>.getSingleDataRecord(Dio.getPath(po, prj, null) + "project.dat", ZP_Project.ID);
             if (project != null)
             {
                 // po and prj are not taken from the file. They are always set from the arguments,
@@ -149,12 +149,12 @@ namespace PlateDraw_Pxml
         {
             string path = Dio.getPath(project.po, project.prj, drawing.drawing) + "drawing.dat";
             // Type 34 marks the drawing record. The same code is used in readDrawing.
-            Dio.IO<ZP_Drawing>.writeSingleDataRecord(drawing, path, 34);
+            Dio.IO<ZP_Drawing>.writeSingleDataRecord(drawing, path, ZP_Drawing.ID);
         }
 
         public static ZP_Drawing readDrawing(ZP_Project project, string name)
         {
-            ZP_Drawing drawing = Dio.IO<ZP_Drawing>.getSingleDataRecord(Dio.getPath(project.po, project.prj, name) + "drawing.dat", 34);
+            ZP_Drawing drawing = Dio.IO<ZP_Drawing>.getSingleDataRecord(Dio.getPath(project.po, project.prj, name) + "drawing.dat", ZP_Drawing.ID);
             if (drawing != null)
             {
                 drawing.project = project;
@@ -230,28 +230,28 @@ namespace PlateDraw_Pxml
                     // The order is fixed. Readers go by record type in sequence, and each block
                     // type code (22, 31, 13, 23, 24, 28, 27) must match what the reading side
                     // expects.
-                    Dio.IO<ZP_El>.writeSingleElRecord(el, writer, 22, 28);
+                    Dio.IO<ZP_El>.writeSingleElRecord(el, writer, ZP_El.ID, 28);
 
                     // maximaal 4 punten (Point) per struct
                     Dio.IO<ZP_ElC>.writeSingleElRecordIndex(el.contour, writer,
-                                                            31, 41,
+                                                            ZP_ElC.ID, 41,
                                                             el.data.nPoint, 4);
 
                     Dio.IO<ZP_Vars>.writeSingleElRecord(el.vars, writer,
-                                                       13, 24);
+                                                       ZP_Vars.ID, 24);
 
                     Dio.IO<ZP_ElMat>.writeMultipleElRecordIndex(el.Materialen, writer,
-                                                                23, 45);
+                                                                ZP_ElMat.ID, 45);
 
                     // maximaal 8 punten (Line) per struct
                     Dio.IO<ZP_ElCutout>.writeMultipleElRecordSubIndex(el.Cutouts, writer,
-                                                                    24, 41, 8);
+                                                                    ZP_ElCutout.ID, 41, 8);
 
                     Dio.IO<ZP_ElGirder>.writeMultipleElRecordIndex(el.Tralies, writer,
-                                                                   28, 45);
+                                                                   ZP_ElGirder.ID, 45);
 
                     Dio.IO<ZP_ElRod>.writeMultipleElRecordIndex(el.ProdWap, writer,
-                                                                27, 45);
+                                                                ZP_ElRod.ID, 45);
 
                     // A 16-bit zero closes the element file. Readers see type 0 and stop their
                     // record loops.
@@ -273,7 +273,7 @@ namespace PlateDraw_Pxml
             {
                 int type;
                 ZP_ElUnique eu;
-                eu = Dio.IO<ZP_ElUnique>.getSingleDataRecord(reader, 19, out type, 0);
+                eu = Dio.IO<ZP_ElUnique>.getSingleDataRecord(reader, ZP_ElUnique.ID, out type, 0);
                 eu.drawing = drawing;
                 if (addToList) drawing.uniques.Add(eu);
                 // Only the first unique record is kept. Any later records are skipped up to type 0.
@@ -289,7 +289,7 @@ namespace PlateDraw_Pxml
         public static void writeElUnique(ZP_Drawing drawing, ZP_ElUnique unique)
         {
             System.IO.BinaryWriter writer = new System.IO.BinaryWriter(new System.IO.FileStream(Dio.getPath(drawing.po, drawing.prj, drawing.drawing) + Dio.getRealNameUnique(unique.data.ElUnique), System.IO.FileMode.Create));
-            Dio.IO<ZP_ElUnique>.writeSingleDataRecord(unique, writer, (byte)19);
+            Dio.IO<ZP_ElUnique>.writeSingleDataRecord(unique, writer, ZP_ElUnique.ID);
             writer.Close();
         }
 
@@ -314,12 +314,12 @@ namespace PlateDraw_Pxml
                     // optionally followed by its type 15 contour, until the end of the file. The
                     // record reader reports 0 at the end of each record's chain, so the type of
                     // what follows is peeked from the file, -1 at its end.
-                    ZP_Section sect = Dio.IO<ZP_Section>.getSingleDataRecord(reader, 14, out type, 0);
+                    ZP_Section sect = Dio.IO<ZP_Section>.getSingleDataRecord(reader, ZP_Section.ID, out type, 0);
                     sections.Add(sect);
                     type = reader.PeekChar();
-                    if (type == 15)
+                    if (type == ZP_SectC.ID)
                     {
-                        sect.contour = Dio.IO<ZP_SectC>.getSingleDataRecord(reader, 15, out type, 99999);
+                        sect.contour = Dio.IO<ZP_SectC>.getSingleDataRecord(reader, ZP_SectC.ID, out type, 99999);
                         type = reader.PeekChar();
                     }
                 } while (type > 0);
@@ -347,21 +347,21 @@ namespace PlateDraw_Pxml
                     uint start = reader2.ReadUInt32();
 
                     reader.BaseStream.Position = start;
-                    type = 14;
+                    type = ZP_Section.ID;
                     ZP_Section sect = null;
                     while (type != 0)
                     {
                         switch (type)
                         {
-                            case 14:
+                            case ZP_Section.ID:
                                 {
-                                    sect = Dio.IO<ZP_Section>.getSingleDataRecord(reader, 14, out type, 0);
+                                    sect = Dio.IO<ZP_Section>.getSingleDataRecord(reader, ZP_Section.ID, out type, 0);
                                     sections.Add(sect);
                                     break;
                                 }
-                            case 15:
+                            case ZP_SectC.ID:
                                 {
-                                    sect.contour = Dio.IO<ZP_SectC>.getSingleDataRecord(reader, 15, out type, 9999);
+                                    sect.contour = Dio.IO<ZP_SectC>.getSingleDataRecord(reader, ZP_SectC.ID, out type, 9999);
                                     // Drop repeated trailing points that match their predecessor
                                     // within 1e-8. The loop stops at n > 1, so at least two points
                                     // are kept.
@@ -409,10 +409,10 @@ namespace PlateDraw_Pxml
                 // The 32-bit cast limits the data file to 4 GiB.
                 index = (UInt32)dataWriter.BaseStream.Position;
 
-                Dio.IO<ZP_Section>.writeSingleDataRecord(sect, dataWriter, (byte)14);
+                Dio.IO<ZP_Section>.writeSingleDataRecord(sect, dataWriter, ZP_Section.ID);
                 if (sect.contour != null)
                 {
-                    Dio.IO<ZP_SectC>.writeSingleDataRecordIndex(sect.contour, dataWriter, 15, sect.contour.data.Point.Count, 4);
+                    Dio.IO<ZP_SectC>.writeSingleDataRecordIndex(sect.contour, dataWriter, ZP_SectC.ID, sect.contour.data.Point.Count, 4);
                 }
                 else Log.writeWarningLn("ExportDIO: Section {0} no contour!", sect.data.Section);
                 // Each index entry mirrors what readSections expects: a 30-char name, two spaces,
@@ -452,13 +452,13 @@ namespace PlateDraw_Pxml
                     uint start = reader2.ReadUInt32();
 
                     reader.BaseStream.Position = start;
-                    type = 13;
+                    type = ZP_Vars.ID;
                     ZP_Vars vs = null;
                     while (type != 0)
                     {
-                        if (type == 13)
+                        if (type == ZP_Vars.ID)
                         {
-                            vs = Dio.IO<ZP_Vars>.getSingleDataRecord(reader, 13, out type, 0);
+                            vs = Dio.IO<ZP_Vars>.getSingleDataRecord(reader, ZP_Vars.ID, out type, 0);
                             // Dictionary.Add throws on a duplicate SetName, so set names must be
                             // unique within vars.dat.
                             vars.Add(vs.data.SetName, vs);
@@ -492,7 +492,7 @@ namespace PlateDraw_Pxml
             {
                 index = (UInt32)dataWriter.BaseStream.Position;
 
-                Dio.IO<ZP_Vars>.writeSingleDataRecord(vs, dataWriter, (byte)13);
+                Dio.IO<ZP_Vars>.writeSingleDataRecord(vs, dataWriter, ZP_Vars.ID);
                 indexWriter.Write(ToFixedCharArray.toFixedCharArray(vs.data.SetName, 10));
                 indexWriter.Write(' ');
                 indexWriter.Write(' ');
