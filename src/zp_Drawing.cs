@@ -69,8 +69,8 @@ namespace PlateDraw_Pxml
         public ZP_Project project;
 
         /// <summary>
-        /// Also used as the index of tag and attribute slot 34 in readData and writeData. Changing
-        /// this value changes which slot is written in that position.
+        /// Record type number of the drawing record; Dio writes and reads drawing.dat under this
+        /// number.
         /// </summary>
         public const int ID = 34;
 
@@ -94,8 +94,8 @@ namespace PlateDraw_Pxml
             writer.Write(data.SizeY);
             writer.Write(data.status);
             writer.Write(data.nAtt);
-            // Tags are written one slot at a time, in ascending order from 0 to 39. Slot 34 is
-            // addressed through ID.
+            // Tags are written one slot at a time, in ascending order from 0 to 39, each cut
+            // or padded to 20 characters.
             writer.Write(ToFixedCharArray.toFixedCharArray(data.Tags[0], 20));
             writer.Write(ToFixedCharArray.toFixedCharArray(data.Tags[1], 20));
             writer.Write(ToFixedCharArray.toFixedCharArray(data.Tags[2], 20));
@@ -130,7 +130,7 @@ namespace PlateDraw_Pxml
             writer.Write(ToFixedCharArray.toFixedCharArray(data.Tags[31], 20));
             writer.Write(ToFixedCharArray.toFixedCharArray(data.Tags[32], 20));
             writer.Write(ToFixedCharArray.toFixedCharArray(data.Tags[33], 20));
-            writer.Write(ToFixedCharArray.toFixedCharArray(data.Tags[ID], 20));
+            writer.Write(ToFixedCharArray.toFixedCharArray(data.Tags[34], 20));
             writer.Write(ToFixedCharArray.toFixedCharArray(data.Tags[35], 20));
             writer.Write(ToFixedCharArray.toFixedCharArray(data.Tags[36], 20));
             writer.Write(ToFixedCharArray.toFixedCharArray(data.Tags[37], 20));
@@ -172,7 +172,7 @@ namespace PlateDraw_Pxml
             writer.Write(ToFixedCharArray.toFixedCharArray(data.Attribs[31], 48));
             writer.Write(ToFixedCharArray.toFixedCharArray(data.Attribs[32], 48));
             writer.Write(ToFixedCharArray.toFixedCharArray(data.Attribs[33], 48));
-            writer.Write(ToFixedCharArray.toFixedCharArray(data.Attribs[ID], 48));
+            writer.Write(ToFixedCharArray.toFixedCharArray(data.Attribs[34], 48));
             writer.Write(ToFixedCharArray.toFixedCharArray(data.Attribs[35], 48));
             writer.Write(ToFixedCharArray.toFixedCharArray(data.Attribs[36], 48));
             writer.Write(ToFixedCharArray.toFixedCharArray(data.Attribs[37], 48));
@@ -248,7 +248,7 @@ namespace PlateDraw_Pxml
             data.Tags[31] = System.Text.Encoding.Default.GetString(reader.ReadBytes(20)).Trim();
             data.Tags[32] = System.Text.Encoding.Default.GetString(reader.ReadBytes(20)).Trim();
             data.Tags[33] = System.Text.Encoding.Default.GetString(reader.ReadBytes(20)).Trim();
-            data.Tags[ID] = System.Text.Encoding.Default.GetString(reader.ReadBytes(20)).Trim();
+            data.Tags[34] = System.Text.Encoding.Default.GetString(reader.ReadBytes(20)).Trim();
             data.Tags[35] = System.Text.Encoding.Default.GetString(reader.ReadBytes(20)).Trim();
             data.Tags[36] = System.Text.Encoding.Default.GetString(reader.ReadBytes(20)).Trim();
             data.Tags[37] = System.Text.Encoding.Default.GetString(reader.ReadBytes(20)).Trim();
@@ -289,7 +289,7 @@ namespace PlateDraw_Pxml
             data.Attribs[31] = System.Text.Encoding.Default.GetString(reader.ReadBytes(48)).Trim();
             data.Attribs[32] = System.Text.Encoding.Default.GetString(reader.ReadBytes(48)).Trim();
             data.Attribs[33] = System.Text.Encoding.Default.GetString(reader.ReadBytes(48)).Trim();
-            data.Attribs[ID] = System.Text.Encoding.Default.GetString(reader.ReadBytes(48)).Trim();
+            data.Attribs[34] = System.Text.Encoding.Default.GetString(reader.ReadBytes(48)).Trim();
             data.Attribs[35] = System.Text.Encoding.Default.GetString(reader.ReadBytes(48)).Trim();
             data.Attribs[36] = System.Text.Encoding.Default.GetString(reader.ReadBytes(48)).Trim();
             data.Attribs[37] = System.Text.Encoding.Default.GetString(reader.ReadBytes(48)).Trim();
