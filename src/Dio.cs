@@ -550,9 +550,9 @@ namespace PlateDraw_Pxml
                     // A different type byte means this record type is finished. Rewind so the
                     // caller, or the next read, sees that record header again, and report its type
                     // through retType. Type 0 is the file terminator.
-                    if ((int)readType != type)
+                    if (readType != type)
                     {
-                        retType = (int)readType;
+                        retType = readType;
                         // Rewinding is required. The callers loop on retType and start the next
                         // read from this same position.
                         reader.BaseStream.Position = debugPosStart;
@@ -564,10 +564,10 @@ namespace PlateDraw_Pxml
                     ushort dataLength = reader.ReadUInt16();
                     UInt32 nextStart = reader.ReadUInt32();
 
-                    byte[] data1 = new byte[(int)dataLength];
-                    reader.BaseStream.Read((byte[])data1, 0, (int)dataLength);
+                    byte[] data1 = new byte[dataLength];
+                    reader.BaseStream.Read(data1, 0, dataLength);
 
-                    System.IO.MemoryStream stream = new System.IO.MemoryStream((byte[])data1, false);
+                    System.IO.MemoryStream stream = new System.IO.MemoryStream(data1, false);
                     System.IO.BinaryReader dumpReader = new System.IO.BinaryReader(stream);
                     int size1 = data.getSize();
                     try
@@ -602,9 +602,9 @@ namespace PlateDraw_Pxml
                 {
                     long debugPosStart = reader.BaseStream.Position;
                     short readType = reader.ReadInt16();
-                    if ((int)readType != type)
+                    if (readType != type)
                     {
-                        retType = (int)readType;
+                        retType = readType;
                         reader.BaseStream.Position = debugPosStart;
                         break;
                     }
@@ -622,9 +622,9 @@ namespace PlateDraw_Pxml
                         int size1 = data.getSize();
                         // Only the object's own bytes are read; a larger slot's filler is skipped
                         // below.
-                        reader.BaseStream.Read((byte[])data1, 0, Math.Min(size1, dataLength - dataOffset));
+                        reader.BaseStream.Read(data1, 0, Math.Min(size1, dataLength - dataOffset));
 
-                        System.IO.MemoryStream stream = new System.IO.MemoryStream((byte[])data1, false);
+                        System.IO.MemoryStream stream = new System.IO.MemoryStream(data1, false);
                         System.IO.BinaryReader dumpReader = new System.IO.BinaryReader(stream);
                         try
                         {
@@ -658,9 +658,9 @@ namespace PlateDraw_Pxml
                 {
                     long debugPosStart = reader.BaseStream.Position;
                     short readType = reader.ReadInt16();
-                    if ((int)readType != type)
+                    if (readType != type)
                     {
-                        retType = (int)readType;
+                        retType = readType;
                         reader.BaseStream.Position = debugPosStart;
                         break;
                     }
@@ -675,9 +675,9 @@ namespace PlateDraw_Pxml
                     // dataList may end up shorter than nMax.
                     for (; nMax > 0;)
                     {
-                        reader.BaseStream.Read((byte[])data1, 0, dataLength - dataOffset);
+                        reader.BaseStream.Read(data1, 0, dataLength - dataOffset);
 
-                        System.IO.MemoryStream stream = new System.IO.MemoryStream((byte[])data1, false);
+                        System.IO.MemoryStream stream = new System.IO.MemoryStream(data1, false);
                         System.IO.BinaryReader dumpReader = new System.IO.BinaryReader(stream);
 
                         bool doAddList = false;
@@ -933,9 +933,9 @@ namespace PlateDraw_Pxml
                 {
                     long debugPosStart = reader.BaseStream.Position;
                     byte readType = reader.ReadByte();
-                    if ((int)readType != type)
+                    if (readType != type)
                     {
-                        retType = (int)readType;
+                        retType = readType;
                         reader.BaseStream.Position = debugPosStart;
                         break;
                     }
@@ -961,9 +961,9 @@ namespace PlateDraw_Pxml
                 {
                     long debugPosStart = reader.BaseStream.Position;
                     short readType = reader.ReadInt16();
-                    if ((int)readType != type)
+                    if (readType != type)
                     {
-                        retType = (int)readType;
+                        retType = readType;
                         reader.BaseStream.Position = debugPosStart;
                         break;
                     }
