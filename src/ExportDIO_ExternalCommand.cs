@@ -355,7 +355,7 @@ namespace PlateDraw_Pxml
                             Sec.vars.data.Thickness[0] = Convert.ToInt32(Sec.data.LayThickness);
                             Sec.vars.data.Distance[0] = 0;
                             //Dikte
-                            CompoundStructure compStructure = ((HostObjAttributes)entWall.WallType).GetCompoundStructure();
+                            CompoundStructure compStructure = entWall.WallType.GetCompoundStructure();
                             if (compStructure != null)
                             {
                                 IList<CompoundStructureLayer> layers = compStructure.GetLayers();
@@ -373,7 +373,7 @@ namespace PlateDraw_Pxml
                                 }
                             }
                             Sec.data.LayThickness = Sec.vars.data.Thickness[0];
-                            BoundingBoxXYZ oBoundingBox = ((Element)entWall).get_Geometry(new Options()).GetBoundingBox();
+                            BoundingBoxXYZ oBoundingBox = entWall.get_Geometry(new Options()).GetBoundingBox();
 
                             double oBottomLevel = oBoundingBox.Min.Z;
                             // For programme codes starting with "M" the distance stays as computed
