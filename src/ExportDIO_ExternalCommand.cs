@@ -222,34 +222,34 @@ namespace PlateDraw_Pxml
                     // ncount counts the ones actually exported. The difference reported later is
                     // the number skipped after that point.
                     ++ncountSkipped;
-                    string strModuleVersion = "V171";
+                    string pg = "V171";
                     {
                         string profName = wallName;
-                        string contour2 = naam;
+                        string shortName = naam;
                         // Element names are cut to at most 8 characters. Dashes are removed first,
                         // then the right or left 8 characters are kept depending on the ID_8RIGHT
                         // profile setting. Example: "WAND-0012-A" becomes "WAND0012A", then
                         // "AND0012A" when keeping the right side.
-                        if (contour2.Length > 8)
+                        if (shortName.Length > 8)
                         {
-                            contour2 = contour2.Replace("-", "");
-                            if (contour2.Length > 8)
+                            shortName = shortName.Replace("-", "");
+                            if (shortName.Length > 8)
                             {
                                 if (posSetRight == 1)
-                                    contour2 = contour2.Substring(contour2.Length - 8, 8);
+                                    shortName = shortName.Substring(shortName.Length - 8, 8);
                                 else
-                                    contour2 = contour2.Substring(0, 8);
+                                    shortName = shortName.Substring(0, 8);
                             }
                         }
                         // The truncation warning is shown until the user cancels once. After that
                         // doSave stays 0 and later truncations pass silently.
-                        if (contour2.Length != naam.Length && doSave == 1)
+                        if (shortName.Length != naam.Length && doSave == 1)
                         {
-                            if (Util.showMessage("Element naam langer dan 8 tekens : " + naam + " wordt : " + contour2, "Error", Util.ButtonType.OKCancel, Util.IconType.Error) == Util.SelectedButton.Cancel)
+                            if (Util.showMessage("Element naam langer dan 8 tekens : " + naam + " wordt : " + shortName, "Error", Util.ButtonType.OKCancel, Util.IconType.Error) == Util.SelectedButton.Cancel)
                                 doSave = 0;
                         }
 
-                        naam = contour2;
+                        naam = shortName;
                         // setNames only ever holds distinct names. A duplicate keeps being
                         // exported after OK, but Cancel ends the whole export with Succeeded and
                         // writes nothing.
@@ -267,25 +267,25 @@ namespace PlateDraw_Pxml
                         }
                         // Names containing '?' are not exported, but they were already recorded in
                         // setNames above.
-                        if (contour2.IndexOf('?') != -1)
+                        if (shortName.IndexOf('?') != -1)
                             continue;
                         ++ncount;
-                        ZP_El Sec = new ZP_El();
-                        Sec.data.ElmDef = contour2;
-                        Sec.data.Pg = strModuleVersion;
-                        Sec.data.Layer = 'A';
-                        Sec.drawing = drawing;
-                        Sec.data.DwgName = drawing.drawing;
-                        Sec.data.SetName = profName;
-                        ZP_ElUnique Sec2 = new ZP_ElUnique();
-                        Sec2.data.ElUnique = contour2;
-                        Sec2.data.ElmDef = Sec.data.ElmDef;
-                        Sec2.data.Pg = Sec.data.Pg;
-                        Sec2.el[0] = Sec;
-                        Sec2.drawing = drawing;
-                        Sec.data.Platform = Sec2.data.Platform = section.data.Platform;
-                        Sec.data.AppVersion = Sec2.data.AppVersion = section.data.AppVersion;
-                        Sec.data.ModuleVersion = Sec2.data.ModuleVersion = section.data.ModuleVersion;
+                        ZP_El el = new ZP_El();
+                        el.data.ElmDef = shortName;
+                        el.data.Pg = pg;
+                        el.data.Layer = 'A';
+                        el.drawing = drawing;
+                        el.data.DwgName = drawing.drawing;
+                        el.data.SetName = profName;
+                        ZP_ElUnique unique = new ZP_ElUnique();
+                        unique.data.ElUnique = shortName;
+                        unique.data.ElmDef = el.data.ElmDef;
+                        unique.data.Pg = el.data.Pg;
+                        unique.el[0] = el;
+                        unique.drawing = drawing;
+                        el.data.Platform = unique.data.Platform = section.data.Platform;
+                        el.data.AppVersion = unique.data.AppVersion = section.data.AppVersion;
+                        el.data.ModuleVersion = unique.data.ModuleVersion = section.data.ModuleVersion;
 
                         double l, w, h;
                         Transform tr = Util.getElementTransformAndSize(entWall, out l, out w, out h);
@@ -294,8 +294,8 @@ namespace PlateDraw_Pxml
                         List<XYZ> pnts = Util.getElementContourWorldFeet(entWall, 0.0, cutouts, true);
                         if (pnts.Count > 0)
                         {
-                            Sec.contour = new ZP_ElC();
-                            Sec.contour.data.Point = new List<Point2d>(pnts.Count);
+                            el.contour = new ZP_ElC();
+                            el.contour.data.Point = new List<Point2d>(pnts.Count);
 
                             List<XYZ> plocal_mm = new List<XYZ>(pnts.Count);
                             double xmin = double.MaxValue;
@@ -306,7 +306,7 @@ namespace PlateDraw_Pxml
                                 // Revit internal units are feet; 304.8 converts to millimetres, so
                                 // a local point at 2.5 ft becomes 762 mm in the exported contour.
                                 plocal_mm.Add(new XYZ(p2.X * 304.8, p2.Y * 304.8, 0));
-                                Sec.contour.data.Point.Add(new Point2d(p2.X * 304.8, p2.Y * 304.8));
+                                el.contour.data.Point.Add(new Point2d(p2.X * 304.8, p2.Y * 304.8));
                                 xmin = Math.Min(xmin, p2.X);
                                 ymin = Math.Min(ymin, p2.Y);
                             }
@@ -318,42 +318,42 @@ namespace PlateDraw_Pxml
                             tr.Origin = tr.pointLocalToWorld(o2);
                             // The shift must happen after the loop because xmin and ymin are only
                             // known once every point has been seen.
-                            for (int i = 0; i < Sec.contour.data.Point.Count; ++i)
+                            for (int i = 0; i < el.contour.data.Point.Count; ++i)
                             {
-                                Sec.contour.data.Point[i].x -= xmin * 304.8;
-                                Sec.contour.data.Point[i].y -= ymin * 304.8;
+                                el.contour.data.Point[i].x -= xmin * 304.8;
+                                el.contour.data.Point[i].y -= ymin * 304.8;
                             }
                             // The area is computed from the unshifted millimetre points and
                             // divided by 1,000,000 to give square metres; the shift does not
                             // change the area.
-                            Sec.data.LayArea = Sec.data.ElArea = Polygon2D.getArea(plocal_mm) / (1000.0 * 1000.0);
-                            Sec.data.nPoint = Sec.contour.data.Point.Count;
+                            el.data.LayArea = el.data.ElArea = Polygon2D.getArea(plocal_mm) / (1000.0 * 1000.0);
+                            el.data.nPoint = el.contour.data.Point.Count;
                         }
                         else
                         {
-                            Log.writeErrorLn("Element {0} geen contour!", contour2);
+                            Log.writeErrorLn("Element {0} geen contour!", shortName);
                             --ncount;
                             continue;
                         }
                         ZP_Vars _vars = new ZP_Vars();
                         if (_vars == null)
                         {
-                            Log.writeErrorLn("Element {0} geen variabele '{1}'", contour2, profName);
+                            Log.writeErrorLn("Element {0} geen variabele '{1}'", shortName, profName);
                         }
                         else
                         {
-                            _vars.data.Pg = Sec.data.Pg;
+                            _vars.data.Pg = el.data.Pg;
                             _vars.data.SetName = profName;
                             int change = 0;
-                            change = VarUtils.ReadVarFromIni(_vars, Sec.data.Pg, profName, change);
+                            change = VarUtils.ReadVarFromIni(_vars, el.data.Pg, profName, change);
                             // This thickness is overwritten on the following lines, and again from
                             // the first compound layer when the wall type has one.
                             _vars.data.Thickness[0] = Convert.ToInt32(h);
-                            Sec.vars = _vars;
-                            Sec.data.LayLength = Sec.data.ELLength = Convert.ToInt32(l);
-                            Sec.data.LayWidth = Sec.data.ELWidth = Convert.ToInt32(w);
-                            Sec.vars.data.Thickness[0] = Convert.ToInt32(Sec.data.LayThickness);
-                            Sec.vars.data.Distance[0] = 0;
+                            el.vars = _vars;
+                            el.data.LayLength = el.data.ELLength = Convert.ToInt32(l);
+                            el.data.LayWidth = el.data.ELWidth = Convert.ToInt32(w);
+                            el.vars.data.Thickness[0] = Convert.ToInt32(el.data.LayThickness);
+                            el.vars.data.Distance[0] = 0;
                             //Dikte
                             CompoundStructure compStructure = entWall.WallType.GetCompoundStructure();
                             if (compStructure != null)
@@ -361,42 +361,42 @@ namespace PlateDraw_Pxml
                                 IList<CompoundStructureLayer> layers = compStructure.GetLayers();
                                 if (layers.Count > 0)
                                 {
-                                    Sec.vars.data.Thickness[0] = Convert.ToInt32((layers[0].Width) * 304.8);
+                                    el.vars.data.Thickness[0] = Convert.ToInt32((layers[0].Width) * 304.8);
                                 }
                                 // Every layer after the first adds its width in millimetres to the
                                 // distance. Example: layers of 100 and 60 mm give thickness 100
                                 // and distance 60.
                                 for (int j = 1; j < layers.Count; j++)
                                 {
-                                    Sec.vars.data.Distance[0] += Convert.ToInt32(layers[j].Width * 304.8);
+                                    el.vars.data.Distance[0] += Convert.ToInt32(layers[j].Width * 304.8);
 
                                 }
                             }
-                            Sec.data.LayThickness = Sec.vars.data.Thickness[0];
+                            el.data.LayThickness = el.vars.data.Thickness[0];
                             BoundingBoxXYZ oBoundingBox = entWall.get_Geometry(new Options()).GetBoundingBox();
 
                             double oBottomLevel = oBoundingBox.Min.Z;
                             // For programme codes starting with "M" the distance stays as computed
                             // from the layers. Otherwise a distance below 1 mm is replaced by the
                             // level elevation minus the bounding box top, in millimetres.
-                            if (Sec.vars.data.Pg.Substring(0, 1) != "M") // bij M's geen distance
+                            if (el.vars.data.Pg.Substring(0, 1) != "M") // bij M's geen distance
                             {
-                                if (Sec.vars.data.Distance[0] < 1)
+                                if (el.vars.data.Distance[0] < 1)
                                 {
-                                    Sec.vars.data.Distance[0] = Convert.ToInt32((compatibility.GetLevel(entWall).Elevation - oBoundingBox.Max.Z) * 304.8);
+                                    el.vars.data.Distance[0] = Convert.ToInt32((compatibility.GetLevel(entWall).Elevation - oBoundingBox.Max.Z) * 304.8);
                                 }
                             }
 
                             double za, x, y;
                             Util.getAngleFromTransformation(tr, out za, out x, out y);
-                            Sec2.data.Rot[2] = za;
-                            Sec2.data.Rot[1] = x;
-                            Sec2.data.Rot[0] = y;
-                            Sec2.data.Pos[0] = tr.Origin.X * 304.8;
-                            Sec2.data.Pos[1] = tr.Origin.Y * 304.8;
-                            Sec2.data.Pos[2] = tr.Origin.Z * 304.8;
+                            unique.data.Rot[2] = za;
+                            unique.data.Rot[1] = x;
+                            unique.data.Rot[0] = y;
+                            unique.data.Pos[0] = tr.Origin.X * 304.8;
+                            unique.data.Pos[1] = tr.Origin.Y * 304.8;
+                            unique.data.Pos[2] = tr.Origin.Z * 304.8;
                             XYZ c = XYZ.Zero;
-                            XYZ d = new XYZ(l, w, Sec.data.ElThickness) / 304.8;
+                            XYZ d = new XYZ(l, w, el.data.ElThickness) / 304.8;
 
                             Transform nt = new Transform(tr);
                             nt.Origin = XYZ.Zero;
@@ -405,29 +405,29 @@ namespace PlateDraw_Pxml
 
                             c = tr.pointWorldToLocal(c).Multiply(304.8);
                             d = tr.pointWorldToLocal(d).Multiply(304.8);
-                            Sec2.section = section;
-                            Sec2.data.PickCube[0] = Math.Min(ee.X, ff.X);
-                            Sec2.data.PickCube[1] = Math.Min(ee.Y, ff.Y);
-                            Sec2.data.PickCube[2] = 0;
-                            Sec2.data.PickCube[3] = Math.Max(ee.X, ff.X);
-                            Sec2.data.PickCube[4] = Math.Max(ee.Y, ff.Y);
+                            unique.section = section;
+                            unique.data.PickCube[0] = Math.Min(ee.X, ff.X);
+                            unique.data.PickCube[1] = Math.Min(ee.Y, ff.Y);
+                            unique.data.PickCube[2] = 0;
+                            unique.data.PickCube[3] = Math.Max(ee.X, ff.X);
+                            unique.data.PickCube[4] = Math.Max(ee.Y, ff.Y);
                             // The pick cube height is thickness plus distance, matching the layer
                             // sum above.
-                            Sec2.data.PickCube[5] = Sec.vars.data.Thickness[0] + Sec.vars.data.Distance[0];
+                            unique.data.PickCube[5] = el.vars.data.Thickness[0] + el.vars.data.Distance[0];
 
                             // Section limits grow to include this element's corners in local
                             // millimetres, accumulating over all exported walls.
-                            Sec2.section.data.Limits[0] = Math.Min(Sec2.section.data.Limits[0], c.X);
-                            Sec2.section.data.Limits[0] = Math.Min(Sec2.section.data.Limits[0], d.X);
-                            Sec2.section.data.Limits[1] = Math.Min(Sec2.section.data.Limits[1], c.Y);
-                            Sec2.section.data.Limits[1] = Math.Min(Sec2.section.data.Limits[1], d.Y);
+                            unique.section.data.Limits[0] = Math.Min(unique.section.data.Limits[0], c.X);
+                            unique.section.data.Limits[0] = Math.Min(unique.section.data.Limits[0], d.X);
+                            unique.section.data.Limits[1] = Math.Min(unique.section.data.Limits[1], c.Y);
+                            unique.section.data.Limits[1] = Math.Min(unique.section.data.Limits[1], d.Y);
 
-                            Sec2.section.data.Limits[2] = Math.Max(Sec2.section.data.Limits[2], c.X);
-                            Sec2.section.data.Limits[2] = Math.Max(Sec2.section.data.Limits[2], d.X);
-                            Sec2.section.data.Limits[3] = Math.Max(Sec2.section.data.Limits[3], c.Y);
-                            Sec2.section.data.Limits[3] = Math.Max(Sec2.section.data.Limits[3], d.Y);
-                            drawing.elmdefs.Add(Sec);
-                            drawing.uniques.Add(Sec2);
+                            unique.section.data.Limits[2] = Math.Max(unique.section.data.Limits[2], c.X);
+                            unique.section.data.Limits[2] = Math.Max(unique.section.data.Limits[2], d.X);
+                            unique.section.data.Limits[3] = Math.Max(unique.section.data.Limits[3], c.Y);
+                            unique.section.data.Limits[3] = Math.Max(unique.section.data.Limits[3], d.Y);
+                            drawing.elmdefs.Add(el);
+                            drawing.uniques.Add(unique);
 
                             //cutouts
                             for (int i = 0; i < cutouts.Count; ++i)
@@ -437,7 +437,7 @@ namespace PlateDraw_Pxml
                                 if (cutouts[i].Count > 2)
                                 {
                                     ZP_ElCutout cutout = new ZP_ElCutout();
-                                    Sec.Cutouts.Add(cutout);
+                                    el.Cutouts.Add(cutout);
                                     List<XYZ> lp = new List<XYZ>(cutouts[i].Count);
                                     for (int j = 0; j < cutouts[i].Count; ++j)
                                     {
@@ -463,8 +463,8 @@ namespace PlateDraw_Pxml
                                 // Families without a material code of at least two characters in
                                 // the MATERIALS profile section are not exported.
                                 if (matCode.Length < 2 || matCode.Length <= 1) continue;
-                                ZP_ElMat zpMat1 = new ZP_ElMat();
-                                Sec.Materialen.Add(zpMat1);
+                                ZP_ElMat mat = new ZP_ElMat();
+                                el.Materialen.Add(mat);
                                 Transform tr2 = famInst.GetTransform();
                                 LocationPoint loc = famInst.Location as LocationPoint;
                                 XYZ orgPoint = tr2.Origin;
@@ -472,34 +472,34 @@ namespace PlateDraw_Pxml
                                 // has one.
                                 if (loc != null)
                                     orgPoint = loc.Point;
-                                zpMat1.data.Xlength = 1;
-                                zpMat1.data.Ylength = 1;
-                                zpMat1.data.Zlength = 1;
+                                mat.data.Xlength = 1;
+                                mat.data.Ylength = 1;
+                                mat.data.Zlength = 1;
                                 // The instance X axis is mapped into wall-local space as a point
                                 // one unit from the origin. The angle between it and the local
                                 // origin gives the in-plane rotation in degrees.
                                 XYZ direction = tr.pointWorldToLocal(tr2.BasisX + orgPoint);
                                 XYZ orgLocal = tr.pointWorldToLocal(orgPoint);
 
-                                zpMat1.data.Pos[0] = orgLocal.X* 304.8;
-                                zpMat1.data.Pos[1] = orgLocal.Y* 304.8;
+                                mat.data.Pos[0] = orgLocal.X* 304.8;
+                                mat.data.Pos[1] = orgLocal.Y* 304.8;
                                 
                                 
                                 //Hoogte
-                                XYZ origin = new XYZ(zpMat1.data.Pos[0], zpMat1.data.Pos[1],
+                                XYZ origin = new XYZ(mat.data.Pos[0], mat.data.Pos[1],
                                     0);
                                 double hoogte = 0;
-                                zpMat1.data.Pos[2] = (hoogte + orgLocal.Z) * 304.8;
+                                mat.data.Pos[2] = (hoogte + orgLocal.Z) * 304.8;
                                 double za2 = Math.Atan2(direction.Y - orgLocal.Y, direction.X - orgLocal.X) / Math.PI * 180.0;
                                 Transform t = Util.getTransformFromAngles(origin, za2, 0, 0);
                                 origin = t.pointWorldToLocal(origin);
                                 origin = t.pointLocalToWorld(origin);
-                                zpMat1.data.Pos[0] = origin.X;
-                                zpMat1.data.Pos[1] = origin.Y;
+                                mat.data.Pos[0] = origin.X;
+                                mat.data.Pos[1] = origin.Y;
 
 
-                                zpMat1.data.Angle = za2;
-                                zpMat1.data.MatDef = matCode;
+                                mat.data.Angle = za2;
+                                mat.data.MatDef = matCode;
                             }
 
                             //Wapening
@@ -516,19 +516,19 @@ namespace PlateDraw_Pxml
                                 // level, accepted only from 0 to 6.
                                 if (!(barTypeName.StartsWith("ITC_ELWP_"))) continue;
                                 if (barTypeName.Length < 13) continue;
-                                char type1 = barTypeName[9]; // 10th character
+                                char typeCode = barTypeName[9]; // 10th character
                                 int positionOfSeparator = barTypeName.IndexOf('_', 9);
                                 if (positionOfSeparator == -1) continue;
                                 int level = barTypeName.ToInt32(positionOfSeparator + 1);
                                 if (level < 0) continue;
                                 if (level > 6) continue;
-                                ZP_ElRod zpMat1 = new ZP_ElRod();
-                                Sec.ProdWap.Add(zpMat1);
+                                ZP_ElRod rod = new ZP_ElRod();
+                                el.ProdWap.Add(rod);
                                 RebarBendData bendData = elem.GetBendData();
-                                zpMat1.data.ProgUser = type1;
-                                zpMat1.data.Level = level;
+                                rod.data.ProgUser = typeCode;
+                                rod.data.Level = level;
                                 // The bar diameter is converted from feet to whole millimetres.
-                                zpMat1.data.Dia = Convert.ToInt32(bendData.BarDiameter * 304.8);
+                                rod.data.Dia = Convert.ToInt32(bendData.BarDiameter * 304.8);
                                 bool ffirst = true;
                                 foreach (Curve curve in curvs)
                                 {
@@ -539,26 +539,26 @@ namespace PlateDraw_Pxml
                                     {
                                         XYZ v = curve.get_EndPoint(0);
                                         v = tr.pointWorldToLocal(v).Multiply(304.8);
-                                        zpMat1.data.Point.Add(new Point3d(v.X, v.Y,v.Z));
-                                        zpMat1.data.nPoint += 1;
+                                        rod.data.Point.Add(new Point3d(v.X, v.Y,v.Z));
+                                        rod.data.nPoint += 1;
                                         ffirst = false;
                                     }
 
                                     XYZ v2 = curve.get_EndPoint(1);
                                     v2 = tr.pointWorldToLocal(v2).Multiply(304.8);
-                                    zpMat1.data.Point.Add(new Point3d(v2.X, v2.Y,v2.Z));
-                                    zpMat1.data.nPoint += 1;
+                                    rod.data.Point.Add(new Point3d(v2.X, v2.Y,v2.Z));
+                                    rod.data.nPoint += 1;
 
                                 }
                             }
-                            Sec2.section = section;
-                            Sec2.data.Section = section.data.Section;
-                            foreach (ZP_El Sec3 in Sec2.el)
+                            unique.section = section;
+                            unique.data.Section = section.data.Section;
+                            foreach (ZP_El layerEl in unique.el)
                             {
-                                if (Sec3 != null)
+                                if (layerEl != null)
                                 {
-                                    Sec3.section = section;
-                                    Sec3.data.Section = section.data.Section;
+                                    layerEl.section = section;
+                                    layerEl.data.Section = section.data.Section;
                                 }
 
                             }
