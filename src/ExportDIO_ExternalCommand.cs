@@ -109,20 +109,20 @@ namespace PlateDraw_Pxml
                 // The model is saved in place first, so the copy packed into the archive further
                 // down holds the current state.
                 document.SaveAs(document.PathName, options);
-                string naLx = document.PathName;
-                string naL = Path.GetFileNameWithoutExtension(naLx);
-                List<AssemblyInstance> las = Filter.classType<AssemblyInstance>(document).getList();
+                string modelPath = document.PathName;
+                string modelName = Path.GetFileNameWithoutExtension(modelPath);
+                List<AssemblyInstance> assemblies = Filter.classType<AssemblyInstance>(document).getList();
                 ShowLogo dlg = new ShowLogo();
                 dlg.setDesc("Filter elementen");
-                dlg.start(las.Count + 1);
+                dlg.start(assemblies.Count + 1);
                 dlg.step(1);
                 System.Threading.Thread.Sleep(2000);
-                Filter.Result<Rebar> ors = Filter.classType<Rebar>(document);
-                Filter.Result<FamilyInstance> orf = Filter.classType<FamilyInstance>(document);
+                Filter.Result<Rebar> rebars = Filter.classType<Rebar>(document);
+                Filter.Result<FamilyInstance> familyInstances = Filter.classType<FamilyInstance>(document);
                 bool hasMulti;
                 // More than one family instance named "titleblock" aborts the export before
                 // anything is written.
-                orf.getFirst(i => (i.Name.equalI("titleblock")), out hasMulti);
+                familyInstances.getFirst(i => (i.Name.equalI("titleblock")), out hasMulti);
                 if (hasMulti)
                 {
                     Log.writeErrorLn("Meerdere stempels! Filter afgebroken!");
@@ -134,7 +134,7 @@ namespace PlateDraw_Pxml
                 int nvloer = 0;
 
 
-                ZP_Project prj1 = new ZP_Project();
+                ZP_Project project = new ZP_Project();
                 ZP_Drawing drawing = Common.get_ZP_Drawing(document);
                 string prjDev = drawing.data.Drawing;
                 int nDev = Math.Min(prjDev.Length, 8);
@@ -143,28 +143,28 @@ namespace PlateDraw_Pxml
                 drawing.data.Drawing = "12345";
                 drawing.drawing = "12345";
 
-                prj1.po = po;
-                prj1.prj = prj;
+                project.po = po;
+                project.prj = prj;
                 string path = "$PRJDIR\\X12345\\DIO";
                 string tmp = Path.GetTempPath() + "ITC_TMP";
                 path = path.Replace("$PRJDIR", tmp);
                 Dio.setBasePath(path);
-                prj1.po = po;
-                prj1.prj = prj;
-                drawing.project = prj1;
-                drawing.po = prj1.po;
-                drawing.prj = prj1.prj;
+                project.po = po;
+                project.prj = prj;
+                drawing.project = project;
+                drawing.po = project.po;
+                drawing.prj = project.prj;
                 drawing.drawing = drawing.data.Drawing;
-                prj1.drawings.Add(drawing);
+                project.drawings.Add(drawing);
                 Directory.CreateDirectory(Dio.getPath(drawing.po, drawing.prj));
                 Directory.CreateDirectory(Dio.getPath(drawing.po, drawing.prj, drawing.drawing));
                 int posSetRight = Util.GetProfileInteger("PLATEDRAW_PXML", "WALLS", "ID_8RIGHT", 0);
                 int ncount = 0;
-                int ncountSkipped = 0;
+                int ncountEnabled = 0;
                 ZP_Section section = new ZP_Section();
                 section.data.Section = "<3D>";
                 drawing.sections.Add(section);
-                section.project = prj1;
+                section.project = project;
                 section.drawing = drawing;
 
                 section.data.SetName = "";
@@ -181,19 +181,19 @@ namespace PlateDraw_Pxml
 
                 string naam = "";
                 string wallName = "";
-                int doSave = 1;
-                string[] setNames = new string[las.Count];
+                int warnTruncation = 1;
+                string[] setNames = new string[assemblies.Count];
                 int setCount = 0;
 
 
-                foreach (AssemblyInstance ent in las)
+                foreach (AssemblyInstance ent in assemblies)
                 {
                     if (dlg.isCanceled())
                         break;
                     System.Threading.Thread.Sleep(500);
                     naam = "?";
                     dlg.step(1);
-                    dlg.setDesc("Filter elementen " + (++nvloer) + " van " + (las.Count));
+                    dlg.setDesc("Filter elementen " + (++nvloer) + " van " + (assemblies.Count));
                     naam = ent.Name;
                     Wall entWall = null;
 
@@ -218,10 +218,10 @@ namespace PlateDraw_Pxml
                     LocationCurve locCurve = entWall.Location as LocationCurve;
                     XYZ start = locCurve.Curve.GetEndPoint(0);
                     XYZ end = locCurve.Curve.GetEndPoint(1);
-                    // ncountSkipped counts every wall whose type is enabled in the profile, and
+                    // ncountEnabled counts every wall whose type is enabled in the profile, and
                     // ncount counts the ones actually exported. The difference reported later is
                     // the number skipped after that point.
-                    ++ncountSkipped;
+                    ++ncountEnabled;
                     string pg = "V171";
                     {
                         string profName = wallName;
@@ -242,11 +242,11 @@ namespace PlateDraw_Pxml
                             }
                         }
                         // The truncation warning is shown until the user cancels once. After that
-                        // doSave stays 0 and later truncations pass silently.
-                        if (shortName.Length != naam.Length && doSave == 1)
+                        // warnTruncation stays 0 and later truncations pass silently.
+                        if (shortName.Length != naam.Length && warnTruncation == 1)
                         {
                             if (Util.showMessage("Element naam langer dan 8 tekens : " + naam + " wordt : " + shortName, "Error", Util.ButtonType.OKCancel, Util.IconType.Error) == Util.SelectedButton.Cancel)
-                                doSave = 0;
+                                warnTruncation = 0;
                         }
 
                         naam = shortName;
@@ -451,7 +451,7 @@ namespace PlateDraw_Pxml
                             }
 
                             //Locaties
-                            foreach (FamilyInstance famInst in orf.getList(ins => ins.Host != null && ins.Host.Id == entWall.Id))
+                            foreach (FamilyInstance famInst in familyInstances.getList(ins => ins.Host != null && ins.Host.Id == entWall.Id))
                             {
                                 Util.ParameterHandler famInstance = new Util.ParameterHandler(famInst);
                                 Util.ParameterHandler famElem = new Util.ParameterHandler(famInst.Symbol);
@@ -503,7 +503,7 @@ namespace PlateDraw_Pxml
                             }
 
                             //Wapening
-                            foreach (Rebar elem in ors.getList(i => i.GetHostId() == entWall.Id))
+                            foreach (Rebar elem in rebars.getList(i => i.GetHostId() == entWall.Id))
                             {
                                 IList<Curve> curvs = elem.GetCenterlineCurves(true, false, true, MultiplanarOption.IncludeAllMultiplanarCurves, 0);
                                 Element shape = document.GetElement(elem.GetShapeId());
@@ -571,13 +571,13 @@ namespace PlateDraw_Pxml
                 // per element definition.
                 dlg.start(drawing.uniques.Count+drawing.elmdefs.Count + 3);
                 dlg.step(1);
-                Dio.writeProject(prj1);
+                Dio.writeProject(project);
                 dlg.step(1);
-                Dio.writeDrawing(prj1, drawing);
+                Dio.writeDrawing(project, drawing);
                 dlg.step(1);
                 Dio.writeSections(drawing, drawing.sections);
-                string pdFile = Dio.getPath(prj1.po, prj1.prj) + naL + ".csv";
-                string exportFile = Dio.getPath(prj1.po, prj1.prj) + naL + ".PXML";
+                string pdFile = Dio.getPath(project.po, project.prj) + modelName + ".csv";
+                string exportFile = Dio.getPath(project.po, project.prj) + modelName + ".PXML";
                 StreamWriter sw = new StreamWriter(pdFile);
                 foreach (ZP_ElUnique u in drawing.uniques)
                 {
@@ -590,13 +590,13 @@ namespace PlateDraw_Pxml
                 // This parameter file drives the external converter: open the DIO data at path,
                 // then export the exchange file, then quit. The converter reads it after it has
                 // been encrypted below.
-                string dioparm = Dio.getPath(prj1.po, prj1.prj) + "parm.dba";
+                string dioparm = Dio.getPath(project.po, project.prj) + "parm.dba";
                 StreamWriter sw2 = new StreamWriter(dioparm);
                 sw2.WriteLine("[OPEN_DIO]");
                 sw2.WriteLine("PATH=" + path);
                 foreach (ZP_ElUnique u in drawing.uniques)
                 {
-                    sw2.WriteLine(string.Format("{0};{1};{2};{3}", prj1.po, prj1.prj, u.drawing.data.Drawing, u.data.ElmDef));
+                    sw2.WriteLine(string.Format("{0};{1};{2};{3}", project.po, project.prj, u.drawing.data.Drawing, u.data.ElmDef));
                     dlg.step(1);
 
                     Dio.writeElUnique(drawing, u);
@@ -612,12 +612,12 @@ namespace PlateDraw_Pxml
                     Dio.writeEl(drawing, u);
                 }
                 dlg.close();
-                string cnt = string.Format("DIO export complete {0} element(s) exported, {1} element(s) skipped", ncount, ncountSkipped - ncount);
+                string summary = string.Format("DIO export complete {0} element(s) exported, {1} element(s) skipped", ncount, ncountEnabled - ncount);
                 // A negative skip count is logged as a warning rather than info.
-                if (ncountSkipped - ncount < 0)
-                    Log.writeWarningLn(cnt);
+                if (ncountEnabled - ncount < 0)
+                    Log.writeWarningLn(summary);
                 else
-                    Log.writeInfoLn(cnt);
+                    Log.writeInfoLn(summary);
 
                 // The converter runs synchronously. The exchange file is checked only after it has
                 // exited.
@@ -630,7 +630,7 @@ namespace PlateDraw_Pxml
                         Util.IconType.Error);
                     return Result.Succeeded;
                 }
-                string zipFile = Dio.getPath(prj1.po, prj1.prj) + naL + ".zip";
+                string zipFile = Dio.getPath(project.po, project.prj) + modelName + ".zip";
                 // An existing archive is removed first, because ZipArchiveMode.Create expects a
                 // new file.
                 if (File.Exists(zipFile)) File.Delete(zipFile);
@@ -643,9 +643,9 @@ namespace PlateDraw_Pxml
                 archive.CreateEntryFromFile(exportFile, Path.GetFileName(exportFile), CompressionLevel.Optimal);
                 // The model is opened with ReadWrite and Delete sharing because Revit still holds
                 // the saved file open.
-                FileStream fs = new FileStream(naLx,
+                FileStream fs = new FileStream(modelPath,
                     FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete);
-                Stream stream =  archive.CreateEntry( Path.GetFileName(naLx),  CompressionLevel.Optimal).Open();
+                Stream stream =  archive.CreateEntry( Path.GetFileName(modelPath),  CompressionLevel.Optimal).Open();
 
                 fs.CopyTo( stream);
                 fs.Close();
@@ -655,18 +655,18 @@ namespace PlateDraw_Pxml
 
                 Util.DecryptFile(exportFile, exportFile);
 
-                SaveFileDialog dlgOpen = new SaveFileDialog();
-                dlgOpen.AddExtension = true;
-                dlgOpen.CheckPathExists = true;
-                dlgOpen.DefaultExt = "zip";
-                dlgOpen.Filter = "Zip file(*.zip)|*.zip";
-                dlgOpen.FilterIndex = 0;
-                dlgOpen.InitialDirectory = Path.GetDirectoryName(naLx);
-                dlgOpen.FileName = Path.GetFileNameWithoutExtension(naLx);
+                SaveFileDialog saveDialog = new SaveFileDialog();
+                saveDialog.AddExtension = true;
+                saveDialog.CheckPathExists = true;
+                saveDialog.DefaultExt = "zip";
+                saveDialog.Filter = "Zip file(*.zip)|*.zip";
+                saveDialog.FilterIndex = 0;
+                saveDialog.InitialDirectory = Path.GetDirectoryName(modelPath);
+                saveDialog.FileName = Path.GetFileNameWithoutExtension(modelPath);
 
-                if (dlgOpen.ShowDialog() == DialogResult.OK)
+                if (saveDialog.ShowDialog() == DialogResult.OK)
                 {
-                    string fn2 = dlgOpen.FileName;
+                    string fn2 = saveDialog.FileName;
                     if (File.Exists(fn2))
                         File.Delete(fn2);
                     File.Copy(zipFile, fn2);
