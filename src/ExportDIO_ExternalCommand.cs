@@ -302,7 +302,7 @@ namespace PlateDraw_Pxml
                             double ymin = double.MaxValue;
                             foreach (XYZ p in pnts)
                             {
-                                XYZ p2 = tr.pointWorldToLocal(new XYZ(p.X, p.Y, p.Z));
+                                XYZ p2 = tr.pointWorldToLocal(p);
                                 // Revit internal units are feet; 304.8 converts to millimetres, so
                                 // a local point at 2.5 ft becomes 762 mm in the exported contour.
                                 plocal_mm.Add(new XYZ(p2.X * 304.8, p2.Y * 304.8, 0));
@@ -441,7 +441,7 @@ namespace PlateDraw_Pxml
                                     List<XYZ> lp = new List<XYZ>(cutouts[i].Count);
                                     for (int j = 0; j < cutouts[i].Count; ++j)
                                     {
-                                        XYZ p2 = tr.pointWorldToLocal(new XYZ(cutouts[i][j].X, cutouts[i][j].Y, cutouts[i][j].Z));
+                                        XYZ p2 = tr.pointWorldToLocal(cutouts[i][j]);
                                         lp.Add(new XYZ(p2.X * 304.8, p2.Y * 304.8, 0));
                                         cutout.data.Points.Add(new Point3d(p2.X * 304.8, p2.Y * 304.8, p2.Z * 304.8));
 

@@ -588,9 +588,8 @@ namespace PlateDraw_Pxml
       }
       // A failed read caches null under the key; the ContainsKey hit then returns null without
       // retrying the native call.
-      vars = null;
-      varsList[key] = vars;
-      return null;;
+      varsList[key] = null;
+      return null;
     }
 
 
@@ -632,8 +631,7 @@ namespace PlateDraw_Pxml
       if(iniFile.endsWithI(".ini")){iniFile = iniFile.Substring(0, iniFile.Length - 4);}
       head = head.ToUpper();
       key = key.ToUpper();
-      int size = __getIniString(iniFile, head, key, buffer, maxLen, defaultString);
-      return size;
+      return __getIniString(iniFile, head, key, buffer, maxLen, defaultString);
     }
 
     static private StringBuilder replaceTokens_tmp = new StringBuilder(256);

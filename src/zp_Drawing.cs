@@ -311,8 +311,7 @@ namespace PlateDraw_Pxml
             // Sum of 4+8+4+4+40+40+8+4+4+4+4 = 124 for the scalar fields and status, plus 40*20 =
             // 800 for tags, 40*48 = 1920 for attributes, and 3*8 + 8 = 32 for position and angle,
             // giving 124 + 800 + 1920 + 32 = 2876.
-            int size = 4 + 8 + 4 + 4 + 40 + 40 + 8 + 4 + 4 + 4 + 4 + 40 * 20 + 40 * 48 + 3 * 8 + 8;      // = 2876
-            return size;
+            return 4 + 8 + 4 + 4 + 40 + 40 + 8 + 4 + 4 + 4 + 4 + 40 * 20 + 40 * 48 + 3 * 8 + 8;      // = 2876
         }
 
 
