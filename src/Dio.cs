@@ -334,17 +334,17 @@ namespace PlateDraw_Pxml
             dir = Dio.getPath(drawing.po, drawing.prj, null);
             if (System.IO.File.Exists(dir + "section.dat"))
             {
-                System.IO.BinaryReader reader2 = new System.IO.BinaryReader(new System.IO.FileStream(dir + "section.idx", System.IO.FileMode.Open));
+                System.IO.BinaryReader indexReader = new System.IO.BinaryReader(new System.IO.FileStream(dir + "section.idx", System.IO.FileMode.Open));
                 System.IO.FileStream fs = new System.IO.FileStream(dir + "section.dat", System.IO.FileMode.Open);
                 System.IO.BinaryReader reader = new System.IO.BinaryReader(fs);
                 int type = 0;
-                while (reader2.BaseStream.Position < reader2.BaseStream.Length)
+                while (indexReader.BaseStream.Position < indexReader.BaseStream.Length)
                 {
                     // Index entry layout: a 30-byte name, 2 padding bytes, then a 32-bit offset,
                     // 36 bytes in all. The name itself is not used.
-                    Encoding.Default.GetString(reader2.ReadBytes(30));
-                    reader2.BaseStream.Position += 2;
-                    uint start = reader2.ReadUInt32();
+                    Encoding.Default.GetString(indexReader.ReadBytes(30));
+                    indexReader.BaseStream.Position += 2;
+                    uint start = indexReader.ReadUInt32();
 
                     reader.BaseStream.Position = start;
                     type = ZP_Section.ID;
@@ -381,10 +381,10 @@ namespace PlateDraw_Pxml
                         }
                     }
                 }
-                reader2.Close();
+                indexReader.Close();
                 reader.Close();
                 fs.Close();
-                reader2.Dispose();
+                indexReader.Dispose();
                 reader.Dispose();
                 fs.Dispose();
             }
@@ -439,17 +439,17 @@ namespace PlateDraw_Pxml
             System.Collections.Generic.Dictionary<string, ZP_Vars> vars = new System.Collections.Generic.Dictionary<string, ZP_Vars>();
             // Vars are read from the project folder only, not the drawing folder.
             string path = Dio.getPath(drawing.po, drawing.prj, null);
-            using (System.IO.BinaryReader reader2 = new System.IO.BinaryReader(new System.IO.FileStream(path + "vars.idx", System.IO.FileMode.Open)))
+            using (System.IO.BinaryReader indexReader = new System.IO.BinaryReader(new System.IO.FileStream(path + "vars.idx", System.IO.FileMode.Open)))
             using (System.IO.BinaryReader reader = new System.IO.BinaryReader(new System.IO.FileStream(path + "vars.dat", System.IO.FileMode.Open)))
             {
                 int type = 0;
-                while (reader2.BaseStream.Position < reader2.BaseStream.Length)
+                while (indexReader.BaseStream.Position < indexReader.BaseStream.Length)
                 {
                     // Vars index entry layout: a 10-byte name, 2 padding bytes, then a 32-bit offset
                     // into vars.dat.
-                    Encoding.Default.GetString(reader2.ReadBytes(10));
-                    reader2.BaseStream.Position += 2;
-                    uint start = reader2.ReadUInt32();
+                    Encoding.Default.GetString(indexReader.ReadBytes(10));
+                    indexReader.BaseStream.Position += 2;
+                    uint start = indexReader.ReadUInt32();
 
                     reader.BaseStream.Position = start;
                     type = ZP_Vars.ID;
@@ -470,9 +470,9 @@ namespace PlateDraw_Pxml
                     }
                 }
 
-                reader2.Close();
+                indexReader.Close();
                 reader.Close();
-                reader2.Dispose();
+                indexReader.Dispose();
                 reader.Dispose();
             }
 
@@ -512,13 +512,13 @@ namespace PlateDraw_Pxml
         {
             public static T getSingleDataRecord(string path, int type)
             {
-                T T1 = default(T);
+                T record = default(T);
                 using (System.IO.BinaryReader reader = new System.IO.BinaryReader(new System.IO.FileStream(path, System.IO.FileMode.Open)))
                 {
                     int retType;
-                    T1 = Dio.IO<T>.getSingleDataRecord(reader, type, out retType, 0);
+                    record = Dio.IO<T>.getSingleDataRecord(reader, type, out retType, 0);
                 }
-                return T1;
+                return record;
             }
 
             public static void writeSingleDataRecord(T data, string path, int type)
@@ -564,10 +564,10 @@ namespace PlateDraw_Pxml
                     ushort dataLength = reader.ReadUInt16();
                     UInt32 nextStart = reader.ReadUInt32();
 
-                    byte[] data1 = new byte[dataLength];
-                    reader.BaseStream.Read(data1, 0, dataLength);
+                    byte[] buffer = new byte[dataLength];
+                    reader.BaseStream.Read(buffer, 0, dataLength);
 
-                    System.IO.MemoryStream stream = new System.IO.MemoryStream(data1, false);
+                    System.IO.MemoryStream stream = new System.IO.MemoryStream(buffer, false);
                     System.IO.BinaryReader dumpReader = new System.IO.BinaryReader(stream);
                     int size1 = data.getSize();
                     try
@@ -579,7 +579,7 @@ namespace PlateDraw_Pxml
 
                     long debugPosEnd = stream.Position;
                     long debugLengthEnd = stream.Length;
-                    data1 = null;
+                    buffer = null;
                     // nextStart is an absolute position of a continuation block of the same type.
                     // Reading goes on into the same object, which lets one logical record span
                     // several blocks.
@@ -616,15 +616,15 @@ namespace PlateDraw_Pxml
                     // The buffer holds one slot's payload: the total slot length minus the header
                     // part that dataOffset counts. With dataLength 45 and dataOffset 45 it is
                     // empty.
-                    byte[] data1 = new byte[dataLength - dataOffset];
+                    byte[] buffer = new byte[dataLength - dataOffset];
                     for (; nMax > 0; nMax--)
                     {
                         int size1 = data.getSize();
                         // Only the object's own bytes are read; a larger slot's filler is skipped
                         // below.
-                        reader.BaseStream.Read(data1, 0, Math.Min(size1, dataLength - dataOffset));
+                        reader.BaseStream.Read(buffer, 0, Math.Min(size1, dataLength - dataOffset));
 
-                        System.IO.MemoryStream stream = new System.IO.MemoryStream(data1, false);
+                        System.IO.MemoryStream stream = new System.IO.MemoryStream(buffer, false);
                         System.IO.BinaryReader dumpReader = new System.IO.BinaryReader(stream);
                         try
                         {
@@ -643,7 +643,7 @@ namespace PlateDraw_Pxml
                             reader.BaseStream.Position += filler;
                         }
                     }
-                    data1 = null;
+                    buffer = null;
                 }
                 return data;
             }
@@ -668,16 +668,16 @@ namespace PlateDraw_Pxml
                     short dataOffset = reader.ReadInt16();
                     int nMax = reader.ReadInt32();
 
-                    byte[] data1 = new byte[dataLength - dataOffset];
+                    byte[] buffer = new byte[dataLength - dataOffset];
                     T data = default(T);
                     bool bNewSub = true;
                     // nMax counts slots, not objects. Several slots can belong to one object, so
                     // dataList may end up shorter than nMax.
                     for (; nMax > 0;)
                     {
-                        reader.BaseStream.Read(data1, 0, dataLength - dataOffset);
+                        reader.BaseStream.Read(buffer, 0, dataLength - dataOffset);
 
-                        System.IO.MemoryStream stream = new System.IO.MemoryStream(data1, false);
+                        System.IO.MemoryStream stream = new System.IO.MemoryStream(buffer, false);
                         System.IO.BinaryReader dumpReader = new System.IO.BinaryReader(stream);
 
                         bool doAddList = false;
@@ -708,7 +708,7 @@ namespace PlateDraw_Pxml
                         nMax--;
                         dumpReader.Dispose(); stream.Dispose();
                     }
-                    data1 = null;
+                    buffer = null;
                 }
                 return dataList;
             }
@@ -787,11 +787,11 @@ namespace PlateDraw_Pxml
                 int index = 0;
                 try
                 {
-                    foreach (T mat in dataList)
+                    foreach (T item in dataList)
                     {
                         // writeData returns the next index, so consecutive items get consecutive
                         // index values.
-                        index = mat.writeData(writer, index, 0, 0, mat.getNumberOfPoints());
+                        index = item.writeData(writer, index, 0, 0, item.getNumberOfPoints());
                     }
                 }
                 catch (Exception ex)
