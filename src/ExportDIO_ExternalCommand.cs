@@ -398,8 +398,6 @@ namespace PlateDraw_Pxml
                             XYZ c = XYZ.Zero;
                             XYZ d = new XYZ(l, w, el.data.ElThickness) / 304.8;
 
-                            Transform nt = new Transform(tr);
-                            nt.Origin = XYZ.Zero;
                             XYZ ee = c.Multiply(304.8);
                             XYZ ff = d.Multiply(304.8);
 

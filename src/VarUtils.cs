@@ -1160,12 +1160,10 @@ namespace PlateDraw_Pxml
         {
             string sec;
             string s1;
-            string s2;
             int j;
 
             sec = Pg + "VARS";
             s1 = "";
-            s2 = "";
 
             vars.data.SetName = setName;
             vars.data.Index = Index;  Index++;
