@@ -352,7 +352,7 @@ namespace PlateDraw_Pxml
                             el.vars = _vars;
                             el.data.LayLength = el.data.ELLength = Convert.ToInt32(l);
                             el.data.LayWidth = el.data.ELWidth = Convert.ToInt32(w);
-                            el.vars.data.Thickness[0] = Convert.ToInt32(el.data.LayThickness);
+                            el.vars.data.Thickness[0] = el.data.LayThickness;
                             el.vars.data.Distance[0] = 0;
                             //Dikte
                             CompoundStructure compStructure = entWall.WallType.GetCompoundStructure();

@@ -251,7 +251,7 @@ namespace PlateDraw_Pxml
       p.intValue = value;
       if (p.ShowDialog() == System.Windows.Forms.DialogResult.OK)
       {
-        value = Convert.ToInt32(p.intValue);
+        value = p.intValue;
         return true;
       }
       else
@@ -270,7 +270,7 @@ namespace PlateDraw_Pxml
       p.doubleValue = value;
       if (p.ShowDialog() == System.Windows.Forms.DialogResult.OK)
       {
-        value = Convert.ToDouble(p.doubleValue);
+        value = p.doubleValue;
         return true;
       }
       else 
