@@ -109,20 +109,20 @@ namespace PlateDraw_Pxml
                 // The model is saved in place first, so the copy packed into the archive further
                 // down holds the current state.
                 document.SaveAs(document.PathName, options);
-                string naLx = document.PathName;
-                string naL = Path.GetFileNameWithoutExtension(naLx);
-                List<AssemblyInstance> las = Filter.classType<AssemblyInstance>(document).getList();
+                string modelPath = document.PathName;
+                string modelName = Path.GetFileNameWithoutExtension(modelPath);
+                List<AssemblyInstance> assemblies = Filter.classType<AssemblyInstance>(document).getList();
                 ShowLogo dlg = new ShowLogo();
                 dlg.setDesc("Filter elementen");
-                dlg.start(las.Count + 1);
+                dlg.start(assemblies.Count + 1);
                 dlg.step(1);
                 System.Threading.Thread.Sleep(2000);
-                Filter.Result<Rebar> ors = Filter.classType<Rebar>(document);
-                Filter.Result<FamilyInstance> orf = Filter.classType<FamilyInstance>(document);
+                Filter.Result<Rebar> rebars = Filter.classType<Rebar>(document);
+                Filter.Result<FamilyInstance> familyInstances = Filter.classType<FamilyInstance>(document);
                 bool hasMulti;
                 // More than one family instance named "titleblock" aborts the export before
                 // anything is written.
-                orf.getFirst(i => (i.Name.equalI("titleblock")), out hasMulti);
+                familyInstances.getFirst(i => (i.Name.equalI("titleblock")), out hasMulti);
                 if (hasMulti)
                 {
                     Log.writeErrorLn("Meerdere stempels! Filter afgebroken!");
@@ -134,7 +134,7 @@ namespace PlateDraw_Pxml
                 int nvloer = 0;
 
 
-                ZP_Project prj1 = new ZP_Project();
+                ZP_Project project = new ZP_Project();
                 ZP_Drawing drawing = Common.get_ZP_Drawing(document);
                 string prjDev = drawing.data.Drawing;
                 int nDev = Math.Min(prjDev.Length, 8);
@@ -143,28 +143,28 @@ namespace PlateDraw_Pxml
                 drawing.data.Drawing = "12345";
                 drawing.drawing = "12345";
 
-                prj1.po = po;
-                prj1.prj = prj;
+                project.po = po;
+                project.prj = prj;
                 string path = "$PRJDIR\\X12345\\DIO";
                 string tmp = Path.GetTempPath() + "ITC_TMP";
                 path = path.Replace("$PRJDIR", tmp);
                 Dio.setBasePath(path);
-                prj1.po = po;
-                prj1.prj = prj;
-                drawing.project = prj1;
-                drawing.po = prj1.po;
-                drawing.prj = prj1.prj;
+                project.po = po;
+                project.prj = prj;
+                drawing.project = project;
+                drawing.po = project.po;
+                drawing.prj = project.prj;
                 drawing.drawing = drawing.data.Drawing;
-                prj1.drawings.Add(drawing);
+                project.drawings.Add(drawing);
                 Directory.CreateDirectory(Dio.getPath(drawing.po, drawing.prj));
                 Directory.CreateDirectory(Dio.getPath(drawing.po, drawing.prj, drawing.drawing));
                 int posSetRight = Util.GetProfileInteger("PLATEDRAW_PXML", "WALLS", "ID_8RIGHT", 0);
                 int ncount = 0;
-                int ncountSkipped = 0;
+                int ncountEnabled = 0;
                 ZP_Section section = new ZP_Section();
                 section.data.Section = "<3D>";
                 drawing.sections.Add(section);
-                section.project = prj1;
+                section.project = project;
                 section.drawing = drawing;
 
                 section.data.SetName = "";
@@ -181,19 +181,19 @@ namespace PlateDraw_Pxml
 
                 string naam = "";
                 string wallName = "";
-                int doSave = 1;
-                string[] setNames = new string[las.Count];
+                int warnTruncation = 1;
+                string[] setNames = new string[assemblies.Count];
                 int setCount = 0;
 
 
-                foreach (AssemblyInstance ent in las)
+                foreach (AssemblyInstance ent in assemblies)
                 {
                     if (dlg.isCanceled())
                         break;
                     System.Threading.Thread.Sleep(500);
                     naam = "?";
                     dlg.step(1);
-                    dlg.setDesc("Filter elementen " + (++nvloer) + " van " + (las.Count));
+                    dlg.setDesc("Filter elementen " + (++nvloer) + " van " + (assemblies.Count));
                     naam = ent.Name;
                     Wall entWall = null;
 
@@ -218,38 +218,38 @@ namespace PlateDraw_Pxml
                     LocationCurve locCurve = entWall.Location as LocationCurve;
                     XYZ start = locCurve.Curve.GetEndPoint(0);
                     XYZ end = locCurve.Curve.GetEndPoint(1);
-                    // ncountSkipped counts every wall whose type is enabled in the profile, and
+                    // ncountEnabled counts every wall whose type is enabled in the profile, and
                     // ncount counts the ones actually exported. The difference reported later is
                     // the number skipped after that point.
-                    ++ncountSkipped;
-                    string strModuleVersion = "V171";
+                    ++ncountEnabled;
+                    string pg = "V171";
                     {
                         string profName = wallName;
-                        string contour2 = naam;
+                        string shortName = naam;
                         // Element names are cut to at most 8 characters. Dashes are removed first,
                         // then the right or left 8 characters are kept depending on the ID_8RIGHT
                         // profile setting. Example: "WAND-0012-A" becomes "WAND0012A", then
                         // "AND0012A" when keeping the right side.
-                        if (contour2.Length > 8)
+                        if (shortName.Length > 8)
                         {
-                            contour2 = contour2.Replace("-", "");
-                            if (contour2.Length > 8)
+                            shortName = shortName.Replace("-", "");
+                            if (shortName.Length > 8)
                             {
                                 if (posSetRight == 1)
-                                    contour2 = contour2.Substring(contour2.Length - 8, 8);
+                                    shortName = shortName.Substring(shortName.Length - 8, 8);
                                 else
-                                    contour2 = contour2.Substring(0, 8);
+                                    shortName = shortName.Substring(0, 8);
                             }
                         }
                         // The truncation warning is shown until the user cancels once. After that
-                        // doSave stays 0 and later truncations pass silently.
-                        if (contour2.Length != naam.Length && doSave == 1)
+                        // warnTruncation stays 0 and later truncations pass silently.
+                        if (shortName.Length != naam.Length && warnTruncation == 1)
                         {
-                            if (Util.showMessage("Element naam langer dan 8 tekens : " + naam + " wordt : " + contour2, "Error", Util.ButtonType.OKCancel, Util.IconType.Error) == Util.SelectedButton.Cancel)
-                                doSave = 0;
+                            if (Util.showMessage("Element naam langer dan 8 tekens : " + naam + " wordt : " + shortName, "Error", Util.ButtonType.OKCancel, Util.IconType.Error) == Util.SelectedButton.Cancel)
+                                warnTruncation = 0;
                         }
 
-                        naam = contour2;
+                        naam = shortName;
                         // setNames only ever holds distinct names. A duplicate keeps being
                         // exported after OK, but Cancel ends the whole export with Succeeded and
                         // writes nothing.
@@ -267,25 +267,25 @@ namespace PlateDraw_Pxml
                         }
                         // Names containing '?' are not exported, but they were already recorded in
                         // setNames above.
-                        if (contour2.IndexOf('?') != -1)
+                        if (shortName.IndexOf('?') != -1)
                             continue;
                         ++ncount;
-                        ZP_El Sec = new ZP_El();
-                        Sec.data.ElmDef = contour2;
-                        Sec.data.Pg = strModuleVersion;
-                        Sec.data.Layer = 'A';
-                        Sec.drawing = drawing;
-                        Sec.data.DwgName = drawing.drawing;
-                        Sec.data.SetName = profName;
-                        ZP_ElUnique Sec2 = new ZP_ElUnique();
-                        Sec2.data.ElUnique = contour2;
-                        Sec2.data.ElmDef = Sec.data.ElmDef;
-                        Sec2.data.Pg = Sec.data.Pg;
-                        Sec2.el[0] = Sec;
-                        Sec2.drawing = drawing;
-                        Sec.data.Platform = Sec2.data.Platform = section.data.Platform;
-                        Sec.data.AppVersion = Sec2.data.AppVersion = section.data.AppVersion;
-                        Sec.data.ModuleVersion = Sec2.data.ModuleVersion = section.data.ModuleVersion;
+                        ZP_El el = new ZP_El();
+                        el.data.ElmDef = shortName;
+                        el.data.Pg = pg;
+                        el.data.Layer = 'A';
+                        el.drawing = drawing;
+                        el.data.DwgName = drawing.drawing;
+                        el.data.SetName = profName;
+                        ZP_ElUnique unique = new ZP_ElUnique();
+                        unique.data.ElUnique = shortName;
+                        unique.data.ElmDef = el.data.ElmDef;
+                        unique.data.Pg = el.data.Pg;
+                        unique.el[0] = el;
+                        unique.drawing = drawing;
+                        el.data.Platform = unique.data.Platform = section.data.Platform;
+                        el.data.AppVersion = unique.data.AppVersion = section.data.AppVersion;
+                        el.data.ModuleVersion = unique.data.ModuleVersion = section.data.ModuleVersion;
 
                         double l, w, h;
                         Transform tr = Util.getElementTransformAndSize(entWall, out l, out w, out h);
@@ -294,19 +294,19 @@ namespace PlateDraw_Pxml
                         List<XYZ> pnts = Util.getElementContourWorldFeet(entWall, 0.0, cutouts, true);
                         if (pnts.Count > 0)
                         {
-                            Sec.contour = new ZP_ElC();
-                            Sec.contour.data.Point = new List<Point2d>(pnts.Count);
+                            el.contour = new ZP_ElC();
+                            el.contour.data.Point = new List<Point2d>(pnts.Count);
 
                             List<XYZ> plocal_mm = new List<XYZ>(pnts.Count);
                             double xmin = double.MaxValue;
                             double ymin = double.MaxValue;
                             foreach (XYZ p in pnts)
                             {
-                                XYZ p2 = tr.pointWorldToLocal(new XYZ(p.X, p.Y, p.Z));
+                                XYZ p2 = tr.pointWorldToLocal(p);
                                 // Revit internal units are feet; 304.8 converts to millimetres, so
                                 // a local point at 2.5 ft becomes 762 mm in the exported contour.
                                 plocal_mm.Add(new XYZ(p2.X * 304.8, p2.Y * 304.8, 0));
-                                Sec.contour.data.Point.Add(new Point2d(p2.X * 304.8, p2.Y * 304.8));
+                                el.contour.data.Point.Add(new Point2d(p2.X * 304.8, p2.Y * 304.8));
                                 xmin = Math.Min(xmin, p2.X);
                                 ymin = Math.Min(ymin, p2.Y);
                             }
@@ -318,116 +318,114 @@ namespace PlateDraw_Pxml
                             tr.Origin = tr.pointLocalToWorld(o2);
                             // The shift must happen after the loop because xmin and ymin are only
                             // known once every point has been seen.
-                            for (int i = 0; i < Sec.contour.data.Point.Count; ++i)
+                            for (int i = 0; i < el.contour.data.Point.Count; ++i)
                             {
-                                Sec.contour.data.Point[i].x -= xmin * 304.8;
-                                Sec.contour.data.Point[i].y -= ymin * 304.8;
+                                el.contour.data.Point[i].x -= xmin * 304.8;
+                                el.contour.data.Point[i].y -= ymin * 304.8;
                             }
                             // The area is computed from the unshifted millimetre points and
                             // divided by 1,000,000 to give square metres; the shift does not
                             // change the area.
-                            Sec.data.LayArea = Sec.data.ElArea = Polygon2D.getArea(plocal_mm) / (1000.0 * 1000.0);
-                            Sec.data.nPoint = Sec.contour.data.Point.Count;
+                            el.data.LayArea = el.data.ElArea = Polygon2D.getArea(plocal_mm) / (1000.0 * 1000.0);
+                            el.data.nPoint = el.contour.data.Point.Count;
                         }
                         else
                         {
-                            Log.writeErrorLn("Element {0} geen contour!", contour2);
+                            Log.writeErrorLn("Element {0} geen contour!", shortName);
                             --ncount;
                             continue;
                         }
                         ZP_Vars _vars = new ZP_Vars();
                         if (_vars == null)
                         {
-                            Log.writeErrorLn("Element {0} geen variabele '{1}'", contour2, profName);
+                            Log.writeErrorLn("Element {0} geen variabele '{1}'", shortName, profName);
                         }
                         else
                         {
-                            _vars.data.Pg = Sec.data.Pg;
+                            _vars.data.Pg = el.data.Pg;
                             _vars.data.SetName = profName;
                             int change = 0;
-                            change = VarUtils.ReadVarFromIni(_vars, Sec.data.Pg, profName, change);
+                            change = VarUtils.ReadVarFromIni(_vars, el.data.Pg, profName, change);
                             // This thickness is overwritten on the following lines, and again from
                             // the first compound layer when the wall type has one.
                             _vars.data.Thickness[0] = Convert.ToInt32(h);
-                            Sec.vars = _vars;
-                            Sec.data.LayLength = Sec.data.ELLength = Convert.ToInt32(l);
-                            Sec.data.LayWidth = Sec.data.ELWidth = Convert.ToInt32(w);
-                            Sec.vars.data.Thickness[0] = Convert.ToInt32(Sec.data.LayThickness);
-                            Sec.vars.data.Distance[0] = 0;
+                            el.vars = _vars;
+                            el.data.LayLength = el.data.ELLength = Convert.ToInt32(l);
+                            el.data.LayWidth = el.data.ELWidth = Convert.ToInt32(w);
+                            el.vars.data.Thickness[0] = el.data.LayThickness;
+                            el.vars.data.Distance[0] = 0;
                             //Dikte
-                            CompoundStructure compStructure = ((HostObjAttributes)entWall.WallType).GetCompoundStructure();
+                            CompoundStructure compStructure = entWall.WallType.GetCompoundStructure();
                             if (compStructure != null)
                             {
                                 IList<CompoundStructureLayer> layers = compStructure.GetLayers();
                                 if (layers.Count > 0)
                                 {
-                                    Sec.vars.data.Thickness[0] = Convert.ToInt32((layers[0].Width) * 304.8);
+                                    el.vars.data.Thickness[0] = Convert.ToInt32((layers[0].Width) * 304.8);
                                 }
                                 // Every layer after the first adds its width in millimetres to the
                                 // distance. Example: layers of 100 and 60 mm give thickness 100
                                 // and distance 60.
                                 for (int j = 1; j < layers.Count; j++)
                                 {
-                                    Sec.vars.data.Distance[0] += Convert.ToInt32(layers[j].Width * 304.8);
+                                    el.vars.data.Distance[0] += Convert.ToInt32(layers[j].Width * 304.8);
 
                                 }
                             }
-                            Sec.data.LayThickness = Sec.vars.data.Thickness[0];
-                            BoundingBoxXYZ oBoundingBox = ((Element)entWall).get_Geometry(new Options()).GetBoundingBox();
+                            el.data.LayThickness = el.vars.data.Thickness[0];
+                            BoundingBoxXYZ oBoundingBox = entWall.get_Geometry(new Options()).GetBoundingBox();
 
                             double oBottomLevel = oBoundingBox.Min.Z;
                             // For programme codes starting with "M" the distance stays as computed
                             // from the layers. Otherwise a distance below 1 mm is replaced by the
                             // level elevation minus the bounding box top, in millimetres.
-                            if (Sec.vars.data.Pg.Substring(0, 1) != "M") // bij M's geen distance
+                            if (el.vars.data.Pg.Substring(0, 1) != "M") // bij M's geen distance
                             {
-                                if (Sec.vars.data.Distance[0] < 1)
+                                if (el.vars.data.Distance[0] < 1)
                                 {
-                                    Sec.vars.data.Distance[0] = Convert.ToInt32((compatibility.GetLevel(entWall).Elevation - oBoundingBox.Max.Z) * 304.8);
+                                    el.vars.data.Distance[0] = Convert.ToInt32((compatibility.GetLevel(entWall).Elevation - oBoundingBox.Max.Z) * 304.8);
                                 }
                             }
 
                             double za, x, y;
                             Util.getAngleFromTransformation(tr, out za, out x, out y);
-                            Sec2.data.Rot[2] = za;
-                            Sec2.data.Rot[1] = x;
-                            Sec2.data.Rot[0] = y;
-                            Sec2.data.Pos[0] = tr.Origin.X * 304.8;
-                            Sec2.data.Pos[1] = tr.Origin.Y * 304.8;
-                            Sec2.data.Pos[2] = tr.Origin.Z * 304.8;
+                            unique.data.Rot[2] = za;
+                            unique.data.Rot[1] = x;
+                            unique.data.Rot[0] = y;
+                            unique.data.Pos[0] = tr.Origin.X * 304.8;
+                            unique.data.Pos[1] = tr.Origin.Y * 304.8;
+                            unique.data.Pos[2] = tr.Origin.Z * 304.8;
                             XYZ c = XYZ.Zero;
-                            XYZ d = new XYZ(l, w, Sec.data.ElThickness) / 304.8;
+                            XYZ d = new XYZ(l, w, el.data.ElThickness) / 304.8;
 
-                            Transform nt = new Transform(tr);
-                            nt.Origin = XYZ.Zero;
                             XYZ ee = c.Multiply(304.8);
                             XYZ ff = d.Multiply(304.8);
 
                             c = tr.pointWorldToLocal(c).Multiply(304.8);
                             d = tr.pointWorldToLocal(d).Multiply(304.8);
-                            Sec2.section = section;
-                            Sec2.data.PickCube[0] = Math.Min(ee.X, ff.X);
-                            Sec2.data.PickCube[1] = Math.Min(ee.Y, ff.Y);
-                            Sec2.data.PickCube[2] = 0;
-                            Sec2.data.PickCube[3] = Math.Max(ee.X, ff.X);
-                            Sec2.data.PickCube[4] = Math.Max(ee.Y, ff.Y);
+                            unique.section = section;
+                            unique.data.PickCube[0] = Math.Min(ee.X, ff.X);
+                            unique.data.PickCube[1] = Math.Min(ee.Y, ff.Y);
+                            unique.data.PickCube[2] = 0;
+                            unique.data.PickCube[3] = Math.Max(ee.X, ff.X);
+                            unique.data.PickCube[4] = Math.Max(ee.Y, ff.Y);
                             // The pick cube height is thickness plus distance, matching the layer
                             // sum above.
-                            Sec2.data.PickCube[5] = Sec.vars.data.Thickness[0] + Sec.vars.data.Distance[0];
+                            unique.data.PickCube[5] = el.vars.data.Thickness[0] + el.vars.data.Distance[0];
 
                             // Section limits grow to include this element's corners in local
                             // millimetres, accumulating over all exported walls.
-                            Sec2.section.data.Limits[0] = Math.Min(Sec2.section.data.Limits[0], c.X);
-                            Sec2.section.data.Limits[0] = Math.Min(Sec2.section.data.Limits[0], d.X);
-                            Sec2.section.data.Limits[1] = Math.Min(Sec2.section.data.Limits[1], c.Y);
-                            Sec2.section.data.Limits[1] = Math.Min(Sec2.section.data.Limits[1], d.Y);
+                            unique.section.data.Limits[0] = Math.Min(unique.section.data.Limits[0], c.X);
+                            unique.section.data.Limits[0] = Math.Min(unique.section.data.Limits[0], d.X);
+                            unique.section.data.Limits[1] = Math.Min(unique.section.data.Limits[1], c.Y);
+                            unique.section.data.Limits[1] = Math.Min(unique.section.data.Limits[1], d.Y);
 
-                            Sec2.section.data.Limits[2] = Math.Max(Sec2.section.data.Limits[2], c.X);
-                            Sec2.section.data.Limits[2] = Math.Max(Sec2.section.data.Limits[2], d.X);
-                            Sec2.section.data.Limits[3] = Math.Max(Sec2.section.data.Limits[3], c.Y);
-                            Sec2.section.data.Limits[3] = Math.Max(Sec2.section.data.Limits[3], d.Y);
-                            drawing.elmdefs.Add(Sec);
-                            drawing.uniques.Add(Sec2);
+                            unique.section.data.Limits[2] = Math.Max(unique.section.data.Limits[2], c.X);
+                            unique.section.data.Limits[2] = Math.Max(unique.section.data.Limits[2], d.X);
+                            unique.section.data.Limits[3] = Math.Max(unique.section.data.Limits[3], c.Y);
+                            unique.section.data.Limits[3] = Math.Max(unique.section.data.Limits[3], d.Y);
+                            drawing.elmdefs.Add(el);
+                            drawing.uniques.Add(unique);
 
                             //cutouts
                             for (int i = 0; i < cutouts.Count; ++i)
@@ -437,11 +435,11 @@ namespace PlateDraw_Pxml
                                 if (cutouts[i].Count > 2)
                                 {
                                     ZP_ElCutout cutout = new ZP_ElCutout();
-                                    Sec.Cutouts.Add(cutout);
+                                    el.Cutouts.Add(cutout);
                                     List<XYZ> lp = new List<XYZ>(cutouts[i].Count);
                                     for (int j = 0; j < cutouts[i].Count; ++j)
                                     {
-                                        XYZ p2 = tr.pointWorldToLocal(new XYZ(cutouts[i][j].X, cutouts[i][j].Y, cutouts[i][j].Z));
+                                        XYZ p2 = tr.pointWorldToLocal(cutouts[i][j]);
                                         lp.Add(new XYZ(p2.X * 304.8, p2.Y * 304.8, 0));
                                         cutout.data.Points.Add(new Point3d(p2.X * 304.8, p2.Y * 304.8, p2.Z * 304.8));
 
@@ -451,7 +449,7 @@ namespace PlateDraw_Pxml
                             }
 
                             //Locaties
-                            foreach (FamilyInstance famInst in orf.getList(ins => ins.Host != null && ins.Host.Id == entWall.Id))
+                            foreach (FamilyInstance famInst in familyInstances.getList(ins => ins.Host != null && ins.Host.Id == entWall.Id))
                             {
                                 Util.ParameterHandler famInstance = new Util.ParameterHandler(famInst);
                                 Util.ParameterHandler famElem = new Util.ParameterHandler(famInst.Symbol);
@@ -463,8 +461,8 @@ namespace PlateDraw_Pxml
                                 // Families without a material code of at least two characters in
                                 // the MATERIALS profile section are not exported.
                                 if (matCode.Length < 2 || matCode.Length <= 1) continue;
-                                ZP_ElMat zpMat1 = new ZP_ElMat();
-                                Sec.Materialen.Add(zpMat1);
+                                ZP_ElMat mat = new ZP_ElMat();
+                                el.Materialen.Add(mat);
                                 Transform tr2 = famInst.GetTransform();
                                 LocationPoint loc = famInst.Location as LocationPoint;
                                 XYZ orgPoint = tr2.Origin;
@@ -472,38 +470,38 @@ namespace PlateDraw_Pxml
                                 // has one.
                                 if (loc != null)
                                     orgPoint = loc.Point;
-                                zpMat1.data.Xlength = 1;
-                                zpMat1.data.Ylength = 1;
-                                zpMat1.data.Zlength = 1;
+                                mat.data.Xlength = 1;
+                                mat.data.Ylength = 1;
+                                mat.data.Zlength = 1;
                                 // The instance X axis is mapped into wall-local space as a point
                                 // one unit from the origin. The angle between it and the local
                                 // origin gives the in-plane rotation in degrees.
                                 XYZ direction = tr.pointWorldToLocal(tr2.BasisX + orgPoint);
                                 XYZ orgLocal = tr.pointWorldToLocal(orgPoint);
 
-                                zpMat1.data.Pos[0] = orgLocal.X* 304.8;
-                                zpMat1.data.Pos[1] = orgLocal.Y* 304.8;
+                                mat.data.Pos[0] = orgLocal.X* 304.8;
+                                mat.data.Pos[1] = orgLocal.Y* 304.8;
                                 
                                 
                                 //Hoogte
-                                XYZ origin = new XYZ(zpMat1.data.Pos[0], zpMat1.data.Pos[1],
+                                XYZ origin = new XYZ(mat.data.Pos[0], mat.data.Pos[1],
                                     0);
                                 double hoogte = 0;
-                                zpMat1.data.Pos[2] = (hoogte + orgLocal.Z) * 304.8;
+                                mat.data.Pos[2] = (hoogte + orgLocal.Z) * 304.8;
                                 double za2 = Math.Atan2(direction.Y - orgLocal.Y, direction.X - orgLocal.X) / Math.PI * 180.0;
                                 Transform t = Util.getTransformFromAngles(origin, za2, 0, 0);
                                 origin = t.pointWorldToLocal(origin);
                                 origin = t.pointLocalToWorld(origin);
-                                zpMat1.data.Pos[0] = origin.X;
-                                zpMat1.data.Pos[1] = origin.Y;
+                                mat.data.Pos[0] = origin.X;
+                                mat.data.Pos[1] = origin.Y;
 
 
-                                zpMat1.data.Angle = za2;
-                                zpMat1.data.MatDef = matCode;
+                                mat.data.Angle = za2;
+                                mat.data.MatDef = matCode;
                             }
 
                             //Wapening
-                            foreach (Rebar elem in ors.getList(i => i.GetHostId() == entWall.Id))
+                            foreach (Rebar elem in rebars.getList(i => i.GetHostId() == entWall.Id))
                             {
                                 IList<Curve> curvs = elem.GetCenterlineCurves(true, false, true, MultiplanarOption.IncludeAllMultiplanarCurves, 0);
                                 Element shape = document.GetElement(elem.GetShapeId());
@@ -516,19 +514,19 @@ namespace PlateDraw_Pxml
                                 // level, accepted only from 0 to 6.
                                 if (!(barTypeName.StartsWith("ITC_ELWP_"))) continue;
                                 if (barTypeName.Length < 13) continue;
-                                char type1 = barTypeName[9]; // 10th character
+                                char typeCode = barTypeName[9]; // 10th character
                                 int positionOfSeparator = barTypeName.IndexOf('_', 9);
                                 if (positionOfSeparator == -1) continue;
                                 int level = barTypeName.ToInt32(positionOfSeparator + 1);
                                 if (level < 0) continue;
                                 if (level > 6) continue;
-                                ZP_ElRod zpMat1 = new ZP_ElRod();
-                                Sec.ProdWap.Add(zpMat1);
+                                ZP_ElRod rod = new ZP_ElRod();
+                                el.ProdWap.Add(rod);
                                 RebarBendData bendData = elem.GetBendData();
-                                zpMat1.data.ProgUser = type1;
-                                zpMat1.data.Level = level;
+                                rod.data.ProgUser = typeCode;
+                                rod.data.Level = level;
                                 // The bar diameter is converted from feet to whole millimetres.
-                                zpMat1.data.Dia = Convert.ToInt32(bendData.BarDiameter * 304.8);
+                                rod.data.Dia = Convert.ToInt32(bendData.BarDiameter * 304.8);
                                 bool ffirst = true;
                                 foreach (Curve curve in curvs)
                                 {
@@ -539,26 +537,26 @@ namespace PlateDraw_Pxml
                                     {
                                         XYZ v = curve.get_EndPoint(0);
                                         v = tr.pointWorldToLocal(v).Multiply(304.8);
-                                        zpMat1.data.Point.Add(new Point3d(v.X, v.Y,v.Z));
-                                        zpMat1.data.nPoint += 1;
+                                        rod.data.Point.Add(new Point3d(v.X, v.Y,v.Z));
+                                        rod.data.nPoint += 1;
                                         ffirst = false;
                                     }
 
                                     XYZ v2 = curve.get_EndPoint(1);
                                     v2 = tr.pointWorldToLocal(v2).Multiply(304.8);
-                                    zpMat1.data.Point.Add(new Point3d(v2.X, v2.Y,v2.Z));
-                                    zpMat1.data.nPoint += 1;
+                                    rod.data.Point.Add(new Point3d(v2.X, v2.Y,v2.Z));
+                                    rod.data.nPoint += 1;
 
                                 }
                             }
-                            Sec2.section = section;
-                            Sec2.data.Section = section.data.Section;
-                            foreach (ZP_El Sec3 in Sec2.el)
+                            unique.section = section;
+                            unique.data.Section = section.data.Section;
+                            foreach (ZP_El layerEl in unique.el)
                             {
-                                if (Sec3 != null)
+                                if (layerEl != null)
                                 {
-                                    Sec3.section = section;
-                                    Sec3.data.Section = section.data.Section;
+                                    layerEl.section = section;
+                                    layerEl.data.Section = section.data.Section;
                                 }
 
                             }
@@ -571,13 +569,13 @@ namespace PlateDraw_Pxml
                 // per element definition.
                 dlg.start(drawing.uniques.Count+drawing.elmdefs.Count + 3);
                 dlg.step(1);
-                Dio.writeProject(prj1);
+                Dio.writeProject(project);
                 dlg.step(1);
-                Dio.writeDrawing(prj1, drawing);
+                Dio.writeDrawing(project, drawing);
                 dlg.step(1);
                 Dio.writeSections(drawing, drawing.sections);
-                string pdFile = Dio.getPath(prj1.po, prj1.prj) + naL + ".csv";
-                string exportFile = Dio.getPath(prj1.po, prj1.prj) + naL + ".PXML";
+                string pdFile = Dio.getPath(project.po, project.prj) + modelName + ".csv";
+                string exportFile = Dio.getPath(project.po, project.prj) + modelName + ".PXML";
                 StreamWriter sw = new StreamWriter(pdFile);
                 foreach (ZP_ElUnique u in drawing.uniques)
                 {
@@ -590,13 +588,13 @@ namespace PlateDraw_Pxml
                 // This parameter file drives the external converter: open the DIO data at path,
                 // then export the exchange file, then quit. The converter reads it after it has
                 // been encrypted below.
-                string dioparm = Dio.getPath(prj1.po, prj1.prj) + "parm.dba";
+                string dioparm = Dio.getPath(project.po, project.prj) + "parm.dba";
                 StreamWriter sw2 = new StreamWriter(dioparm);
                 sw2.WriteLine("[OPEN_DIO]");
                 sw2.WriteLine("PATH=" + path);
                 foreach (ZP_ElUnique u in drawing.uniques)
                 {
-                    sw2.WriteLine(string.Format("{0};{1};{2};{3}", prj1.po, prj1.prj, u.drawing.data.Drawing, u.data.ElmDef));
+                    sw2.WriteLine(string.Format("{0};{1};{2};{3}", project.po, project.prj, u.drawing.data.Drawing, u.data.ElmDef));
                     dlg.step(1);
 
                     Dio.writeElUnique(drawing, u);
@@ -612,12 +610,12 @@ namespace PlateDraw_Pxml
                     Dio.writeEl(drawing, u);
                 }
                 dlg.close();
-                string cnt = string.Format("DIO export complete {0} element(s) exported, {1} element(s) skipped", ncount, ncountSkipped - ncount);
+                string summary = string.Format("DIO export complete {0} element(s) exported, {1} element(s) skipped", ncount, ncountEnabled - ncount);
                 // A negative skip count is logged as a warning rather than info.
-                if (ncountSkipped - ncount < 0)
-                    Log.writeWarningLn(cnt);
+                if (ncountEnabled - ncount < 0)
+                    Log.writeWarningLn(summary);
                 else
-                    Log.writeInfoLn(cnt);
+                    Log.writeInfoLn(summary);
 
                 // The converter runs synchronously. The exchange file is checked only after it has
                 // exited.
@@ -630,7 +628,7 @@ namespace PlateDraw_Pxml
                         Util.IconType.Error);
                     return Result.Succeeded;
                 }
-                string zipFile = Dio.getPath(prj1.po, prj1.prj) + naL + ".zip";
+                string zipFile = Dio.getPath(project.po, project.prj) + modelName + ".zip";
                 // An existing archive is removed first, because ZipArchiveMode.Create expects a
                 // new file.
                 if (File.Exists(zipFile)) File.Delete(zipFile);
@@ -643,9 +641,9 @@ namespace PlateDraw_Pxml
                 archive.CreateEntryFromFile(exportFile, Path.GetFileName(exportFile), CompressionLevel.Optimal);
                 // The model is opened with ReadWrite and Delete sharing because Revit still holds
                 // the saved file open.
-                FileStream fs = new FileStream(naLx,
+                FileStream fs = new FileStream(modelPath,
                     FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete);
-                Stream stream =  archive.CreateEntry( Path.GetFileName(naLx),  CompressionLevel.Optimal).Open();
+                Stream stream =  archive.CreateEntry( Path.GetFileName(modelPath),  CompressionLevel.Optimal).Open();
 
                 fs.CopyTo( stream);
                 fs.Close();
@@ -655,18 +653,18 @@ namespace PlateDraw_Pxml
 
                 Util.DecryptFile(exportFile, exportFile);
 
-                SaveFileDialog dlgOpen = new SaveFileDialog();
-                dlgOpen.AddExtension = true;
-                dlgOpen.CheckPathExists = true;
-                dlgOpen.DefaultExt = "zip";
-                dlgOpen.Filter = "Zip file(*.zip)|*.zip";
-                dlgOpen.FilterIndex = 0;
-                dlgOpen.InitialDirectory = Path.GetDirectoryName(naLx);
-                dlgOpen.FileName = Path.GetFileNameWithoutExtension(naLx);
+                SaveFileDialog saveDialog = new SaveFileDialog();
+                saveDialog.AddExtension = true;
+                saveDialog.CheckPathExists = true;
+                saveDialog.DefaultExt = "zip";
+                saveDialog.Filter = "Zip file(*.zip)|*.zip";
+                saveDialog.FilterIndex = 0;
+                saveDialog.InitialDirectory = Path.GetDirectoryName(modelPath);
+                saveDialog.FileName = Path.GetFileNameWithoutExtension(modelPath);
 
-                if (dlgOpen.ShowDialog() == DialogResult.OK)
+                if (saveDialog.ShowDialog() == DialogResult.OK)
                 {
-                    string fn2 = dlgOpen.FileName;
+                    string fn2 = saveDialog.FileName;
                     if (File.Exists(fn2))
                         File.Delete(fn2);
                     File.Copy(zipFile, fn2);
