@@ -60,36 +60,36 @@ namespace PlateDraw_Pxml
                     // host gets one contour, with both its merkbol and its sectdir.
                     if (merkbol != null || sectdir != null)
                     {
-                        FILTER_CONTOUR f1 = new FILTER_CONTOUR();
+                        FILTER_CONTOUR newContour = new FILTER_CONTOUR();
 
-                        f1.merkBol = merkbol;
-                        f1.sectDir = sectdir;
+                        newContour.merkBol = merkbol;
+                        newContour.sectDir = sectdir;
                         if (merkbol != null)
                         {
                             // When both families are present, merkbol sets the
                             // transform and normal; sectdir is used only as a
                             // fallback.
-                            f1.bottomFaceTransformLW = f1.merkBol.GetTransform();
-                            f1.bottomFaceTransformWL = f1.bottomFaceTransformLW.Inverse;
-                            f1.normal = f1.bottomFaceTransformLW.BasisZ;
+                            newContour.bottomFaceTransformLW = newContour.merkBol.GetTransform();
+                            newContour.bottomFaceTransformWL = newContour.bottomFaceTransformLW.Inverse;
+                            newContour.normal = newContour.bottomFaceTransformLW.BasisZ;
                         }
-                        else if (f1.sectDir != null)
+                        else if (newContour.sectDir != null)
                         {
-                            f1.bottomFaceTransformLW = f1.sectDir.GetTransform();
-                            f1.bottomFaceTransformWL = f1.bottomFaceTransformLW.Inverse;
-                            f1.normal = f1.bottomFaceTransformLW.BasisZ;
+                            newContour.bottomFaceTransformLW = newContour.sectDir.GetTransform();
+                            newContour.bottomFaceTransformWL = newContour.bottomFaceTransformLW.Inverse;
+                            newContour.normal = newContour.bottomFaceTransformLW.BasisZ;
                         }
 
-                        f1.host = ho;
-                        f1.local = false;
+                        newContour.host = ho;
+                        newContour.local = false;
 
-                        f1.materials = new List<FamilyInstance>();
-                        f1.girders = new List<FamilyInstance>();
-                        f1.macbase = new List<FamilyInstance>();
+                        newContour.materials = new List<FamilyInstance>();
+                        newContour.girders = new List<FamilyInstance>();
+                        newContour.macbase = new List<FamilyInstance>();
 
-                        f1.contourFeet = getElementContourWorldFeet(f1.host, 20, null, false);
+                        newContour.contourFeet = getElementContourWorldFeet(newContour.host, 20, null, false);
 
-                        contouren.Add(f1);
+                        contouren.Add(newContour);
                     }
                 }
             }
@@ -126,7 +126,7 @@ namespace PlateDraw_Pxml
 
                         if (mt != MatType.Unknown)
                         {
-                            FILTER_CONTOUR intc = null;
+                            FILTER_CONTOUR claimingContour = null;
                             Util3D.PointInside pi;
 
                             // The active contour is tried first, so when outlines overlap the
@@ -139,13 +139,13 @@ namespace PlateDraw_Pxml
                                 pi = Util3D.pointInside3DBox(f.GetTransform().Origin, activeContour.contourFeet, activeContour.normal, -100, 300, true);
                                 if (pi.location != Util3D.PointInside.Location.Error && pi.location != Util3D.PointInside.Location.Outside)
                                 {
-                                    intc = activeContour;
+                                    claimingContour = activeContour;
                                 }
                             }
 
                             // Other contours are searched only when the active contour did not claim
                             // the instance; either way it then joins the contour that claimed it.
-                            if (intc == null)
+                            if (claimingContour == null)
                             {
                                 foreach (FILTER_CONTOUR fc in contouren)
                                 {
@@ -156,7 +156,7 @@ namespace PlateDraw_Pxml
                                         pi = Util3D.pointInside3DBox(f.GetTransform().Origin, fc.contourFeet, fc.normal, -100, 300, true);
                                         if (pi.location != Util3D.PointInside.Location.Error && pi.location != Util3D.PointInside.Location.Outside)
                                         {
-                                            intc = fc;
+                                            claimingContour = fc;
                                             break;
                                         }
                                     }
@@ -168,19 +168,19 @@ namespace PlateDraw_Pxml
                             if (i == 0)
                             {
                                 bool alreadyIn = false;
-                                if (intc != null)
+                                if (claimingContour != null)
                                 {
                                     switch (mt)
                                     {
                                         case MatType.Material_Fixed:
                                         case MatType.Material_Rescale:
-                                            if (intc.materials.Contains(f)) alreadyIn = true;
+                                            if (claimingContour.materials.Contains(f)) alreadyIn = true;
                                             break;
                                         case MatType.Girder:
-                                            if (intc.girders.Contains(f)) alreadyIn = true;
+                                            if (claimingContour.girders.Contains(f)) alreadyIn = true;
                                             break;
                                         case MatType.Macbase:
-                                            if (intc.macbase.Contains(f)) alreadyIn = true;
+                                            if (claimingContour.macbase.Contains(f)) alreadyIn = true;
                                             break;
                                     }
                                 }
@@ -191,7 +191,7 @@ namespace PlateDraw_Pxml
                                     // so each instance stays in at most one contour's list.
                                     foreach (FILTER_CONTOUR fc in contouren)
                                     {
-                                        if (fc != intc)
+                                        if (fc != claimingContour)
                                         {
                                             switch (mt)
                                             {
@@ -227,19 +227,19 @@ namespace PlateDraw_Pxml
                                 // because they are new to every list.
                                 addIt = true;
                             }
-                            if (addIt && intc != null)
+                            if (addIt && claimingContour != null)
                             {
                                 switch (mt)
                                 {
                                     case MatType.Material_Fixed:
                                     case MatType.Material_Rescale:
-                                        intc.materials.Add(f);
+                                        claimingContour.materials.Add(f);
                                         break;
                                     case MatType.Girder:
-                                        intc.girders.Add(f);
+                                        claimingContour.girders.Add(f);
                                         break;
                                     case MatType.Macbase:
-                                        intc.macbase.Add(f);
+                                        claimingContour.macbase.Add(f);
                                         break;
                                 }
                             }
@@ -351,25 +351,25 @@ namespace PlateDraw_Pxml
 
                 if (fMerkBol != null || fSectDir != null)
                 {
-                    Transform t1;
+                    Transform markerTransform;
 
                     if (fMerkBol != null)
                     {
-                        t1 = fMerkBol.GetTransform();
-                        ParameterHandler ph1 = new ParameterHandler(fMerkBol);
-                        fc.pg = ph1.getParameterByDefinitionAsString("ITC_ATTRIB_PG", null);
-                        fc.setName = ph1.getParameterByDefinitionAsString("ITC_ATTRIB_SETNAME", null);
-                        fc.elmdef = ph1.getParameterAsString("ITC_ATTRIB_MERK", null);
+                        markerTransform = fMerkBol.GetTransform();
+                        ParameterHandler ph = new ParameterHandler(fMerkBol);
+                        fc.pg = ph.getParameterByDefinitionAsString("ITC_ATTRIB_PG", null);
+                        fc.setName = ph.getParameterByDefinitionAsString("ITC_ATTRIB_SETNAME", null);
+                        fc.elmdef = ph.getParameterAsString("ITC_ATTRIB_MERK", null);
                     }
                     else
                     {
-                        ParameterHandler ph1 = new ParameterHandler(fSectDir);
-                        fc.pg = ph1.getParameterByDefinitionAsString("ITC_ATTRIB_PG", null);
-                        fc.setName = ph1.getParameterByDefinitionAsString("ITC_ATTRIB_SETNAME", null);
-                        t1 = fSectDir.GetTransform();
+                        ParameterHandler ph = new ParameterHandler(fSectDir);
+                        fc.pg = ph.getParameterByDefinitionAsString("ITC_ATTRIB_PG", null);
+                        fc.setName = ph.getParameterByDefinitionAsString("ITC_ATTRIB_SETNAME", null);
+                        markerTransform = fSectDir.GetTransform();
                     }
 
-                    fc.normal = t1.BasisZ;
+                    fc.normal = markerTransform.BasisZ;
                     foreach (FamilyInstance f in fiList)
                     {
                         if (f != fMerkBol && f != fSectDir)
@@ -416,11 +416,11 @@ namespace PlateDraw_Pxml
                     {
                         // The inverse transform maps world points into the merkbol frame. The
                         // stored transforms and normal are left in world terms.
-                        Transform local1 = fMerkBol.GetTransform().Inverse;
+                        Transform worldToLocal = fMerkBol.GetTransform().Inverse;
 
                         for (int i = 0; i < fc.contourFeet.Count; i++)
                         {
-                            fc.contourFeet[i] = local1.OfPoint(fc.contourFeet[i]);
+                            fc.contourFeet[i] = worldToLocal.OfPoint(fc.contourFeet[i]);
                         }
                     }
                     fc.local = local;
@@ -453,8 +453,8 @@ namespace PlateDraw_Pxml
             XYZ adjust = new XYZ(1, 1, 1);
             bb.Min = bb.Min - adjust;
             bb.Max = bb.Max + adjust;
-            Outline x = new Outline(bb.Min, bb.Max);
-            frhosts.QuickFilter.element_boundingbox_intersect(x);
+            Outline outline = new Outline(bb.Min, bb.Max);
+            frhosts.QuickFilter.element_boundingbox_intersect(outline);
             return frhosts.getList();
         }
 
@@ -543,11 +543,11 @@ namespace PlateDraw_Pxml
                 Filter.fillWithList<HostObject>(doc, hostObjects);
             }
 
-            ICollection<ElementId> pf = new List<ElementId>(hostObjects.Count);
+            ICollection<ElementId> hostIds = new List<ElementId>(hostObjects.Count);
 
             foreach (HostObject ho in hostObjects)
             {
-                pf.Add(ho.Id);
+                hostIds.Add(ho.Id);
             }
 
             // Casting the ray needs a 3D view; when neither one exists nor one can be created, the
@@ -564,15 +564,15 @@ namespace PlateDraw_Pxml
             // along that direction hits faces in front of the picked point.
             p1 = p1 - doc.ActiveView.ViewDirection * 1000;
 
-            ReferenceIntersector directShapeRefintersector = new ReferenceIntersector(pf,
+            ReferenceIntersector referenceIntersector = new ReferenceIntersector(hostIds,
                 FindReferenceTarget.Face, v3d);
-            ReferenceWithContext directShapeReferenceContext = directShapeRefintersector.FindNearest(p1,
+            ReferenceWithContext refContext = referenceIntersector.FindNearest(p1,
                 doc.ActiveView.ViewDirection);
-            if (directShapeReferenceContext == null) return null;
+            if (refContext == null) return null;
 
-            Reference directShapeReference = directShapeReferenceContext.GetReference();
+            Reference reference = refContext.GetReference();
 
-            HostObject hostObject = doc.GetElement(directShapeReference) as HostObject;
+            HostObject hostObject = doc.GetElement(reference) as HostObject;
             // Returns the merkbol hosted by the first host face hit, or null if nothing is hit or
             // the host has none.
             return merkbollen.Find((i) => (i.Name.startsWithI("merkbol") && i.Host != null && (i.Host.Id == hostObject.Id)));
@@ -593,9 +593,9 @@ namespace PlateDraw_Pxml
             // restored element again.
             Transaction ta = new Transaction(d);
             ta.Start("getInsertedFamilyInstances");
-            var ii = d.Delete(element.Id);
+            var deletedIds = d.Delete(element.Id);
             ta.RollBack();
-            foreach (ElementId id in ii)
+            foreach (ElementId id in deletedIds)
             {
                 Element f = d.GetElement(id);
                 retList.Add(f);
@@ -612,9 +612,9 @@ namespace PlateDraw_Pxml
             // elements depend on it, without changing the model. The returned ids are read after
             // the rollback, so only those that still resolve to family instances are kept.
             ta.Start("getInsertedFamilyInstances");
-            var ii = d.Delete(element.Id);
+            var deletedIds = d.Delete(element.Id);
             ta.RollBack();
-            foreach (ElementId id in ii)
+            foreach (ElementId id in deletedIds)
             {
                 FamilyInstance f = d.GetElement(id) as FamilyInstance;
                 if (f != null) retList.Add(f);
@@ -693,30 +693,30 @@ namespace PlateDraw_Pxml
 
         static void Application_DocumentChanged_grid(object sender, Autodesk.Revit.DB.Events.DocumentChangedEventArgs e)
         {
-            IList<ElementId> alist = e.GetModifiedElementIds();
-            foreach (ElementId i in alist)
+            IList<ElementId> elementIds = e.GetModifiedElementIds();
+            foreach (ElementId id in elementIds)
             {
-                Element te = e.GetDocument().GetElement(i);
-                if (te.Category != null && te.Category.Name.startsWithI("WORK PLANE GRID"))
+                Element element = e.GetDocument().GetElement(id);
+                if (element.Category != null && element.Category.Name.startsWithI("WORK PLANE GRID"))
                 {
                     gridUpdate = true;
                 }
             }
-            alist = e.GetDeletedElementIds();
+            elementIds = e.GetDeletedElementIds();
 
-            foreach (ElementId i in alist)
+            foreach (ElementId id in elementIds)
             {
-                Element te = e.GetDocument().GetElement(i);
-                if (te != null && te.Category != null && te.Category.Name.startsWithI("WORK PLANE GRID"))
+                Element element = e.GetDocument().GetElement(id);
+                if (element != null && element.Category != null && element.Category.Name.startsWithI("WORK PLANE GRID"))
                 {
                     gridUpdate = true;
                 }
             }
-            alist = e.GetAddedElementIds();
-            foreach (ElementId i in alist)
+            elementIds = e.GetAddedElementIds();
+            foreach (ElementId id in elementIds)
             {
-                Element te = e.GetDocument().GetElement(i);
-                if (te != null && te.Category != null && te.Category.Name.startsWithI("WORK PLANE GRID"))
+                Element element = e.GetDocument().GetElement(id);
+                if (element != null && element.Category != null && element.Category.Name.startsWithI("WORK PLANE GRID"))
                 {
                     gridUpdate = true;
                 }
