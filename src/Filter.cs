@@ -40,10 +40,10 @@ namespace PlateDraw_Pxml
                 public Result<T> element_boundingbox_inside_intersect(Outline outline)
                 {
                     // Requiring both intersect and inside is equivalent to inside alone.
-                    BoundingBoxIntersectsFilter filter = new BoundingBoxIntersectsFilter(outline);
-                    BoundingBoxIsInsideFilter filter2 = new BoundingBoxIsInsideFilter(outline);
-                    LogicalAndFilter filter3 = new LogicalAndFilter(filter, filter2);
-                    collector = collector.WherePasses(filter3);
+                    BoundingBoxIntersectsFilter intersectsFilter = new BoundingBoxIntersectsFilter(outline);
+                    BoundingBoxIsInsideFilter insideFilter = new BoundingBoxIsInsideFilter(outline);
+                    LogicalAndFilter bothFilter = new LogicalAndFilter(intersectsFilter, insideFilter);
+                    collector = collector.WherePasses(bothFilter);
                     return new Result<T>(collector);
                 }
 
@@ -240,7 +240,7 @@ namespace PlateDraw_Pxml
                     return result;
                 }
 
-                public Result<S> parameter_endsWidth(Parameter parameter, string value, bool caseSensitive = false)
+                public Result<S> parameter_ends_with(Parameter parameter, string value, bool caseSensitive = false)
                 {
                     parameter_rule_evaluator(parameter, new FilterStringEndsWith(), value, caseSensitive);
                     return result;
@@ -282,13 +282,13 @@ namespace PlateDraw_Pxml
                 list.Capacity = capacity;
                 FilteredElementIdIterator elementIdIterator = collector.GetElementIdIterator();
                 elementIdIterator.Reset();
-                int num = 0;
+                int count = 0;
                 while (elementIdIterator.MoveNext())
                 {
-                    num++;
+                    count++;
                     // Growth happens only once, when the count first reaches capacity. After that,
                     // the list grows on its own.
-                    if (num == capacity)
+                    if (count == capacity)
                     {
                         list.Capacity = list.Capacity + grow;
                     }
