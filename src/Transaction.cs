@@ -51,10 +51,6 @@ namespace PlateDraw_Pxml
         [EditorBrowsable(EditorBrowsableState.Never)]
         private string name;
 
-        static Transaction()
-        {
-        }
-
         public Transaction(Document document, string name = "unnamed")
         {
             // The first instance creates the shared stack. Later instances only retarget the
@@ -66,7 +62,6 @@ namespace PlateDraw_Pxml
                 data.stackTopIndex = 0;
                 data.subTransactions = new List<SubTransaction>(8);
                 data.baseTransaction = null;
-                data.stackTopIndex = 0;
                 data.document = document;
             }
             else if (data.baseTransaction == null)
@@ -223,8 +218,8 @@ namespace PlateDraw_Pxml
             }
             // A nested Start always opens a sub-transaction on the document the stack was created
             // with.
-            SubTransaction item = new SubTransaction(data.document);
-            data.subTransactions.Add(item);
+            SubTransaction subTransaction = new SubTransaction(data.document);
+            data.subTransactions.Add(subTransaction);
             return data.subTransactions[data.subTransactions.Count - 1].Start();
         }
 
@@ -290,10 +285,10 @@ namespace PlateDraw_Pxml
             {
                 // Sub-transactions have to end before their enclosing one, which is why the loop
                 // runs from the top of the list down.
-                for (int num = data.subTransactions.Count - 1; num >= 0; num--)
+                for (int i = data.subTransactions.Count - 1; i >= 0; i--)
                 {
-                    data.subTransactions[num].RollBack();
-                    data.subTransactions[num].Dispose();
+                    data.subTransactions[i].RollBack();
+                    data.subTransactions[i].Dispose();
                 }
                 data.subTransactions.Clear();
             }

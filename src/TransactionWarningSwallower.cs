@@ -11,14 +11,14 @@ namespace PlateDraw_Pxml
     {
         private bool eatRollbackWarnings = true;
 
-        private bool eatRollbackErrorsWarnings = true;
+        private bool eatRollbackErrors = true;
 
         private bool eatCommitWarnings = true;
 
         public TransactionWarningSwallower(bool eatRollbackWarnings, bool eatRollbackErrors, bool eatCommitWarnings)
         {
             this.eatRollbackWarnings = eatRollbackWarnings;
-            eatRollbackErrorsWarnings = eatRollbackErrors;
+            this.eatRollbackErrors = eatRollbackErrors;
             this.eatCommitWarnings = eatCommitWarnings;
         }
 
@@ -27,15 +27,14 @@ namespace PlateDraw_Pxml
             // During a rollback, warnings are deleted when the rollback-warnings flag is set.
             if (Transaction.IsProcessingRollback())
             {
-                int count = failuresAccessor.GetFailureMessages().Count;
                 if (eatRollbackWarnings)
                 {
                     failuresAccessor.DeleteAllWarnings();
                 }
-                int count2 = failuresAccessor.GetFailureMessages().Count;
+                int remaining = failuresAccessor.GetFailureMessages().Count;
                 // Messages that survive DeleteAllWarnings are errors. They are cleared after the
                 // rollback so they are not shown.
-                if (count2 > 0 && eatRollbackErrorsWarnings)
+                if (remaining > 0 && eatRollbackErrors)
                 {
                     FailureHandlingOptions failureHandlingOptions = failuresAccessor.GetFailureHandlingOptions();
                     failureHandlingOptions.SetClearAfterRollback(clearAfterRollback: true);
@@ -48,7 +47,6 @@ namespace PlateDraw_Pxml
             // caller gets the failures through unchanged.
             if (Transaction.IsProcessingCommit())
             {
-                List<FailureMessageAccessor> failureMessages = failuresAccessor.GetFailureMessages();
                 if (eatCommitWarnings)
                 {
                     failuresAccessor.DeleteAllWarnings();
