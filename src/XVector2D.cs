@@ -57,22 +57,22 @@ namespace PlateDraw_Pxml
         /// </summary>
         public XYZ getPoint(double Offset)
         {
-            double l;
-            l = p2.X - p1.X;
-            double v;
-            v = p2.Y - p1.Y;
-            return new XYZ(p1.X + l * Offset, p1.Y + v * Offset, 0);
+            double dx;
+            dx = p2.X - p1.X;
+            double dy;
+            dy = p2.Y - p1.Y;
+            return new XYZ(p1.X + dx * Offset, p1.Y + dy * Offset, 0);
         }
         /// <summary>
         /// Point must already hold at least two elements; only indices 0 and 1 are written.
         /// </summary>
         public void getPoint(double Offset, ref double[] Point)
         {
-            double l, v;
-            l = p2.X - p1.X;
-            v = p2.Y - p1.Y;
-            Point[0] = p1.X + l * Offset;
-            Point[1] = p1.Y + v * Offset;
+            double dx, dy;
+            dx = p2.X - p1.X;
+            dy = p2.Y - p1.Y;
+            Point[0] = p1.X + dx * Offset;
+            Point[1] = p1.Y + dy * Offset;
         }
 
         static private XVector2D Null = new XVector2D(0, 0, 0, 0);
@@ -321,8 +321,6 @@ namespace PlateDraw_Pxml
         public void moveParalel(double Distance)
         {
             XYZ newp1, newp2;
-            newp1 = new XYZ();
-            newp2 = new XYZ();
             newp1 = pointPerpendicularToOffset(0, Distance);
             newp2 = pointPerpendicularToOffset(1, Distance);
             p1 = newp1;
@@ -471,19 +469,19 @@ namespace PlateDraw_Pxml
         }
         public void moveVectorP1To(XYZ newP)
         {
-            double v, h;
-            v = p2.X - p1.X;
-            h = p2.Y - p1.Y;
+            double dx, dy;
+            dx = p2.X - p1.X;
+            dy = p2.Y - p1.Y;
             p1 = newP;
-            p2 = new XYZ(p1.X + v, p1.Y + h, 0);
+            p2 = new XYZ(p1.X + dx, p1.Y + dy, 0);
         }
         public void moveVectorP2To(XYZ newP)
         {
-            double v, h;
-            v = p2.X - p1.X;
-            h = p2.Y - p1.Y;
+            double dx, dy;
+            dx = p2.X - p1.X;
+            dy = p2.Y - p1.Y;
             p2 = newP;
-            p1 = new XYZ(p2.X - v, p2.Y - h, 0);
+            p1 = new XYZ(p2.X - dx, p2.Y - dy, 0);
         }
 
         public void moveVectorWithDelta(double dx, double dy)

@@ -36,8 +36,8 @@ namespace PlateDraw_Pxml
             double dx = p2.X - p1.X;
             double dy = p2.Y - p1.Y;
             double dz = p2.Z - p1.Z;
-            double sqlenth = (dx * dx + dy * dy + dz * dz);
-            if (sqlenth <= lengthSquare) return true; else return false;
+            double squaredLength = (dx * dx + dy * dy + dz * dz);
+            if (squaredLength <= lengthSquare) return true; else return false;
         }
         public XYZ getPoint(double Offset)
         {
@@ -62,12 +62,12 @@ namespace PlateDraw_Pxml
         }
         public void moveVectorP1To(XYZ newP1)
         {
-            double v, h, g;
-            v = p2.X - p1.X;
-            h = p2.Y - p1.Y;
-            g = p2.Z - p1.Z;
+            double dx, dy, dz;
+            dx = p2.X - p1.X;
+            dy = p2.Y - p1.Y;
+            dz = p2.Z - p1.Z;
             p1 = newP1;
-            p2 = new XYZ(p1.X + v, p1.Y + h, p1.Z + g);
+            p2 = new XYZ(p1.X + dx, p1.Y + dy, p1.Z + dz);
         }
         public void moveVectorWithDelta(double dx, double dy, double dz)
         {
@@ -397,12 +397,10 @@ namespace PlateDraw_Pxml
         {
             XVector3D Ortho = PlaneVector;
             makeVectorOrthoToCurrent(ref Ortho);
-            XYZ toret, tempZ;
-            double dx, dy, dz;
+            XYZ toret, pointAtOffset;
 
-            tempZ = getPoint(Offset);
-            Ortho.getDelta(Distance, out dx, out dy, out dz);
-            toret = tempZ + Ortho.getDelta(Distance);
+            pointAtOffset = getPoint(Offset);
+            toret = pointAtOffset + Ortho.getDelta(Distance);
             // The result lies Distance from the point at Offset, along the part of PlaneVector
             // perpendicular to this segment.
             return toret;
