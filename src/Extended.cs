@@ -48,28 +48,28 @@ namespace PlateDraw_Pxml
         /// </summary>
         public static XYZ transformLW(this XYZ xyz, Matrix matrix)
         {
-            var a = xyz.X;
-            var b = xyz.Y;
-            var c = xyz.Z;
-            return new XYZ(matrix.m[0, 0] * a + matrix.m[0, 1] * b + matrix.m[0, 2] * c + matrix.m[0, 3],
-                matrix.m[1, 0] * a + matrix.m[1, 1] * b + matrix.m[1, 2] * c + matrix.m[1, 3],
-                matrix.m[2, 0] * a + matrix.m[2, 1] * b + matrix.m[2, 2] * c + matrix.m[2, 3]);
+            var x = xyz.X;
+            var y = xyz.Y;
+            var z = xyz.Z;
+            return new XYZ(matrix.m[0, 0] * x + matrix.m[0, 1] * y + matrix.m[0, 2] * z + matrix.m[0, 3],
+                matrix.m[1, 0] * x + matrix.m[1, 1] * y + matrix.m[1, 2] * z + matrix.m[1, 3],
+                matrix.m[2, 0] * x + matrix.m[2, 1] * y + matrix.m[2, 2] * z + matrix.m[2, 3]);
         }
 
         // Transponierte Matrix im Zusammenspiel mit einem Punktabstand macht es einfacher zu einem Ausgabeformat zu konvertieren. 
         public static XYZ transformWL(this XYZ xyz, Matrix matrix)
         {
-            var a = xyz.X;
-            var b = xyz.Y;
-            var c = xyz.Z;
+            var x = xyz.X;
+            var y = xyz.Y;
+            var z = xyz.Z;
             // The translation must be removed before rotating, because the inverse of
             // rotate-then-translate runs in reverse order.
-            a -= matrix.m[0, 3];
-            b -= matrix.m[1, 3];
-            c -= matrix.m[2, 3];
+            x -= matrix.m[0, 3];
+            y -= matrix.m[1, 3];
+            z -= matrix.m[2, 3];
             // Multiplying by the transposed rotation inverts it only when the 3x3 part is
             // orthonormal.
-            return new XYZ(matrix.m[0, 0] * a + matrix.m[1, 0] * b + matrix.m[2, 0] * c, matrix.m[0, 1] * a + matrix.m[1, 1] * b + matrix.m[2, 1] * c, matrix.m[0, 2] * a + matrix.m[1, 2] * b + matrix.m[2, 2] * c);
+            return new XYZ(matrix.m[0, 0] * x + matrix.m[1, 0] * y + matrix.m[2, 0] * z, matrix.m[0, 1] * x + matrix.m[1, 1] * y + matrix.m[2, 1] * z, matrix.m[0, 2] * x + matrix.m[1, 2] * y + matrix.m[2, 2] * z);
         }
 
         /// <summary>
