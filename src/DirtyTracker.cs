@@ -22,7 +22,7 @@ namespace PlateDraw_Pxml
             enabled = true;
         }
 
-        public void disabled()
+        public void disable()
         {
             enabled = false;
         }

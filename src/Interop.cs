@@ -41,7 +41,7 @@ namespace PlateDraw_Pxml
         /// windows attached to the calling thread's input queue.
         /// </summary>
         [DllImport("user32.dll", SetLastError = true)]
-        public static extern IntPtr SetFocus(IntPtr p);
+        public static extern IntPtr SetFocus(IntPtr hWnd);
         [DllImport("user32.dll", SetLastError = true)]
         public static extern IntPtr GetForegroundWindow();
         [DllImport("user32.dll", SetLastError = true)]
