@@ -209,13 +209,13 @@ namespace PlateDraw_Pxml
         /// </summary>
         public XYZ pointPerpendicularToOffset(double Offset, double Distance)
         {
-            XYZ temp, toret;
+            XYZ pointAtOffset, toret;
             double nx, ny, v;
-            temp = getPoint(Offset);
+            pointAtOffset = getPoint(Offset);
             v = getLength();
             nx = (p2.Y - p1.Y) / v;
             ny = -(p2.X - p1.X) / v;
-            toret = new XYZ(temp.X + nx * Distance, temp.Y + ny * Distance, 0);
+            toret = new XYZ(pointAtOffset.X + nx * Distance, pointAtOffset.Y + ny * Distance, 0);
             return toret;
         }
         /// <summary>
