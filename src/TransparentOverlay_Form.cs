@@ -38,7 +38,7 @@ namespace PlateDraw_Pxml
                 // Layered plus transparent lets mouse clicks fall through to the Revit view
                 // underneath.
                 createParams.ExStyle |= 0x00080020; // WS_EX_LAYERED & WS_EX_TRANSPARENT for click through
-                createParams.ExStyle = createParams.ExStyle |= 0x0800000C; // WS_EX_NOACTIVATE, WS_EX_TOPMOST, WS_EX_NOPARENTNOTIFY;
+                createParams.ExStyle |= 0x0800000C; // WS_EX_NOACTIVATE, WS_EX_TOPMOST, WS_EX_NOPARENTNOTIFY;
                 return createParams;
             }
         }
