@@ -615,7 +615,7 @@ namespace PlateDraw_Pxml
                     // An ortho line along the view direction has no direction on screen to lock to.
                     if (orthoP1 == orthoP2)
                     {
-                        MouseData.calculatedMouseOrthoPosMode = 0;
+                        MouseData.calculatedMouseOrthoPosMode = (int)MouseData.OrthoPosMode.Unlocked;
                     }
                     else if ((Control.ModifierKeys & System.Windows.Forms.Keys.Control) != System.Windows.Forms.Keys.Control)
                     {
@@ -629,7 +629,7 @@ namespace PlateDraw_Pxml
 
                         MouseData.calculatedMouseTrackingOrtho_Point.X = (int)(basePoint.X + t * dx);
                         MouseData.calculatedMouseTrackingOrtho_Point.Y = (int)(basePoint.Y + t * dy);
-                        MouseData.calculatedMouseOrthoPosMode = 1;
+                        MouseData.calculatedMouseOrthoPosMode = (int)MouseData.OrthoPosMode.Along;
                     }
                     else
                     {
@@ -643,12 +643,12 @@ namespace PlateDraw_Pxml
 
                         MouseData.calculatedMouseTrackingOrtho_Point.X = (int)(basePoint.X + t * dx);
                         MouseData.calculatedMouseTrackingOrtho_Point.Y = (int)(basePoint.Y + t * dy);
-                        MouseData.calculatedMouseOrthoPosMode = 2;
+                        MouseData.calculatedMouseOrthoPosMode = (int)MouseData.OrthoPosMode.Perpendicular;
                     }
                 }
                 else
                 {
-                    MouseData.calculatedMouseOrthoPosMode = 0;
+                    MouseData.calculatedMouseOrthoPosMode = (int)MouseData.OrthoPosMode.Unlocked;
                 }
             }
 
