@@ -443,10 +443,10 @@ namespace PlateDraw_Pxml
             Transform rotation = Transform.CreateRotation(XYZ.BasisZ, -angle);
             Transform xform = transform.Multiply(rotation);
             xform.Origin = RevitData.zoomCorners[0];
-            Transform newX = xform.Inverse;
-            XYZ screenCorner = newX.OfPoint(RevitData.zoomCorners[1]);
+            Transform inverse = xform.Inverse;
+            XYZ screenCorner = inverse.OfPoint(RevitData.zoomCorners[1]);
 
-            XYZ point1 = newX.OfPoint(point);
+            XYZ point1 = inverse.OfPoint(point);
             double x_val = point1.X;
             double y_val = point1.Y;
 
@@ -543,12 +543,12 @@ namespace PlateDraw_Pxml
                 double ix = currentMouse.X - MouseData.baseLineP1_Point.X;
                 double iy = currentMouse.Y - MouseData.baseLineP1_Point.Y;
 
-                double xdx2dy2 = dx * dx + dy * dy;
+                double lengthSquared = dx * dx + dy * dy;
 
                 // t is the cursor's projection parameter along P1→P2. For t < 0 or t > 1 the foot
                 // lies beyond the segment, and an extension line is drawn to it. If the two points
                 // land on the same pixel, the denominator is zero and the foot is P1.
-                double t = xdx2dy2 == 0 ? 0 : (dx * ix + dy * iy) / xdx2dy2;
+                double t = lengthSquared == 0 ? 0 : (dx * ix + dy * iy) / lengthSquared;
 
                 MouseData.extensionLineValid = false;
 
@@ -585,11 +585,11 @@ namespace PlateDraw_Pxml
                 double qx = currentMouse.X - MouseData.baseLineP1_Point.X;
                 double qy = currentMouse.Y - MouseData.baseLineP1_Point.Y;
 
-                double xdx2dy2 = dx * dx + dy * dy;
+                double lengthSquared = dx * dx + dy * dy;
 
                 // In Extent mode, baseLineP2 is moved to the foot of the perpendicular. The
                 // extension line then runs from the cursor to that foot.
-                double t = xdx2dy2 == 0 ? 0 : (dx * qx + dy * qy) / xdx2dy2;
+                double t = lengthSquared == 0 ? 0 : (dx * qx + dy * qy) / lengthSquared;
 
                 MouseData.extensionLineValid = true;
 
