@@ -52,12 +52,12 @@ namespace PlateDraw_Pxml
             IntPtr revitHandle = ComponentManager.ApplicationWindow;
             SetFocus(revitHandle);
             // The scan code is placed in bits 16 to 23 of lParam.
-            uint key = MapVirtualKey((uint)letter, (uint)MVK_MAP_TYPE.VKEY_TO_SCANCODE);
+            uint scanCode = MapVirtualKey(letter, (uint)MVK_MAP_TYPE.VKEY_TO_SCANCODE);
 
             // Both messages are posted without waiting, so the key down is queued before the key
             // up.
-            uint up = (uint)WH_KEYBOARD_LPARAM.KEYUP | (key << 16);
-            uint down = (uint)WH_KEYBOARD_LPARAM.KEYDOWN | (key << 16);
+            uint up = (uint)WH_KEYBOARD_LPARAM.KEYUP | (scanCode << 16);
+            uint down = (uint)WH_KEYBOARD_LPARAM.KEYDOWN | (scanCode << 16);
 
             PostMessage(revitHandle, (uint)KEYBOARD_MSG.WM_KEYDOWN, letter, down);
             PostMessage(revitHandle, (uint)KEYBOARD_MSG.WM_KEYUP, letter, up);
