@@ -291,7 +291,6 @@ namespace PlateDraw_Pxml
             }
             visibleLines.AddRange(hiddenLines);
             hiddenLines.Clear();
-            int count = visibleLines.Count;
             // The bound is re-read on every pass and i steps back after RemoveAt, so the element
             // that slides into slot i is still checked.
             for (int i = 0; i < visibleLines.Count; i++)
@@ -344,43 +343,43 @@ namespace PlateDraw_Pxml
                 return;
             if (!isDebugEnabled() && type == Type.Debug)
                 return;
-            ListViewItem p = lastItem;
-            if (p == null)
+            ListViewItem item = lastItem;
+            if (item == null)
             {
-                p = new ListViewItem(txt);
+                item = new ListViewItem(txt);
                 switch (type)
                 {
                     case Type.Error:
-                        p.Name = "E";
+                        item.Name = "E";
                         countError++;
                         break;
 
                     case Type.Warning:
-                        p.Name = "W";
+                        item.Name = "W";
                         countWarning++;
                         break;
 
                     case Type.Info:
-                        p.Name = "I";
+                        item.Name = "I";
                         countInfo++;
                         break;
 
                     case Type.Debug:
-                        p.Name = "D";
+                        item.Name = "D";
                         countDebug++;
                         break;
                 }
                 // Post-increment, so the first item gets 0.
-                p.Tag = seq++;
+                item.Tag = seq++;
                 // A new item goes straight into the list that matches curFilterType, so no full
                 // filter pass is needed.
-                if (Log.filtered(p, curFilterType))
+                if (Log.filtered(item, curFilterType))
                 {
-                    hiddenLines.Add(p);
+                    hiddenLines.Add(item);
                 }
                 else
                 {
-                    visibleLines.Add(p);
+                    visibleLines.Add(item);
                     if (active != null)
                     {
                         // Grows the virtual list by one and scrolls to the new last row, only
@@ -392,7 +391,7 @@ namespace PlateDraw_Pxml
             }
             else
             {
-                p.Text = p.Text + txt;
+                item.Text = item.Text + txt;
             }
             if (!newLine)
             {
@@ -495,7 +494,6 @@ namespace PlateDraw_Pxml
         /// </summary>
         private void Log_Load(object sender, EventArgs e)
         {
-            Size iconScale = toolStrip.ImageScalingSize;
             toolStripButtonShowError.Checked = errorState;
             toolStripButtonShowInfo.Checked = infoState;
             toolStripButtonShowWarning.Checked = warningState;
@@ -570,8 +568,7 @@ namespace PlateDraw_Pxml
             Point origin = e.Bounds.Location;
             Point textOrigin = e.Bounds.Location;
             origin.Y += ((e.Bounds.Bottom - e.Bounds.Top) - this.iconSize) / 2;
-            char t = e.Item.Name[0];
-            switch (t)
+            switch (e.Item.Name[0])
             {
                 case 'E':
                     e.Graphics.DrawImage(errorIcon, origin);
