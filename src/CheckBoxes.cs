@@ -132,9 +132,9 @@ namespace PlateDraw_Pxml
         // Constructor
         public DataGridViewHideCheckboxColumn()
         {
-            DataGridViewHideCheckboxCell buttonCell = new DataGridViewHideCheckboxCell(_CellVisibleDefault);
-            buttonCell.checkBoxSize = CheckboxSize.getSize();
-            this.CellTemplate = buttonCell;
+            DataGridViewHideCheckboxCell checkboxCell = new DataGridViewHideCheckboxCell(_CellVisibleDefault);
+            checkboxCell.checkBoxSize = CheckboxSize.getSize();
+            this.CellTemplate = checkboxCell;
         }
 
         // CellVisibleDefault property
@@ -149,10 +149,10 @@ namespace PlateDraw_Pxml
             {
                 // Changing the default only updates the template. Cells that already exist keep
                 // their current visibility.
-                DataGridViewHideCheckboxCell buttonCell = this.CellTemplate as DataGridViewHideCheckboxCell;
-                if (buttonCell != null)
+                DataGridViewHideCheckboxCell checkboxCell = this.CellTemplate as DataGridViewHideCheckboxCell;
+                if (checkboxCell != null)
                 {
-                    buttonCell.Hidden = !value;
+                    checkboxCell.Hidden = !value;
                 }
 
                 this._CellVisibleDefault = value;
@@ -199,15 +199,13 @@ namespace PlateDraw_Pxml
         }
 
         /// <summary>
-        /// Unlike enable, this takes the derived type, so the as-cast always succeeds except on
-        /// null.
+        /// Unlike enable, this takes the derived type, so only a null button is skipped.
         /// </summary>
         public static void disable(DataGridViewDisableButtonCell button)
         {
-            DataGridViewDisableButtonCell disableButtonCell = button as DataGridViewDisableButtonCell;
-            if (disableButtonCell != null)
+            if (button != null)
             {
-                disableButtonCell.enabledValue = false;
+                button.enabledValue = false;
             }
         }
 
