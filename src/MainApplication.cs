@@ -184,16 +184,16 @@ namespace PlateDraw_Pxml {
             if (args.Name.containsI(".resources")) return null;
             if (loadedAssemblies.ContainsKey(name)) return loadedAssemblies[name];
             try {
-                Assembly ass;
+                Assembly assembly;
                 if (name.startsWithI("torrinor")) {
-                    ass = Assembly.LoadFile(Path.Combine(applicationFolder + "\\" + subFolderName, name));
+                    assembly = Assembly.LoadFile(Path.Combine(applicationFolder + "\\" + subFolderName, name));
                 } else {
                     AppDomain.CurrentDomain.AssemblyResolve -= new ResolveEventHandler(resolveAssembly);
-                    ass = Assembly.Load(args.Name);
+                    assembly = Assembly.Load(args.Name);
                     AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(resolveAssembly);
                 }
-                loadedAssemblies.Add(name, ass);
-                return ass;
+                loadedAssemblies.Add(name, assembly);
+                return assembly;
             } catch (Exception ex) {
                 Util.showException(ex, "Exception", ExceptionType.Abort);
                 return null;
@@ -224,7 +224,6 @@ namespace PlateDraw_Pxml {
 #else
 			String version = "??";
 #endif
-            String va = application.ControlledApplication.VersionNumber;
             if (!application.ControlledApplication.VersionNumber.containsI(version)) {
                 System.Windows.Forms.MessageBox.Show(
                      "Could load plugin '" + Assembly.GetExecutingAssembly().GetName ( ) .ToString ( ) + "'\n\n"
