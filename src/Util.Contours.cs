@@ -16,17 +16,17 @@ namespace PlateDraw_Pxml
     {
         public static Transform getTransformFromAngles(XYZ org, double zAngleRad, double yAngleRad, double xAngleRad)
         {
-            double a = Math.Cos(zAngleRad);
-            double b = Math.Sin(zAngleRad);
-            double c = Math.Cos(yAngleRad);
-            double s = Math.Sin(yAngleRad);
-            double d = Math.Cos(xAngleRad);
-            double e = Math.Sin(xAngleRad);
+            double cosZ = Math.Cos(zAngleRad);
+            double sinZ = Math.Sin(zAngleRad);
+            double cosY = Math.Cos(yAngleRad);
+            double sinY = Math.Sin(yAngleRad);
+            double cosX = Math.Cos(xAngleRad);
+            double sinX = Math.Sin(xAngleRad);
 
             Transform t = new Transform(Transform.Identity);
-            t.set_Basis(0, new XYZ(a * c, b * c, -s));
-            t.set_Basis(1, new XYZ(-b * d + a * s * e, a * d + b * s * e, c * e));
-            t.set_Basis(2, new XYZ(b * e + a * s * d, -a * e + b * s * d, c * d));
+            t.set_Basis(0, new XYZ(cosZ * cosY, sinZ * cosY, -sinY));
+            t.set_Basis(1, new XYZ(-sinZ * cosX + cosZ * sinY * sinX, cosZ * cosX + sinZ * sinY * sinX, cosY * sinX));
+            t.set_Basis(2, new XYZ(sinZ * sinX + cosZ * sinY * cosX, -cosZ * sinX + sinZ * sinY * cosX, cosY * cosX));
             t.Origin = org;
 
             return t;
