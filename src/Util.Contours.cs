@@ -229,11 +229,11 @@ namespace PlateDraw_Pxml
                 // The section plane is shifted along the transform's Z axis by offsetMM converted
                 // from millimetres to feet (304.8 mm per foot).
                 pTransformedOrigin = transform.Origin + transform.BasisZ * offsetMM / 304.8;
-                Plane accessPlane = Plane.CreateByNormalAndOrigin(transform.BasisZ, pTransformedOrigin);  // plane orientation relative to Revit World
+                Plane sectionPlane = Plane.CreateByNormalAndOrigin(transform.BasisZ, pTransformedOrigin);  // plane orientation relative to Revit World
 
                 // These running values are filled from triangle vertices but not read afterwards.
-                double zMax = Double.MaxValue;
-                double zMin = Double.MinValue;
+                double zMin = Double.MaxValue;
+                double zMax = Double.MinValue;
 
 
                 foreach (GeometryObject geomObj in geometryElement)
@@ -244,7 +244,7 @@ namespace PlateDraw_Pxml
                         {
                             // Faces parallel to the cutting plane are skipped, since they lie in
                             // or beside it and produce no crossing segments.
-                            if (Math.Abs(face.ComputeNormal(new UV(0, 0)).DotProduct(accessPlane.Normal)) >= 1)
+                            if (Math.Abs(face.ComputeNormal(new UV(0, 0)).DotProduct(sectionPlane.Normal)) >= 1)
                                 continue;
                             Mesh mesh = face.Triangulate();
                             for (int i = 0; i < mesh.NumTriangles; i++)
@@ -253,16 +253,16 @@ namespace PlateDraw_Pxml
                                 XYZ pt1 = t.get_Vertex(0);
                                 XYZ pt2 = t.get_Vertex(1);
                                 XYZ pt3 = t.get_Vertex(2);
-                                zMax = Math.Min(zMax, pt1.Z);
-                                zMax = Math.Min(zMax, pt2.Z);
-                                zMax = Math.Min(zMax, pt3.Z);
-                                zMin = Math.Max(zMin, pt1.Z);
-                                zMin = Math.Max(zMin, pt2.Z);
-                                zMin = Math.Max(zMin, pt3.Z);
+                                zMin = Math.Min(zMin, pt1.Z);
+                                zMin = Math.Min(zMin, pt2.Z);
+                                zMin = Math.Min(zMin, pt3.Z);
+                                zMax = Math.Max(zMax, pt1.Z);
+                                zMax = Math.Max(zMax, pt2.Z);
+                                zMax = Math.Max(zMax, pt3.Z);
 
-                                double dist1 = (pt1 - accessPlane.Origin).DotProduct(accessPlane.Normal); // должно быть == 0 для вершин треугольника, принадлежащего плоскости
-                                double dist2 = (pt2 - accessPlane.Origin).DotProduct(accessPlane.Normal); // должно быть == 0 для вершин треугольника, принадлежащего плоскости
-                                double dist3 = (pt3 - accessPlane.Origin).DotProduct(accessPlane.Normal); // должно быть == 0 для вершин треугольника, принадлежащего плоскости
+                                double dist1 = (pt1 - sectionPlane.Origin).DotProduct(sectionPlane.Normal); // должно быть == 0 для вершин треугольника, принадлежащего плоскости
+                                double dist2 = (pt2 - sectionPlane.Origin).DotProduct(sectionPlane.Normal); // должно быть == 0 для вершин треугольника, принадлежащего плоскости
+                                double dist3 = (pt3 - sectionPlane.Origin).DotProduct(sectionPlane.Normal); // должно быть == 0 для вершин треугольника, принадлежащего плоскости
                                 List<XYZ> intersections = new List<XYZ>(); // здесь будут две точки пересечения
                                 // An edge is crossed only when its ends are not both strictly on
                                 // one side; the crossing point is interpolated by the ratio of
