@@ -614,7 +614,7 @@ namespace PlateDraw_Pxml
             return globalContour;
         }
 
-        public static List<XYZ> getElementContourWorldFeet2(HostObject hostObject, Transform transform, double offsetMM)
+        public static List<XYZ> getElementContourWorldFeet(HostObject hostObject, Transform transform, double offsetMM)
         {
             List<XYZ> globalContour = new List<XYZ>();
 
