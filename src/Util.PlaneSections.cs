@@ -456,9 +456,8 @@ namespace PlateDraw_Pxml
                     }
                     else
                     {
-                        int index2 = opStart2;
-                        int previousIndex = (index2 - 1 + pointCount) % pointCount;
-                        int currentIndex = index2;
+                        int previousIndex = (opStart2 - 1 + pointCount) % pointCount;
+                        int currentIndex = opStart2;
 
                         POINT_OFFSET result = new POINT_OFFSET();
                         double offset = Math.Abs(pointOffset[previousIndex].offset) / (Math.Abs(pointOffset[previousIndex].offset) + Math.Abs(pointOffset[currentIndex].offset));
@@ -537,17 +536,17 @@ namespace PlateDraw_Pxml
                 int i;
                 Level level = compatibility.GetLevel(element);
 
-                XYZ pointAtCorret = null;
+                XYZ planeOrigin = null;
                 // offsetMM is converted to feet. Example: 1000 mm / 304.8 ≈ 3.281 ft above either
                 // the level elevation or the bottom of the bounding box.
                 if (relativeToLevel)
-                    pointAtCorret = new XYZ(0, 0, level.Elevation + offsetMM / 304.8);
+                    planeOrigin = new XYZ(0, 0, level.Elevation + offsetMM / 304.8);
                 else
-                    pointAtCorret = new XYZ(0, 0, bb.Min.Z + offsetMM / 304.8);
+                    planeOrigin = new XYZ(0, 0, bb.Min.Z + offsetMM / 304.8);
 
                 int vertexCount = 0;
 
-                Plane plane = Plane.CreateByNormalAndOrigin(XYZ.BasisZ, pointAtCorret);
+                Plane plane = Plane.CreateByNormalAndOrigin(XYZ.BasisZ, planeOrigin);
 
                 foreach (GeometryObject go in geoElem)
                 {
@@ -568,9 +567,9 @@ namespace PlateDraw_Pxml
                                         // Only the start point of each edge is collected. The end
                                         // point is the next edge's start, so the list forms the
                                         // loop's polygon once.
-                                        XYZ xx = ed.AsCurve().GetEndPoint(0);
-                                        if (xx != null)
-                                            points.Add(xx);
+                                        XYZ edgeStart = ed.AsCurve().GetEndPoint(0);
+                                        if (edgeStart != null)
+                                            points.Add(edgeStart);
                                     }
 
                                     // Each loop of the face, such as a hole, is intersected on
@@ -793,8 +792,7 @@ namespace PlateDraw_Pxml
                 lineType = lines.SubCategories.get_Item(lineStyleName);
                 // An existing style is reassigned the same colour, then overwritten with the
                 // requested colour just below.
-                Autodesk.Revit.DB.Color temporaryColor = lineType.LineColor;
-                lineType.LineColor = temporaryColor;
+                lineType.LineColor = lineType.LineColor;
             }
             lineType.LineColor = color;
             // -1 means no weight was given, and Projection weight 1 is used instead.
