@@ -288,7 +288,7 @@ namespace PlateDraw_Pxml {
                 return result;
             }
 
-            public bool familylExists(string familyName) {
+            public bool familyExists(string familyName) {
                 return loadedFamilies.ContainsKey(familyName.ToUpper());
             }
 
@@ -469,15 +469,15 @@ namespace PlateDraw_Pxml {
                 // The reference direction is the transform's X basis after an extra rotation of
                 // angleRad about Z. posMM is converted to feet first, e.g. (3048, 0, 0) mm becomes
                 // (10, 0, 0) ft before the transform is applied.
-                double cosi = Math.Cos(angleRad);
+                double cosine = Math.Cos(angleRad);
                 double sine = Math.Sin(angleRad);
-                Transform rotation1 = new Transform(Transform.Identity);
-                rotation1.set_Basis(0, new XYZ(cosi,  sine, 0));
-                rotation1.set_Basis(1, new XYZ(-sine, cosi, 0));
-                rotation1.set_Basis(2, new XYZ(0, 0, 1));
-                rotation1.Origin = new XYZ(0, 0, 0);
+                Transform rotation = new Transform(Transform.Identity);
+                rotation.set_Basis(0, new XYZ(cosine,  sine, 0));
+                rotation.set_Basis(1, new XYZ(-sine, cosine, 0));
+                rotation.set_Basis(2, new XYZ(0, 0, 1));
+                rotation.Origin = new XYZ(0, 0, 0);
 
-                XYZ refDir = rotation1.Multiply(transform).BasisX;
+                XYZ refDir = rotation.Multiply(transform).BasisX;
                 FamilyInstance newInstance = host.Document.Create.NewFamilyInstance(originFeet, familySymbol, refDir, host, StructuralType.NonStructural);
 
                 return newInstance;
@@ -513,13 +513,13 @@ namespace PlateDraw_Pxml {
                         // MinX 200 and PosX 600 give 200 / 800 = 0.25. If both values are zero the
                         // division gives NaN rather than throwing, and that NaN is what gets
                         // written.
-                        double factor1 = (double)matProps2.data.MinX / (double)(matProps2.data.MinX + matProps2.data.PosX);
-                        double factor2 = (double)matProps2.data.MinY / (double)(matProps2.data.MinY + matProps2.data.PosY);
-                        double factor3 = (double)matProps2.data.MinZ / (double)(matProps2.data.MinZ + matProps2.data.PosZ);
+                        double factorX = (double)matProps2.data.MinX / (matProps2.data.MinX + matProps2.data.PosX);
+                        double factorY = (double)matProps2.data.MinY / (matProps2.data.MinY + matProps2.data.PosY);
+                        double factorZ = (double)matProps2.data.MinZ / (matProps2.data.MinZ + matProps2.data.PosZ);
 
-                        pSymbolHandler.updateParameter("ITC_CONST_FACTOR_X", factor1, false);
-                        pSymbolHandler.updateParameter("ITC_CONST_FACTOR_Y", factor2, false);
-                        pSymbolHandler.updateParameter("ITC_CONST_FACTOR_Z", factor3, false);
+                        pSymbolHandler.updateParameter("ITC_CONST_FACTOR_X", factorX, false);
+                        pSymbolHandler.updateParameter("ITC_CONST_FACTOR_Y", factorY, false);
+                        pSymbolHandler.updateParameter("ITC_CONST_FACTOR_Z", factorZ, false);
                     break;
                     case MatType.Girder:
                         ZP_Girder girderProps  = props as ZP_Girder;
