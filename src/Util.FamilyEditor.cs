@@ -283,7 +283,7 @@ namespace PlateDraw_Pxml
                                 // again.
                                 if (!deleteAndAdd)
                                 {
-                                    bool checkStorageType = false;
+                                    bool storageTypeFits = false;
                                     if (curParameter.StorageType == StorageType.Double)
                                     {
                                         switch (parameter.parameterType)
@@ -294,7 +294,7 @@ namespace PlateDraw_Pxml
                                             case ParameterType.Angle:
                                             case ParameterType.Volume:
                                             case ParameterType.Weight:
-                                                checkStorageType = true;
+                                                storageTypeFits = true;
                                                 break;
                                             default:
                                                 showMessage("Onbekend parameter type (double): " + parameter.parameterType.ToString());
@@ -306,7 +306,7 @@ namespace PlateDraw_Pxml
                                         switch (parameter.parameterType)
                                         {
                                             case ParameterType.YesNo:
-                                                checkStorageType = true;
+                                                storageTypeFits = true;
                                                 break;
                                             default:
                                                 showMessage("Onbekend parameter type (integer): " + parameter.parameterType.ToString());
@@ -318,14 +318,14 @@ namespace PlateDraw_Pxml
                                         switch (parameter.parameterType)
                                         {
                                             case ParameterType.Text:
-                                                checkStorageType = true;
+                                                storageTypeFits = true;
                                                 break;
                                             default:
                                                 showMessage("Onbekend parameter type (string): " + parameter.parameterType.ToString());
                                                 break;
                                         }
                                     }
-                                    if (!checkStorageType)
+                                    if (!storageTypeFits)
                                     {
                                         deleteAndAdd = true;
                                     }
