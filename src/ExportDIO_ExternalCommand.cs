@@ -387,11 +387,11 @@ namespace PlateDraw_Pxml
                                 }
                             }
 
-                            double za, x, y;
-                            Util.getAngleFromTransformation(tr, out za, out x, out y);
+                            double za, ya, xa;
+                            Util.getAngleFromTransformation(tr, out za, out ya, out xa);
                             unique.data.Rot[2] = za;
-                            unique.data.Rot[1] = x;
-                            unique.data.Rot[0] = y;
+                            unique.data.Rot[1] = ya;
+                            unique.data.Rot[0] = xa;
                             unique.data.Pos[0] = tr.Origin.X * 304.8;
                             unique.data.Pos[1] = tr.Origin.Y * 304.8;
                             unique.data.Pos[2] = tr.Origin.Z * 304.8;

@@ -1030,7 +1030,7 @@ namespace PlateDraw_Pxml
         double iz = Math.Abs(minz) / (Math.Abs(minz) + Math.Abs(maxz));
       }
       double cx, cy, cz;
-      Util.getAngleFromTransformation(instance.GetTransform(), out cx, out cy, out cz);
+      Util.getAngleFromTransformation(instance.GetTransform(), out cz, out cy, out cx);
     }
 
     private static List<string> filterLayers = new List<string>();
